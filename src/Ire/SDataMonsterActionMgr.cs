@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Ire
+{
+	/// <summary>
+	/// Adds no members; every load and lookup comes from SDataActionMgr.
+	/// </summary>
+	public class SDataMonsterActionMgr : SDataActionMgr 
+	{
+		public SDataMonsterActionMgr ()
+		{
+		}
+	}
+}
