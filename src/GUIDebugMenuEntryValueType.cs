@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.Events;
 
 /// <seealso cref="GUIDebugMenuEntry"/>
 public class GUIDebugMenuEntryValueType<T> : GUIDebugMenuEntry where T:IComparable

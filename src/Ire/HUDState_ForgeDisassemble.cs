@@ -1,9 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using DataTable;
 using InControl;
-using TouchScript.Gestures;
 
 namespace Ire
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using InControl;
-using Selsavex;
 
 namespace Ire
 {

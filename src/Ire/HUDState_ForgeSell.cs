@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using InControl;
-using Constants;
-using Protocol;
-using PgSharedGame;
-using KGFramework;
 
 namespace Ire
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
 using InControl;
 using UnityEngine.SceneManagement;
 using UnityEngine.Analytics;

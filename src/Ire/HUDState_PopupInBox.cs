@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using DG.Tweening;
 using InControl;
 using UnityEngine.SceneManagement;
 using UnityEngine.Analytics;

@@ -1,7 +1,4 @@
 using UnityEngine;
-using Engine;
-using Engine.Utility;
-using Engine.Device;
 using InControl;
 
 namespace Ire

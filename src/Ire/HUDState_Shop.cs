@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Engine;
-using Engine.Device;
-using Engine.Utility;
 using InControl;
 
 namespace Ire

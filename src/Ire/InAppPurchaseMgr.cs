@@ -4,9 +4,7 @@ using System;
 using System.Linq;
 
 using UnityEngine;
-using UnityEngine.UI;
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Security;
 using UnityEngine.Store;
 
 namespace Ire

@@ -3,11 +3,8 @@ namespace Ire
   using System;
   using System.Collections;
   using System.Collections.Generic;
-  using Holoville.HOTween;
-  using Holoville.HOTween.Plugins;
   using InControl;
   using UnityEngine;
-  using Boomlagoon.JSON;
 
   /// <summary>
   /// Base for one HUD screen; HudMng calls Initialize and StateEnable on entry, StateDisable on

@@ -5,7 +5,6 @@ namespace Ire
   using System.Collections.Generic;
   using UnityEngine;
   using InControl;
-  using PlayMaker;
   using UnityEngine.SceneManagement;
 
   /// <summary>

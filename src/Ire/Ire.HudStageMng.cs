@@ -1,7 +1,6 @@
 namespace Ire
 {
   using InControl;
-  using PlayMaker;
   using UnityEngine;
 
   public class HudStageMng : HudMng

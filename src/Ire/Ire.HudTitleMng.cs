@@ -2,7 +2,6 @@ namespace Ire
 {
   using UnityEngine;
   using InControl;
-  using PlayMaker;
 
   /// <summary>
   /// Title screen manager that sets the 3D UI camera and makes sure a GameCore exists and is

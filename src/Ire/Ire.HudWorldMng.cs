@@ -3,7 +3,6 @@ namespace Ire
   using System.Collections;
   using System.Collections.Generic;
   using InControl;
-  using PlayMaker;
   using UnityEngine;
 
   /// <summary>

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System;
 using Ire;
 using C2TPro;
-using BehaviorDesigner.Runtime.Tasks.Unity.UnityGameObject;
-using BehaviorDesigner.Runtime.Tasks.Unity.UnityTransform;
 using BehaviorDesigner.Runtime.Tasks;
 using BehaviorDesigner.Runtime;
 
