@@ -172,7 +172,7 @@ public class GUIDebugMenuEntrySubmenu : GUIDebugMenuEntry {
 
         // The list is as tall as its content, capped at the screen height less the row above it
         // and the scroll bar allowance.
-        float                       viewHeight              = Mathf.Min( ( parentMenu.Location == eGUIDebugMenuLocation.MenuTop ) ?
+        float                       viewHeight              = Mathf.Min( ( parentMenu.Location == GUIDebugMenu.eMenuLocation.Top ) ?
             ( Screen.height - menuItemListHeight ) - ( scrollableMenu ? parentMenu.DisplaySettings.guiScrollBarThicknessHint : 0.0f ) :
             ( Screen.height - menuItemListHeight ) - ( scrollableMenu ? parentMenu.DisplaySettings.guiScrollBarThicknessHint : 0.0f ),
             contentHeight );

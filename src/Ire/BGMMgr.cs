@@ -9,7 +9,7 @@ namespace Ire {
 		public string audio_id = string.Empty;
 		public int priority = 1;
 
-		public BGM_Priority (string id, int p)
+		public BGM_Priority (string id, int p = 1)
 		{
 			audio_id = id;
 			priority = p;

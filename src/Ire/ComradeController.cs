@@ -196,25 +196,25 @@ namespace Ire
 					status.MaxStability = ability.Stability * (1.0f+ability.GetSkillValue(SkillType.AddStability) * 0.0001f);
 					status.MaxDecStabilityPerSec = hp.maxHealth * (ability.DecStability * 0.0001f);
 					status.SetGroggyAffect(this.GetAffect(AffectType.Groggy.ToString()));
-					global::Abnormal stun = status.GetAbnormal(global::AbnormalType.Stun);
+					Abnormal stun = status.GetAbnormal(global::AbnormalType.Stun);
 					if( stun != null )
 					{
 						stun.maxValue = info.StunResist;
 						stun.SetAffectData(this.GetAffect(global::AbnormalType.Stun.ToString()));
 					}
-					global::Abnormal weak = status.GetAbnormal(global::AbnormalType.Weak);
+					Abnormal weak = status.GetAbnormal(global::AbnormalType.Weak);
 					if( weak != null )
 					{
 						weak.maxValue = info.WeakResist;
 						weak.SetAffectData(this.GetAffect(global::AbnormalType.Weak.ToString()));
 					}
-					global::Abnormal poison = status.GetAbnormal(global::AbnormalType.Poison);
+					Abnormal poison = status.GetAbnormal(global::AbnormalType.Poison);
 					if( poison != null )
 					{
 						poison.maxValue = info.PoisonResist;
 						poison.SetAffectData(this.GetAffect(global::AbnormalType.Poison.ToString()));
 					}
-					global::Abnormal explosion = status.GetAbnormal(global::AbnormalType.Explosion);
+					Abnormal explosion = status.GetAbnormal(global::AbnormalType.Explosion);
 					if( explosion != null )
 					{
 						explosion.maxValue = info.ExplosionResist;
@@ -246,7 +246,7 @@ namespace Ire
 					// An index the item table cannot resolve would throw at the Category check.
 					// Only the first weapon in the list is used.
 					SDataItem item = SystemDataMgr.Instance.ItemMgr.Find(data.item_index, false);
-					if (item.Category == EquipmentCategory.Weapon)
+					if (item.Category == ItemCategory.Weapon)
 					{
 						weapon = item;
 						break;

@@ -273,7 +273,7 @@ namespace Ire
                 questLevel = Player.Instance.PlayRounds;
             }
 
-            Singleton<Core>.isQuitting = false;
+            Exploder.Singleton<Core>.isQuitting = false;
             // The HUD scene is added only when this scene was loaded alone, so it is never loaded
             // twice.
             if( SceneManager.sceneCount == 1 )

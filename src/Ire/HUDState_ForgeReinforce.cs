@@ -258,7 +258,7 @@ namespace Ire
             SelectionItem(indx, indx);
 
             // Init rebuilds the box, so the equipped mark is applied again here.
-            if (m_listItems[indx].item_state == (byte)InvenState.Equip)
+            if (m_listItems[indx].item_state == 1)
                 invenBox.Equip(true);
 
             // The inventory and the coins are written together and committed with one SaveUserData
@@ -377,7 +377,7 @@ namespace Ire
                 box.Init(lists[i]);
                 box.Select(false);
 
-                if (lists[i].item_state == (byte)InvenState.Equip)
+                if (lists[i].item_state == 1)
                 {
                     m_equippedIndx = i;
                     m_equippedItem = lists[i];

@@ -447,7 +447,7 @@ namespace Ire
                 box.Select(false);
 
 
-                if (lists[i].item_state == (int)ItemState.Equipped)
+                if (lists[i].item_state == 1)
                 {
                     m_equippedIndx = i;
                     m_equippedItem = lists[i];

@@ -151,9 +151,9 @@ namespace Ire
 					yield return new WaitForEndOfFrame();
 				}
 
-				// Only NORMAL quest areas that are still not open count against the round being
+				// Only Main quest areas that are still not open count against the round being
 				// cleared. Areas of any other quest type are ignored.
-				if (_info != null && !_info.CheckOpenArea() && _info.m_questType == WorldStageInfo.QUEST_TYPE.NORMAL)
+				if (_info != null && !_info.CheckOpenArea() && _info.m_questType == QuestType.Main)
 				{
 					_bAllClear = false;
 				} 

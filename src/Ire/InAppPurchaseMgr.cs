@@ -483,7 +483,7 @@ public class InventoryMgr
     }
 
     
-    public bool SetItem(long sn, int item_index, int count)
+    public bool SetItem(long sn, int item_index, int count = 1)
     {
         InventoryData item_info = new InventoryData();
         item_info.inven_sn = sn;

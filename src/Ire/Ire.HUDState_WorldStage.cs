@@ -753,8 +753,8 @@ public class HUDState_WorldStage : HUDState
 			}
 		}
 
-		// Only stages that are not Common show the altar button.
-		if (quest.QuestType != StageType.Common)
+		// Only stages that are not Main quests show the altar button.
+		if (quest.QuestType != QuestType.Main)
 		{
 			m_btAltar.gameObject.SetActive(true);
 		}
@@ -766,9 +766,9 @@ public class HUDState_WorldStage : HUDState
 		int	nRewardItems = 0;
 		bool bCleared = IsClearedQuest(quest);
 
-		// An uncleared Common quest with a first-clear box previews that box. Any other case
+		// An uncleared Main quest with a first-clear box previews that box. Any other case
 		// previews the quest's regular drop list.
-		if (quest.QuestType == StageType.Common && quest.FirstClearReward != 0 && !bCleared)
+		if (quest.QuestType == QuestType.Main && quest.FirstClearReward != 0 && !bCleared)
 		{
 			List<SDataBoxDrop> listDrops = SystemDataMgr.Instance.BoxDropMgr.Find(quest.FirstClearReward);
 			if (listDrops != null)

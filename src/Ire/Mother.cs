@@ -554,7 +554,7 @@ namespace Ire
 							Spawner _spawner = newBinding.component as Spawner;
 							_spawner.OnSummon (pos, newBinding.method);
 						} else
-							newBinding.component.GetType ().InvokeMember (newBinding.method, BindingFlags.InvokeMethod | BindingFlags.Public, null, newBinding.component, null);
+							newBinding.component.GetType ().InvokeMember (newBinding.method, BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, newBinding.component, null);
 					}
 				}
 			}
@@ -813,7 +813,7 @@ namespace Ire
 			for (int i = 0; i < count; i++) {
 				ComponentBinding newBinding = bindings[i];
 				if (newBinding.component != null) {
-					newBinding.component.GetType ().InvokeMember (newBinding.method, BindingFlags.InvokeMethod | BindingFlags.Public, null, newBinding.component, null);
+					newBinding.component.GetType ().InvokeMember (newBinding.method, BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, newBinding.component, null);
 				}
 			}
 		}

@@ -69,7 +69,7 @@ namespace Ire
 		protected MoveController partAttackBy = null;
 		protected BreakablePart partAttackTo = null;
 
-		protected TeamType teamType = TeamType.NONE;
+		protected TeamType teamType = TeamType.None;
 
 		protected float checkGroundTime = 0f;
 		public float CurMoveSpeed

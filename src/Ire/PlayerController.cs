@@ -174,7 +174,7 @@ namespace Ire
 					InventoryData data = items[inventoryIndex];
 					SDataItem itemData = SystemDataMgr.Instance.ItemMgr.Find(data.item_index, false);
 
-					if (itemData.Category == ItemCategory.EQUIPMENT)
+					if (itemData.Category == ItemCategory.Equipment)
 					{
 						elementType = itemData.Ability.ElementType;
 						abnormalType = itemData.Ability.AbnormalType;
@@ -456,6 +456,9 @@ namespace Ire
 				characterAnimation.SetCommand(screenRelativeMoveInput, cmd);
 			}
 		}
+
+		// The stage HUD passes the player's own input.
+		public void SetCommand(Vector3 move_input, Command cmd) { SetCommand(move_input, cmd, true); }
 
 		public void SetLook(Vector2 look)
 		{

@@ -99,7 +99,7 @@ namespace Ire
 						// The method is looked up by name and called with no arguments through
 						// reflection; a bad name throws at runtime.
 						cb.component.GetType().InvokeMember(cb.method,
-						                                    BindingFlags.Public |
+						                                    BindingFlags.Public | BindingFlags.Instance |
 						                                    BindingFlags.InvokeMethod,
 						                                    null, cb.component, null);
 					}

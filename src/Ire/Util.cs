@@ -985,7 +985,7 @@ namespace Ire
 		#region 데이터 관련 유틸리티
 		#region ItemUtil
 		// 등급
-		public static string GetItemGradeString(int grade, int transcendence)
+		public static string GetItemGradeString(int grade, int transcendence = 0)
 		{
 			string rank = string.Empty;
 			switch (grade)

@@ -1,3 +1,4 @@
+using Ire;
 using System;
 
 namespace BehaviorDesigner.Runtime.Tasks {
