@@ -143,7 +143,7 @@ public class BM_BehaviorTree : BehaviorTree
 	public void OnDamage(Affect_Damage affect)
 	{
 		Resolve();
-		if (aiController == null || !aiController.HP.IsAlive) return;
+		if (aiController == null || aiController.HP == null || !aiController.HP.IsAlive) return;
 		MoveController attacker = affect != null ? affect.Creator : null;
 		if (aiController.TargetController == null && IsEnemy(attacker))
 			aiController.SetTargetController(attacker);

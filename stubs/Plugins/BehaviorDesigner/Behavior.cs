@@ -23,11 +23,9 @@ namespace BehaviorDesigner.Runtime
 		public bool StartWhenEnabled = true;
 		public bool PauseWhenDisabled;
 		public bool RestartWhenComplete;
-		public string BehaviorName = "Behavior";
 
-		[SerializeField] private Task template;
+		[SerializeField] private ExternalBehavior externalBehavior;
 		private Task rootTask;
-		private ExternalBehavior externalBehavior;
 		private bool started, executing, paused, pausedByDisable;
 		private int version;
 		private List<Task> active = new List<Task>();
@@ -35,22 +33,29 @@ namespace BehaviorDesigner.Runtime
 
 		public TaskStatus ExecutionStatus { get; private set; }
 
-		/// <summary>The tree's root task, set by a builder. Setting it stops the running tree. The tree set is a
-		/// template: each Behavior runs its own copy, made at its first tick, so copies of a prefab never share
-		/// task state.</summary>
+		/// <summary>The tree's root task, set by a builder (kept in an ExternalBehavior, so copies of the object
+		/// share it). Setting it stops the running tree. The tree set is a template: each Behavior runs its own
+		/// copy, made at its first tick, so copies of a prefab never share task state.</summary>
 		public Task RootTask
 		{
-			get { return rootTask ?? template; }
-			set { StopTree(); template = value; rootTask = null; }
+			get { return rootTask ?? (externalBehavior != null ? externalBehavior.RootTask : null); }
+			set
+			{
+				ExternalBehavior holder = null;
+				if (value != null)
+				{
+					holder = ScriptableObject.CreateInstance<ExternalBehavior>();
+					holder.RootTask = value;
+				}
+				ExternalBehavior = holder;
+			}
 		}
 
 		public ExternalBehavior ExternalBehavior
 		{
 			get { return externalBehavior; }
-			set { externalBehavior = value; RootTask = value != null ? value.RootTask : null; }
+			set { StopTree(); externalBehavior = value; rootTask = null; }
 		}
-
-		public bool IsPausedBehavior { get { return paused; } }
 
 		protected virtual void Start()
 		{
@@ -76,11 +81,6 @@ namespace BehaviorDesigner.Runtime
 		protected virtual void FixedUpdate()
 		{
 			if (executing && !paused) foreach (Task t in active.ToArray()) if (t.running) t.OnFixedUpdate();
-		}
-
-		protected virtual void LateUpdate()
-		{
-			if (executing && !paused) foreach (Task t in active.ToArray()) if (t.running) t.OnLateUpdate();
 		}
 
 		/// <summary>Starts the tree, or resumes it when paused (OnPause(false) to the running tasks).</summary>
@@ -122,12 +122,12 @@ namespace BehaviorDesigner.Runtime
 		/// <summary>Runs one tick of the tree (called from Update).</summary>
 		public void Tick()
 		{
+			Task template = externalBehavior != null ? externalBehavior.RootTask : null;
 			if (!executing || paused || template == null) return;
 			if (rootTask == null) rootTask = Instance(template);
 			TaskStatus status = Run(rootTask, TaskStatus.Inactive);
 			if (status == TaskStatus.Running || !executing || rootTask.running) return;
 			ExecutionStatus = status;
-			foreach (Task t in Walk(rootTask)) t.OnBehaviorComplete();
 			if (!RestartWhenComplete) executing = false;
 		}
 

@@ -14,20 +14,15 @@ namespace BehaviorDesigner.Runtime.Tasks
 		protected GameObject gameObject;
 		protected Transform transform;
 		public Behavior Owner { get; private set; }
-		public string FriendlyName = string.Empty;
 		internal bool running;
-
-		public bool IsRunning { get { return running; } }
 
 		public virtual void OnAwake() { }
 		public virtual void OnStart() { }
 		public virtual TaskStatus OnUpdate() { return TaskStatus.Success; }
 		public virtual void OnFixedUpdate() { }
-		public virtual void OnLateUpdate() { }
 		public virtual void OnEnd() { }
 		public virtual void OnPause(bool paused) { }
 		public virtual void OnReset() { }
-		public virtual void OnBehaviorComplete() { }
 
 		public T GetComponent<T>() { return gameObject != null ? gameObject.GetComponent<T>() : default(T); }
 
@@ -66,7 +61,6 @@ namespace BehaviorDesigner.Runtime.Tasks
 		}
 
 		public void AddChild(Task child) { children.Add(child); }
-		public void AddChild(Task child, int index) { children.Insert(index, child); }
 
 		public virtual int MaxChildren() { return int.MaxValue; }
 		public virtual bool CanRunParallelChildren() { return false; }
