@@ -16,8 +16,7 @@ public class Debug
 // Prefixes
     public static string LogPrefix = "LOG: ";
     /// <summary>
-    /// Prefix and postfix strings for each message kind. No method shown reads them, so changing
-    /// them has no visible effect here.
+    /// Prefix and postfix strings for each message kind, put around every message of that kind.
     /// </summary>
     public static string LogPostfix = String.Empty;
 
@@ -37,7 +36,7 @@ public class Debug
     public static bool LogStackTraceEnabled;
     /// <summary>
     /// Stack traces are off by default for logs, warnings and errors, and on by default for
-    /// exceptions and asserts.
+    /// exceptions and asserts. When on, the caller's stack trace follows the message.
     /// </summary>
     public static bool WarningStackTraceEnabled;
     public static bool ErrorStackTraceEnabled;
@@ -47,7 +46,7 @@ public class Debug
 // Event Handlers
     public static event EventHandler<DebugEventArgs> OnLog;
     /// <summary>
-    /// These events are declared but never raised by the methods shown.
+    /// Raised after each message of that kind has been forwarded to UnityEngine.Debug.
     /// </summary>
     public static event EventHandler<DebugEventArgs> OnWarning;
     public static event EventHandler<DebugEventArgs> OnError;
@@ -76,49 +75,51 @@ public class Debug
     public static bool developerConsoleVisible { get { return UnityEngine.Debug.developerConsoleVisible; } set { UnityEngine.Debug.developerConsoleVisible = value; } }
     
     [Conditional("DEBUG")]
-    public static void Assert(bool condition) { }
+    public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, AssertPrefix, "Assertion failed", AssertPostfix, AssertStackTraceEnabled, null, OnAssertionFail); }
 
     /// <summary>
-    /// The message string is still built at the call site in DEBUG builds even though the body
-    /// ignores it.
+    /// The message string is built at the call site in DEBUG builds even when the condition holds
+    /// and nothing is logged.
     /// </summary>
     [Conditional("DEBUG")]
     public static void Assert(bool condition, string message)
     {
+        if (!condition) Write(LogType.Assert, AssertPrefix, message, AssertPostfix, AssertStackTraceEnabled, null, OnAssertionFail);
     }
     
     [Conditional("DEBUG")]
-    public static void Break() { }
+    public static void Break() { UnityEngine.Debug.Break(); }
 
     [Conditional("DEBUG")]
-    public static void DebugBreak() { }
+    public static void DebugBreak() { UnityEngine.Debug.DebugBreak(); }
     
     [Conditional("DEBUG")]
-    public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depth_test) { }
+    public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depth_test) { UnityEngine.Debug.DrawLine(start, end, color, duration, depth_test); }
 
     [Conditional("DEBUG")]
-    public static void DrawLine(Vector3 start, Vector3 end, Color color)                    { }
+    public static void DrawLine(Vector3 start, Vector3 end, Color color)                    { UnityEngine.Debug.DrawLine(start, end, color); }
 
     [Conditional("DEBUG")]
-    public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)    { }
+    public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)    { UnityEngine.Debug.DrawLine(start, end, color, duration); }
 
     [Conditional("DEBUG")]
-    public static void DrawLine(Vector3 start, Vector3 end)                                 { }
+    public static void DrawLine(Vector3 start, Vector3 end)                                 { UnityEngine.Debug.DrawLine(start, end); }
     
     [Conditional("DEBUG")]
-    public static void DrawRay(Vector3 start, Vector3 direction, Color color, float duration, bool depth_test) { }
+    public static void DrawRay(Vector3 start, Vector3 direction, Color color, float duration, bool depth_test) { UnityEngine.Debug.DrawRay(start, direction, color, duration, depth_test); }
 
     [Conditional("DEBUG")]
-    public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
+    public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { UnityEngine.Debug.DrawRay(start, dir, color, duration); }
 
     [Conditional("DEBUG")]
-    public static void DrawRay(Vector3 start, Vector3 direction, Color color) { }
+    public static void DrawRay(Vector3 start, Vector3 direction, Color color) { UnityEngine.Debug.DrawRay(start, direction, color); }
                      
     [Conditional("DEBUG")]                                                       
-    public static void DrawRay(Vector3 start, Vector3 direction) { }
+    public static void DrawRay(Vector3 start, Vector3 direction) { UnityEngine.Debug.DrawRay(start, direction); }
                      
     [Conditional("DEBUG")]
     public static void Log(object message) {
+        Write(LogType.Log, LogPrefix, message, LogPostfix, LogStackTraceEnabled, null, OnLog);
     }
     
     /// <summary>
@@ -128,30 +129,63 @@ public class Debug
     [Conditional("DEBUG")]
 
     public static void Log(object message, UnityObject context) {
+        Write(LogType.Log, LogPrefix, message, LogPostfix, LogStackTraceEnabled, context, OnLog);
     }
     
     [Conditional("DEBUG")]
     public static void LogError(object message) {
+        Write(LogType.Error, ErrorPrefix, message, ErrorPostfix, ErrorStackTraceEnabled, null, OnError);
     }
     
     [Conditional("DEBUG")]
     public static void LogError(object message, UnityObject context) {
+        Write(LogType.Error, ErrorPrefix, message, ErrorPostfix, ErrorStackTraceEnabled, context, OnError);
     }
     
     [Conditional("DEBUG")]
     public static void LogWarning(object message) {
+        Write(LogType.Warning, WarningPrefix, message, WarningPostfix, WarningStackTraceEnabled, null, OnWarning);
     }
     
     [Conditional("DEBUG")]
     public static void LogWarning(object message, UnityObject context) {
+        Write(LogType.Warning, WarningPrefix, message, WarningPostfix, WarningStackTraceEnabled, context, OnWarning);
     }
     
+    /// <summary>
+    /// The exception's own text (type, message and where it was thrown) is the message.
+    /// </summary>
     [Conditional("DEBUG")]
     public static void LogException(Exception e) {
+        Write(LogType.Exception, ExceptionPrefix, e, ExceptionPostfix, ExceptionStackTraceEnabled, null, OnException);
     }
     
     [Conditional("DEBUG")]  
     public static void LogException(Exception e, UnityObject context) {
+        Write(LogType.Exception, ExceptionPrefix, e, ExceptionPostfix, ExceptionStackTraceEnabled, context, OnException);
+    }
+
+    /// <summary>
+    /// Forwards prefix + message + postfix (and the caller's stack trace when asked) to
+    /// UnityEngine.Debug as its kind, then raises that kind's event with the same text.
+    /// </summary>
+    private static void Write(LogType type, string prefix, object message, string postfix, bool stackTraceEnabled, UnityObject context, EventHandler<DebugEventArgs> handler)
+    {
+        // Frames 0 and 1 are this method and the public wrapper; the trace starts at their caller.
+        string stackTrace = stackTraceEnabled ? new StackTrace(2, true).ToString().TrimEnd() : String.Empty;
+        string text = prefix + (null != message ? message.ToString() : "Null") + postfix + (stackTraceEnabled ? Environment.NewLine + stackTrace : String.Empty);
+        switch (type)
+        {
+            case LogType.Log:       UnityEngine.Debug.Log(text, context); break;
+            case LogType.Warning:   UnityEngine.Debug.LogWarning(text, context); break;
+            case LogType.Assert:    UnityEngine.Debug.LogAssertion(text); break;
+            default:                UnityEngine.Debug.LogError(text, context); break;
+        }
+
+        if (null != handler)
+        {
+            handler(null, new DebugEventArgs(type, message, text, stackTrace, context));
+        }
     }
 
     /********************************************************************************/
@@ -159,7 +193,7 @@ public class Debug
     /********************************************************************************/
 
     [Conditional("DEBUG")]
-    public static void ClearDeveloperConsole() { }
+    public static void ClearDeveloperConsole() { UnityEngine.Debug.ClearDeveloperConsole(); }
 
     /********************************************************************************/
     // Enumerations

@@ -74,9 +74,43 @@ public class DebugManager : MonoBehaviour
     {
     }
 
+    /// <summary>
+    /// Writes the report to the debug log, raises CrashReporterUIShown and shows the report until
+    /// its button is clicked, which raises CrashReporterUIDismissed. A report that comes while one
+    /// is shown is logged and replaces it without raising the event again.
+    /// </summary>
     public void NotifyCrashReporter(string message, string stackTrace)
     {
+        DebugLogger.instance.LogLine("CRASH: " + message);
+        DebugLogger.instance.LogLine(stackTrace);
+
+        bool wasShown = null != mReport;
+        mReport = new CrashEventArgs(message, stackTrace);
+        if (!wasShown && null != CrashReporterUIShown)
+        {
+            CrashReporterUIShown(this, mReport);
+        }
     }
+
+    void OnGUI()
+    {
+        if (null != mReport)
+        {
+            GUI.Label(new Rect(0.0f, 0.0f, Screen.width, Screen.height - 64.0f), mReport.message + "\n" + mReport.stackTrace);
+            if (GUI.Button(new Rect(0.0f, Screen.height - 64.0f, Screen.width, 64.0f), kDismissLabel))
+            {
+                CrashEventArgs report = mReport;
+                mReport = null;
+                if (null != CrashReporterUIDismissed)
+                {
+                    CrashReporterUIDismissed(this, report);
+                }
+            }
+        }
+    }
+
+    const string kDismissLabel = "Dismiss crash report";
+    CrashEventArgs mReport;
 
     string URIEncodeString(string inString)
     {

@@ -117,8 +117,43 @@ public class GUIDebugMenu : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// While visible: the toggle button at the left of the toolbar row (top or bottom of the
+    /// screen), and when expanded the root toolbar beside it and the active submenu's list below
+    /// the toolbar (or above it for a bottom menu).
+    /// </summary>
     void OnGUI()
-    {   
+    {
+        if (!GetVisible())
+        {
+            return;
+        }
+
+        if (null != mDisplaySettings.debugMenuSkin)
+        {
+            GUI.skin = mDisplaySettings.debugMenuSkin;
+        }
+        GUI.color = mDisplaySettings.defaultColor;
+
+        float toolbarHeight = GetDefaultElementHeight() + (ToolbarMenuScrolls() ? mDisplaySettings.guiScrollBarThicknessHint : 0.0f);
+        float top = (eMenuLocation.Top == Location) ? 0.0f : Screen.height - toolbarHeight;
+        if (MenuToggleButton)
+        {
+            OnGUIToggleButton(top, 0.0f);
+        }
+
+        if (GetExpanded())
+        {
+            mRoot.OnGUI(top, MenuToggleButton ? mDisplaySettings.guiMenuToggleButtonWidth : 0.0f);
+
+            GUIDebugMenuEntrySubmenu activeSubmenu = GetActiveSubmenu();
+            if (null != activeSubmenu)
+            {
+                // The toolbar click that opened the list does not count as a change inside it.
+                GUI.changed = false;
+                activeSubmenu.OnGUI((eMenuLocation.Top == Location) ? top + toolbarHeight : Mathf.Max(0.0f, top - activeSubmenu.GetExpandedMenuHeight()), 0.0f);
+            }
+        }
     }
 
     public GUIDebugMenuEntrySubmenu GetRootMenu() { return mRoot; }
