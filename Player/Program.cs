@@ -1,8 +1,20 @@
 // The start: the Unity player's part (register the scenes, load scene 0, run frames).
-public static class Program
+// dotnet run --project Player [-- --data DIR] [< script]   (commands, one a line: see Runner)
+using System;
+
+namespace IrePlayer
 {
-    public static int Main(string[] args)
+    public static class Program
     {
-        return 0;
+        public static int Main(string[] args)
+        {
+            string data = null;
+            for (int i = 0; i + 1 < args.Length; i++) if (args[i] == "--data") data = args[i + 1];
+            var runner = new Runner();
+            Console.Write(runner.Start(data));
+            string line;
+            while (!runner.Ended && (line = Console.ReadLine()) != null) Console.Write(runner.Run(line));
+            return 0;
+        }
     }
 }

@@ -6,21 +6,15 @@ namespace UnityEngine
 {
     public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2, BasedOnRenderers = 1 }
     public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
-    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
     public class AnimationClip : Object
     {
         public float length { get; set; } = 1f;
-        public float frameRate { get; set; } = 30f;
         public WrapMode wrapMode { get; set; }
         public bool isLooping => wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong;
-        public bool legacy { get; set; }
-        public Bounds localBounds { get; set; }
         public AnimationClip() { }
         public AnimationClip(string name, float length, bool loop = false) { this.name = name; this.length = length; if (loop) wrapMode = WrapMode.Loop; }
-        public void SampleAnimation(GameObject go, float time) { }
     }
 
     // A state of a controller, set up by a scene or prefab builder. Unknown states play with length 1 s.
@@ -43,11 +37,6 @@ namespace UnityEngine
     {
         public List<string> layers = new List<string> { "Base Layer" };
         public List<AnimatorControllerState> states = new List<AnimatorControllerState>();
-        public Dictionary<string, AnimatorControllerParameterType> parameters = new Dictionary<string, AnimatorControllerParameterType>();
-        public virtual AnimationClip[] animationClips
-        {
-            get { List<AnimationClip> l = new List<AnimationClip>(); foreach (var s in states) if (s.clip != null) l.Add(s.clip); return l.ToArray(); }
-        }
         public AnimatorControllerState AddState(string name, float length = 1f, bool loop = false, string next = null, int layer = 0)
         {
             AnimatorControllerState s = new AnimatorControllerState { name = name, length = length, loop = loop, next = next, layer = layer };
@@ -77,12 +66,10 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController
         {
             get => m_base;
-            set { m_base = value; if (value != null) { layers = value.layers; states = value.states; parameters = value.parameters; } }
+            set { m_base = value; if (value != null) { layers = value.layers; states = value.states; } }
         }
         // by original clip name (or state name when the state has no clip)
         public AnimationClip this[string name] { get => m_over.TryGetValue(name, out var c) ? c : null; set => m_over[name] = value; }
-        public AnimationClip this[AnimationClip clip] { get => clip != null ? this[clip.name] : null; set { if (clip != null) this[clip.name] = value; } }
-        public int overridesCount => m_over.Count;
         internal override AnimatorControllerState Find(int layer, int hash)
         {
             AnimatorControllerState s = base.Find(layer, hash);
@@ -103,36 +90,10 @@ namespace UnityEngine
         public float normalizedTime => m_time;
         public float length => m_length;
         public float speed => m_speed;
-        public float speedMultiplier => 1f;
         public bool loop => m_loop;
         public bool IsName(string name) { int h = Animator.StringToHash(name); return h == m_full || h == m_short; }
         public bool IsTag(string tag) => Animator.StringToHash(tag) == m_tag;
     }
-
-    public struct AnimatorTransitionInfo
-    {
-        internal int m_full; internal float m_time, m_duration;
-        public int fullPathHash => m_full;
-        public int nameHash => m_full;
-        public int userNameHash => 0;
-        public float normalizedTime => m_time;
-        public float duration => m_duration;
-        public bool anyState => false;
-        public bool IsName(string name) => Animator.StringToHash(name) == m_full;
-        public bool IsUserName(string name) => false;
-    }
-
-    public class AnimatorControllerParameter
-    {
-        public string name { get; set; }
-        public int nameHash => Animator.StringToHash(name);
-        public AnimatorControllerParameterType type { get; set; }
-        public float defaultFloat { get; set; }
-        public int defaultInt { get; set; }
-        public bool defaultBool { get; set; }
-    }
-
-    public class Avatar : Object { public bool isValid => true; public bool isHuman => false; }
 
     public class Animator : Behaviour
     {
@@ -158,26 +119,11 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController { get => m_ctrl; set { m_ctrl = value; Rebind(); } }
         RuntimeAnimatorController m_ctrl;
-        public Avatar avatar { get; set; }
         public float speed { get; set; } = 1f;
         public bool applyRootMotion { get; set; }
         public AnimatorCullingMode cullingMode { get; set; }
         public AnimatorUpdateMode updateMode { get; set; }
         public bool keepAnimatorControllerStateOnDisable { get; set; }
-        public bool fireEvents { get; set; } = true;
-        public bool logWarnings { get; set; } = true;
-        public bool stabilizeFeet { get; set; }
-        public bool isHuman => false;
-        public bool isInitialized => true;
-        public bool hasRootMotion => false;
-        public bool isOptimizable => false;
-        public float humanScale => 1f;
-        public Vector3 deltaPosition => Vector3.zero;
-        public Quaternion deltaRotation => Quaternion.identity;
-        public Vector3 velocity => Vector3.zero;
-        public Vector3 rootPosition { get => transform.position; set => transform.position = value; }
-        public Quaternion rootRotation { get => transform.rotation; set => transform.rotation = value; }
-        public float playbackTime { get; set; }
 
         Dictionary<int, float> m_floats = new Dictionary<int, float>();
         Dictionary<int, int> m_ints = new Dictionary<int, int>();
@@ -220,12 +166,6 @@ namespace UnityEngine
         HashSet<int> Tr { get { Own(); return m_triggers; } }
         public void SetFloat(string name, float v) => Fl[StringToHash(name)] = v;
         public void SetFloat(int id, float v) => Fl[id] = v;
-        public void SetFloat(string name, float v, float dampTime, float dt) => SetFloat(StringToHash(name), v, dampTime, dt);
-        public void SetFloat(int id, float v, float dampTime, float dt)
-        {
-            float cur = GetFloat(id);
-            Fl[id] = dampTime > 0f ? cur + (v - cur) * Mathf.Clamp01(dt / dampTime) : v;
-        }
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => Fl.TryGetValue(id, out float v) ? v : 0f;
         public void SetInteger(string name, int v) => In[StringToHash(name)] = v;
@@ -240,24 +180,9 @@ namespace UnityEngine
         public void SetTrigger(int id) => Tr.Add(id);
         public void ResetTrigger(string name) => Tr.Remove(StringToHash(name));
         public void ResetTrigger(int id) => Tr.Remove(id);
-        public bool IsParameterControlledByCurve(string name) => false;
-        public bool IsParameterControlledByCurve(int id) => false;
-        public int parameterCount => m_ctrl != null ? m_ctrl.parameters.Count : 0;
-        public AnimatorControllerParameter[] parameters
-        {
-            get
-            {
-                List<AnimatorControllerParameter> l = new List<AnimatorControllerParameter>();
-                if (m_ctrl != null) foreach (var kv in m_ctrl.parameters) l.Add(new AnimatorControllerParameter { name = kv.Key, type = kv.Value });
-                return l.ToArray();
-            }
-        }
-
         // ---- layers
         public int layerCount => Layers.Count;
         public string GetLayerName(int i) => m_ctrl != null ? m_ctrl.LayerName(i) : (i == 0 ? "Base Layer" : null);
-        public int GetLayerIndex(string name) { for (int i = 0; i < layerCount; i++) if (GetLayerName(i) == name) return i; return -1; }
-        public float GetLayerWeight(int i) => L(i).weight;
         public void SetLayerWeight(int i, float w) { if (i > 0) L(i).weight = w; }
 
         // ---- states
@@ -285,7 +210,6 @@ namespace UnityEngine
             string full = name.Contains(".") ? name : layerName + "." + name;
             return new Playing { full = StringToHash(full), shortH = StringToHash(RuntimeAnimatorController.ShortOf(name)), tag = StringToHash("") };
         }
-        public bool HasState(int layer, int hash) => m_ctrl?.Find(layer, hash) != null;
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(StringToHash(stateName), layer, normalizedTime);
         public void Play(int hash, int layer = -1, float normalizedTime = float.NegativeInfinity)
@@ -297,13 +221,6 @@ namespace UnityEngine
             if (l.cur.full == p.full && l.started && float.IsNegativeInfinity(normalizedTime)) return;
             p.time = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
             l.cur = p; l.started = true;
-        }
-        public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = float.NegativeInfinity) => PlayInFixedTime(StringToHash(stateName), layer, fixedTime);
-        public void PlayInFixedTime(int hash, int layer = -1, float fixedTime = float.NegativeInfinity)
-        {
-            if (layer < 0) layer = 0;
-            Playing p = Resolve(hash, layer);
-            Play(hash, layer, float.IsNegativeInfinity(fixedTime) ? fixedTime : (p.length > 0f ? fixedTime / p.length : 0f));
         }
         public void CrossFade(string stateName, float duration, int layer = -1, float normalizedTime = float.NegativeInfinity) => CrossFade(StringToHash(stateName), duration, layer, normalizedTime);
         public void CrossFade(int hash, float duration, int layer = -1, float normalizedTime = float.NegativeInfinity)
@@ -331,14 +248,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => L(layer).cur.Info;
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) { Layer l = L(layer); return l.next != null ? l.next.Info : new AnimatorStateInfo(); }
-        public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layer)
-        {
-            Layer l = L(layer);
-            if (l.next == null) return new AnimatorTransitionInfo();
-            return new AnimatorTransitionInfo { m_full = l.next.full, m_duration = l.transDur, m_time = l.transDur > 0f ? l.transTime / l.transDur : 1f };
-        }
         public bool IsInTransition(int layer) => L(layer).next != null;
-        public AnimationClip[] GetCurrentAnimatorClipInfo(int layer) => new AnimationClip[0];
 
         public void Rebind()
         {
@@ -346,19 +256,6 @@ namespace UnityEngine
             m_layers = null;
             m_floats.Clear(); m_ints.Clear(); m_bools.Clear(); m_triggers.Clear();
         }
-        public void StartPlayback() { }
-        public void StopPlayback() { }
-        public void StartRecording(int frames) { }
-        public void StopRecording() { }
-        public Transform GetBoneTransform(HumanBodyBones bone) => null;
-        public void MatchTarget(Vector3 pos, Quaternion rot, AvatarTarget target, MatchTargetWeightMask mask, float start, float end) { }
-        public void SetLookAtPosition(Vector3 p) { }
-        public void SetLookAtWeight(float w) { }
-        public void SetIKPosition(AvatarIKGoal g, Vector3 p) { }
-        public void SetIKPositionWeight(AvatarIKGoal g, float w) { }
-        public void SetIKRotation(AvatarIKGoal g, Quaternion r) { }
-        public void SetIKRotationWeight(AvatarIKGoal g, float w) { }
-
         // Advances every layer by dt seconds (times speed), as the frame loop does each frame.
         public void Update(float dt)
         {
@@ -392,111 +289,34 @@ namespace UnityEngine
         {
             if (updateMode == AnimatorUpdateMode.AnimatePhysics) Update(Time.deltaTime);
         }
-        private void OnDisable() { if (!keepAnimatorControllerStateOnDisable) m_layers = null; }
+        private void OnDisable() { if (!keepAnimatorControllerStateOnDisable) Rebind(); }
     }
 
-    public enum HumanBodyBones { Hips = 0, Spine = 7, Chest = 8, Neck = 9, Head = 10, LeftHand = 17, RightHand = 18, LastBone = 55 }
-    public enum AvatarTarget { Root, Body, LeftFoot, RightFoot, LeftHand, RightHand }
-    public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
-    public struct MatchTargetWeightMask
-    {
-        public Vector3 positionXYZWeight; public float rotationWeight;
-        public MatchTargetWeightMask(Vector3 p, float r) { positionXYZWeight = p; rotationWeight = r; }
-    }
-
-    // Legacy animation: plays clips by name; stops after the clip length unless looping.
-    public class AnimationState
-    {
-        public string name { get; set; }
-        public AnimationClip clip { get; set; }
-        public float time { get; set; }
-        public float speed { get; set; } = 1f;
-        public float weight { get; set; } = 1f;
-        public bool enabled { get; set; }
-        public WrapMode wrapMode { get; set; }
-        public float length => clip != null ? clip.length : 1f;
-        public float normalizedTime { get => length > 0f ? time / length : 0f; set => time = value * length; }
-        public int layer { get; set; }
-    }
-
-    public class Animation : Behaviour, System.Collections.IEnumerable
+    // Legacy animation: plays its clip; stops after the clip length unless it loops.
+    public class Animation : Behaviour
     {
         public AnimationClip clip { get; set; }
         public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
-        public bool animatePhysics { get; set; }
-        public AnimationCullingType cullingType { get; set; }
-        Dictionary<string, AnimationState> m_st = new Dictionary<string, AnimationState>();
-        bool m_autoDone; int m_owner;
-        Dictionary<string, AnimationState> m_states
+        string m_playing; float m_time;
+        public bool isPlaying => m_playing != null;
+        public bool IsPlaying(string name) => m_playing != null && m_playing == name;
+        public bool Play() => clip != null && Play(clip.name);
+        public bool Play(string name)
         {
-            get
-            {
-                if (m_owner != GetInstanceID())
-                {
-                    m_owner = GetInstanceID(); m_autoDone = false;
-                    var d = new Dictionary<string, AnimationState>();
-                    foreach (var kv in m_st) d[kv.Key] = new AnimationState { name = kv.Value.name, clip = kv.Value.clip, speed = kv.Value.speed, wrapMode = kv.Value.wrapMode, layer = kv.Value.layer };
-                    m_st = d;
-                }
-                return m_st;
-            }
-        }
-
-        public AnimationState this[string name] => Get(name, false);
-        AnimationState Get(string name, bool create)
-        {
-            if (name == null) return null;
-            if (!m_states.TryGetValue(name, out var s))
-            {
-                if (!create && (clip == null || clip.name != name)) return null;
-                s = new AnimationState { name = name, clip = clip != null && clip.name == name ? clip : null, wrapMode = wrapMode };
-                m_states[name] = s;
-            }
-            return s;
-        }
-        public void AddClip(AnimationClip c, string name) { if (c != null) m_states[name] = new AnimationState { name = name, clip = c, wrapMode = c.wrapMode }; }
-        public void RemoveClip(string name) { m_states.Remove(name); }
-        public void RemoveClip(AnimationClip c) { foreach (var k in new List<string>(m_states.Keys)) if (m_states[k].clip == c) m_states.Remove(k); }
-        public int GetClipCount() => m_states.Count;
-        public bool isPlaying { get { foreach (var s in m_states.Values) if (s.enabled) return true; return false; } }
-        public bool IsPlaying(string name) { var s = this[name]; return s != null && s.enabled; }
-        public bool Play() => Play(clip != null ? clip.name ?? "" : "");
-        public bool Play(PlayMode mode) => Play();
-        public bool Play(string name, PlayMode mode = PlayMode.StopSameLayer)
-        {
-            m_autoDone = true;
-            AnimationState s = Get(name, clip == null || name == clip.name || name == "");
-            if (s == null) return false;
-            foreach (var o in m_states.Values) if (o != s) o.enabled = false;
-            s.enabled = true; s.time = 0f;
+            if (clip == null || clip.name != name) return false;
+            m_playing = name; m_time = 0f;
             return true;
         }
-        public void CrossFade(string name, float fade = 0.3f, PlayMode mode = PlayMode.StopSameLayer) => Play(name, mode);
-        public void Blend(string name, float weight = 1f, float fade = 0.3f) => Play(name);
-        public AnimationState PlayQueued(string name, QueueMode q = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer) { Play(name, mode); return this[name]; }
-        public void Stop() { foreach (var s in m_states.Values) { s.enabled = false; s.time = 0f; } }
-        public void Stop(string name) { var s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
-        public void Rewind() { foreach (var s in m_states.Values) s.time = 0f; }
-        public void Rewind(string name) { var s = this[name]; if (s != null) s.time = 0f; }
-        public void Sample() { }
-        public System.Collections.IEnumerator GetEnumerator() => new List<AnimationState>(m_states.Values).GetEnumerator();
-
+        public void Stop() { m_playing = null; m_time = 0f; }
+        private void OnEnable() { if (playAutomatically) Play(); }
+        private void OnDisable() { Stop(); }
         private void Update()
         {
-            _ = m_states;
-            if (!m_autoDone && playAutomatically && clip != null) Play();
-            m_autoDone = true;
-            float dt = Time.deltaTime;
-            foreach (var s in m_states.Values)
-            {
-                if (!s.enabled) continue;
-                s.time += dt * s.speed;
-                WrapMode w = s.wrapMode != WrapMode.Default ? s.wrapMode : (s.clip != null ? s.clip.wrapMode : WrapMode.Default);
-                if (s.time >= s.length && w != WrapMode.Loop && w != WrapMode.PingPong && w != WrapMode.ClampForever) { s.enabled = false; s.time = 0f; }
-            }
+            if (m_playing == null) return;
+            m_time += Time.deltaTime;
+            WrapMode w = wrapMode != WrapMode.Default ? wrapMode : clip.wrapMode;
+            if (m_time >= clip.length && w != WrapMode.Loop && w != WrapMode.PingPong && w != WrapMode.ClampForever) Stop();
         }
     }
-    public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1 }
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 }

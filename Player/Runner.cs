@@ -1,0 +1,149 @@
+// The start: the command runner (registers the scenes, loads scene 0, runs frames for each command line).
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Ire;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace IrePlayer
+{
+    /// <summary>
+    /// The Unity player's part, usable in-process: <see cref="Start"/> resets the engine, registers the scenes and
+    /// loads scene 0; <see cref="Run"/> runs one command (click, key, touch, wait, screen, quit), at least one frame,
+    /// and returns what was printed (the game's log lines and the command's own output).
+    /// </summary>
+    public sealed class Runner
+    {
+        Action m_inFrame;
+        bool m_quit;
+
+        /// <summary>True after `quit` or Application.Quit.</summary>
+        public bool Ended => m_quit || HeadlessLoop.Quit;
+
+        public string Start(string dataDir = null) => Capture(() =>
+        {
+            HeadlessLoop.Reset();
+            m_quit = false; m_inFrame = null;
+            Application.SetPersistentDataPath(dataDir ?? Path.Combine(AppContext.BaseDirectory, "data"));
+            SceneManager.RegisterScene("Boot", BootScene.Build); // build index 0
+            SceneManager.RegisterScene("Title", TitleScene.Build);
+            HeadlessLoop.BeforeUpdate += () => { var a = m_inFrame; m_inFrame = null; a?.Invoke(); };
+            SceneManager.LoadScene(0);
+            Frame();
+        });
+
+        public string Run(string commandLine) => Capture(() =>
+        {
+            var a = (commandLine ?? "").Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (a.Length == 0 || a[0].StartsWith("#")) return;
+            Console.WriteLine("> " + string.Join(" ", a));
+            if (Ended) { Console.WriteLine("(ended)"); return; }
+            switch (a[0].ToLowerInvariant())
+            {
+                case "click" when a.Length > 1: Click(string.Join(" ", a.Skip(1))); break;
+                case "key" when a.Length > 1: Key(a[1], a.Length > 2 ? Int(a[2]) : 1); break;
+                case "touch" when a.Length > 2: Touch(a.Skip(1).Select(Num).ToArray()); break;
+                case "wait" when a.Length > 1: HeadlessLoop.RunSeconds(Num(a[1])); break;
+                case "screen": Frame(); Screen(); break;
+                case "quit": m_quit = true; break;
+                default: Console.WriteLine("unknown command: " + commandLine + " (click NAME | key KEY [FRAMES] | touch X Y [X2 Y2] [FRAMES] | wait SECONDS | screen | quit)"); Frame(); break;
+            }
+        });
+
+        void Frame() { if (!HeadlessLoop.Quit) HeadlessLoop.Step(); }
+        static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+        static int Int(string s) => Math.Max(1, int.Parse(s, CultureInfo.InvariantCulture));
+
+        /// <summary>A tap as NGUI delivers it, during the next frame; an IMGUI button of that text if no object has the name.</summary>
+        void Click(string name)
+        {
+            var go = GameObject.Find(name);
+            if (go != null)
+                m_inFrame = () => { if (!UICamera.Tap(go)) Console.WriteLine("click: " + name + " is disabled"); };
+            else if (GUI.Drawn.Any(d => d.EndsWith(": " + name))) GUI.Click(name);
+            else Console.WriteLine("click: no active object " + name);
+            Frame();
+        }
+
+        void Key(string name, int frames)
+        {
+            if (!Enum.TryParse(name, true, out KeyCode key)) { Console.WriteLine("key: unknown KeyCode " + name); Frame(); return; }
+            Input.SetKey(key, true);
+            for (int i = 0; i < frames && !HeadlessLoop.Quit; i++) Frame();
+            Input.SetKey(key, false);
+            Frame();
+        }
+
+        /// <summary>touch X Y [X2 Y2] [FRAMES]: down at X Y, moved to X2 Y2 over FRAMES frames, then lifted.</summary>
+        void Touch(float[] n)
+        {
+            var from = new Vector2(n[0], n[1]);
+            var to = n.Length >= 4 ? new Vector2(n[2], n[3]) : from;
+            int frames = n.Length == 3 ? (int)n[2] : n.Length >= 5 ? (int)n[4] : 1;
+            Finger(from); Frame();
+            for (int i = 1; i <= Math.Max(1, frames) && !HeadlessLoop.Quit; i++) { Finger(Vector2.Lerp(from, to, i / (float)Math.Max(1, frames))); Frame(); }
+            Input.SetTouches(null); Frame();
+        }
+        static void Finger(Vector2 p) => Input.SetTouches(new[] { new UnityEngine.Touch { fingerId = 0, position = p } });
+
+        /// <summary>What a player would see: scenes, the HUD state, the active labels, buttons, sprites, toggles, sliders and IMGUI.</summary>
+        static void Screen()
+        {
+            var sb = new StringBuilder();
+            sb.Append("scenes:");
+            for (int i = 0; i < SceneManager.sceneCount; i++) { var s = SceneManager.GetSceneAt(i); if (s.IsValid()) sb.Append(' ').Append(s.name); }
+            sb.AppendLine();
+            foreach (var m in UnityEngine.Object.FindObjectsOfType<HudMng>())
+                if (m.m_listHudStates.Count > 0) sb.AppendLine("state: " + m.GetCurState().StateName);
+            for (int i = 0; i < SceneManager.sceneCount; i++)
+            {
+                var s = SceneManager.GetSceneAt(i);
+                if (s.IsValid()) foreach (var root in s.GetRootGameObjects()) Widgets(root.transform, root.name, sb);
+            }
+            foreach (var d in GUI.Drawn) sb.AppendLine("gui " + d);
+            Console.Write(sb.ToString());
+        }
+
+        static void Widgets(Transform t, string path, StringBuilder sb)
+        {
+            var go = t.gameObject;
+            if (!go.activeInHierarchy) return;
+            var label = go.GetComponent<UILabel>();
+            bool caption = go.name == "Label" && t.parent != null && IsControl(t.parent.gameObject);
+            if (label != null && !caption && label.text.Length > 0) sb.AppendLine("label " + path + ": " + label.text);
+            var sprite = go.GetComponent<UISprite>();
+            if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName)) sb.AppendLine("sprite " + path + ": " + sprite.spriteName);
+            if (go.GetComponent<UIWidget>() != null && IsControl(go))
+            {
+                var text = t.Find("Label")?.GetComponent<UILabel>()?.text;
+                var toggle = go.GetComponent<UIToggle>();
+                var slider = go.GetComponent<UIProgressBar>();
+                var button = go.GetComponent<UIButton>();
+                sb.Append(toggle != null ? "toggle " : slider != null ? "slider " : "button ").Append(path);
+                if (!string.IsNullOrEmpty(text)) sb.Append(" \"").Append(text).Append('"');
+                if (toggle != null) sb.Append(toggle.value ? " on" : " off");
+                else if (slider != null) sb.Append(' ').Append(slider.value.ToString("0.##", CultureInfo.InvariantCulture));
+                if (button != null && !button.isEnabled) sb.Append(" (disabled)");
+                sb.AppendLine();
+            }
+            for (int i = 0; i < t.childCount; i++) Widgets(t.GetChild(i), path + "/" + t.GetChild(i).name, sb);
+        }
+
+        static bool IsControl(GameObject go) => go.GetComponent<UIButton>() != null || go.GetComponent<UIToggle>() != null
+            || go.GetComponent<UIProgressBar>() != null || go.GetComponent<HUDEventControl>() != null;
+
+        static string Capture(Action body)
+        {
+            var prev = Console.Out;
+            var sw = new StringWriter();
+            Console.SetOut(sw);
+            try { body(); }
+            catch (Exception e) { sw.WriteLine("[Exception] " + e); }
+            finally { Console.SetOut(prev); }
+            return sw.ToString();
+        }
+    }
+}
