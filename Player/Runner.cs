@@ -23,15 +23,21 @@ namespace IrePlayer
         /// <summary>True after `quit` or Application.Quit.</summary>
         public bool Ended => m_quit || HeadlessLoop.Quit;
 
-        public string Start(string dataDir = null) => Capture(() =>
+        /// <summary>Loads scene 0, or the registered scene of that name (e.g. a test scene such as "DebugMenuExample").</summary>
+        public string Start(string dataDir = null, string scene = null) => Capture(() =>
         {
             HeadlessLoop.Reset();
+            ProcessState.Fresh();
             m_quit = false; m_inFrame = null;
             Application.SetPersistentDataPath(dataDir ?? Path.Combine(AppContext.BaseDirectory, "data"));
             SceneManager.RegisterScene("Boot", BootScene.Build); // build index 0
             SceneManager.RegisterScene("Title", TitleScene.Build);
+            SceneManager.RegisterScene("World", WorldScene.Build);
+            SceneManager.RegisterScene("StageLoading", LoadingScenes.BuildStage);
+            SceneManager.RegisterScene("WorldLoading", LoadingScenes.BuildWorld);
+            SceneManager.RegisterScene("DebugMenuExample", DebugMenuScene.Build);
             HeadlessLoop.BeforeUpdate += () => { var a = m_inFrame; m_inFrame = null; a?.Invoke(); };
-            SceneManager.LoadScene(0);
+            if (scene == null) SceneManager.LoadScene(0); else SceneManager.LoadScene(scene);
             Frame();
         });
 
@@ -47,9 +53,11 @@ namespace IrePlayer
                 case "key" when a.Length > 1: Key(a[1], a.Length > 2 ? Int(a[2]) : 1); break;
                 case "touch" when a.Length > 2: Touch(a.Skip(1).Select(Num).ToArray()); break;
                 case "wait" when a.Length > 1: HeadlessLoop.RunSeconds(Num(a[1])); break;
+                case "slide" when a.Length > 2: Slide(a[1], Num(a[2])); break;
+                case "save": Frame(); ProcessState.PrintSaves(); break;
                 case "screen": Frame(); Screen(); break;
                 case "quit": m_quit = true; break;
-                default: Console.WriteLine("unknown command: " + commandLine + " (click NAME | key KEY [FRAMES] | touch X Y [X2 Y2] [FRAMES] | wait SECONDS | screen | quit)"); Frame(); break;
+                default: Console.WriteLine("unknown command: " + commandLine + " (click NAME | key KEY [FRAMES] | touch X Y [X2 Y2] [FRAMES] | wait SECONDS | slide NAME VALUE | screen | save | quit)"); Frame(); break;
             }
         });
 
@@ -65,6 +73,15 @@ namespace IrePlayer
                 m_inFrame = () => { if (!UICamera.Tap(go)) Console.WriteLine("click: " + name + " is disabled"); };
             else if (GUI.Drawn.Any(d => d.EndsWith(": " + name))) GUI.Click(name);
             else Console.WriteLine("click: no active object " + name);
+            Frame();
+        }
+
+        /// <summary>A drag of the slider NAME to VALUE (0..1), during the next frame: its onChange fires as NGUI's would.</summary>
+        void Slide(string name, float value)
+        {
+            var bar = GameObject.Find(name)?.GetComponent<UIProgressBar>();
+            if (bar != null && bar.gameObject.activeInHierarchy) m_inFrame = () => bar.value = value;
+            else Console.WriteLine("slide: no active slider " + name);
             Frame();
         }
 
@@ -113,9 +130,11 @@ namespace IrePlayer
             if (!go.activeInHierarchy) return;
             var label = go.GetComponent<UILabel>();
             bool caption = go.name == "Label" && t.parent != null && IsControl(t.parent.gameObject);
-            if (label != null && !caption && label.text.Length > 0) sb.AppendLine("label " + path + ": " + label.text);
+            if (label != null && !caption && label.text.Length > 0) sb.AppendLine("label " + path + ": " + label.text + Look(label));
             var sprite = go.GetComponent<UISprite>();
-            if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName)) sb.AppendLine("sprite " + path + ": " + sprite.spriteName);
+            if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName)) sb.AppendLine("sprite " + path + ": " + sprite.spriteName + Look(sprite));
+            var scroll = go.GetComponent<UIPanel>();
+            if (scroll != null && scroll.clipOffset != Vector2.zero) sb.AppendLine("scroll " + path + ": " + F(scroll.clipOffset.x) + " " + F(scroll.clipOffset.y));
             if (go.GetComponent<UIWidget>() != null && IsControl(go))
             {
                 var text = t.Find("Label")?.GetComponent<UILabel>()?.text;
@@ -131,6 +150,15 @@ namespace IrePlayer
             }
             for (int i = 0; i < t.childCount; i++) Widgets(t.GetChild(i), path + "/" + t.GetChild(i).name, sb);
         }
+
+        /// <summary>How a widget differs from plain: faded, tinted, a label's faded shadow, a sprite's own width.</summary>
+        static string Look(UIWidget w)
+        {
+            var c = w.color;
+            return (c.a < 1f ? " alpha " + F(c.a) : "") + (c.r < 1f || c.g < 1f || c.b < 1f ? " color " + F(c.r) + " " + F(c.g) + " " + F(c.b) : "")
+                + (w is UILabel l && l.effectColor.a < 1f ? " shadow alpha " + F(l.effectColor.a) : "") + (w is UISprite && w.width != 100 ? " width " + w.width : "");
+        }
+        static string F(float v) => ((float)Math.Round(v, 2) + 0f).ToString("0.##", CultureInfo.InvariantCulture); // no "-0"
 
         static bool IsControl(GameObject go) => go.GetComponent<UIButton>() != null || go.GetComponent<UIToggle>() != null
             || go.GetComponent<UIProgressBar>() != null || go.GetComponent<HUDEventControl>() != null;

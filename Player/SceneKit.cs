@@ -42,6 +42,8 @@ namespace IrePlayer
             if (toggle) go.AddComponent<UIToggle>();
             var b = go.AddComponent<HUDEventControlButton>();
             b.m_button = ui;
+            b.m_sprLock = Add<UISprite>("m_sprLock", go.transform, false); // its own, so SetEnable (OnDisable) hides no more than the lock
+            b.m_sprLock.spriteName = "Lock";
             if (text != null) Label(go.transform, "Label", text);
             return b;
         }
@@ -86,6 +88,7 @@ namespace IrePlayer
 
         static bool IsGame(Type t) => t.Assembly == Game;
         static bool IsRef(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
+        static bool IsAsset(Type t) => typeof(UnityEngine.Object).IsAssignableFrom(t); // objects, components, ScriptableObjects
 
         static void FillFields(Component c, List<Component> scene, int depth)
         {
@@ -95,8 +98,8 @@ namespace IrePlayer
                     if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || f.IsInitOnly || f.IsNotSerialized || f.IsDefined(typeof(HideInInspector), true)) continue;
                     var ft = f.FieldType;
                     object v = f.GetValue(c);
-                    if (ft.IsArray && IsRef(ft.GetElementType())) { if (v == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
-                    if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsRef(ft.GetGenericArguments()[0])) { if (v == null) f.SetValue(c, Activator.CreateInstance(ft)); continue; }
+                    if (ft.IsArray && IsAsset(ft.GetElementType())) { if (v == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+                    if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsAsset(ft.GetGenericArguments()[0])) { if (v == null) f.SetValue(c, Activator.CreateInstance(ft)); continue; }
                     if (!IsRef(ft) || (v as UnityEngine.Object) != null) continue;
                     f.SetValue(c, Placeholder(c, f.Name, ft, scene, depth));
                 }

@@ -14,6 +14,7 @@ namespace IrePlayer
             var mng = hud.AddComponent<HudTitleMng>();
             mng.m_bindControls = controls;
             var t = hud.transform;
+            mng.m_fsmPadControl = TitleFsms.PadControl(t);
             mng.m_listHudStates.AddRange(new HUDState[]
             {
                 Title(t), Option(t),
@@ -35,6 +36,7 @@ namespace IrePlayer
             s.m_sprLimitAge.spriteName = "LimitAge";
             s.m_labelVersion = Label(t, "m_labelVersion", "");
             s.m_controlNext = Button(t, "m_controlNext");
+            s.m_fsmSessionChange = TitleFsms.SessionChange(t);
             // continue / new / option, in this order; shown once the data bundles are loaded
             s.m_gridMenu = Add<UIGrid>("m_gridMenu", t);
             s.m_gridMenu.arrangement = UIGrid.Arrangement.Vertical;
@@ -49,7 +51,8 @@ namespace IrePlayer
         static readonly string[] Languages = { "EN", "KR", "JP", "CS", "CT", "BR", "DE", "ES", "RU", "TH" }; // the pad order
         static readonly string[] LanguageNames = { "English", "한국어", "日本語", "简体中文", "繁體中文", "Português", "Deutsch", "Español", "Русский", "ไทย" };
 
-        static HUDState_Option Option(Transform parent)
+        /// <summary>The option state (the World scene has the same one).</summary>
+        public static HUDState_Option Option(Transform parent)
         {
             var s = Add<HUDState_Option>("Option", parent);
             s.m_sprFadeFront = Add<UISprite>("m_sprFadeFront", s.transform, false);
@@ -57,39 +60,50 @@ namespace IrePlayer
             var w = s.m_widget.transform;
             s.m_btBack = Button(w, "m_btBack", "Back");
 
-            // tabs: the last one (debug) is removed by Awake; tab 5 opens first
+            // tabs, one radio group: a tab's onChange shows its page (OnSetTabControl), the page's toggle shows
+            // itself (OnChangeTab); the last tab (debug) is removed by Awake; tab 5 opens first
             s.m_gridTabs = ScrollGrid(w, "TabView", "m_scrollTabs", "m_gridTabs", out s.m_scrollTabs);
-            foreach (var tab in new[] { "Tab_Graphics", "Tab_Language", "Tab_Controls", "Tab_Cloud", "Tab_Record", "Tab_Community", "Tab_Debug" })
+            var o = s;
+            string[] tabs = { "Graphics", "Language", "Controls", "Cloud", "Record", "Community", "Debug" };
+            var pages = new Transform[tabs.Length];
+            for (int i = 0; i < tabs.Length; i++)
             {
-                var go = Node(tab, s.m_gridTabs.transform);
-                go.AddComponent<UISprite>();
-                go.AddComponent<UIToggle>();
+                var tab = Node("Tab_" + tabs[i], s.m_gridTabs.transform);
+                tab.AddComponent<UISprite>();
+                tab.AddComponent<BoxCollider>();
+                var tabToggle = tab.AddComponent<UIToggle>();
+                tabToggle.group = 1;
+                Label(tab.transform, "Label", tabs[i]);
+                var page = Add<UIToggle>("Page_" + tabs[i], w, false);
+                page.onChange.Add(new EventDelegate(() => o.OnChangeTab(page)));
+                tabToggle.onChange.Add(new EventDelegate(() => o.OnSetTabControl(tabToggle, page)));
+                pages[i] = page.transform;
             }
 
             // graphics and sound: four slider rows, each with a pad cursor
-            s.m_sliderGraphics = Slider(w, "m_sliderGraphics", "Graphics");
-            s.m_sliderTexture = Slider(w, "m_sliderTexture", "Texture");
-            s.m_sliderBGM = Slider(w, "m_sliderBGM", "Music");
-            s.m_sliderSFX = Slider(w, "m_sliderSFX", "Sound");
-            var o = s;
+            s.m_sliderGraphics = Slider(pages[0], "m_sliderGraphics", "Graphics");
+            s.m_sliderTexture = Slider(pages[0], "m_sliderTexture", "Texture");
+            s.m_sliderBGM = Slider(pages[0], "m_sliderBGM", "Music");
+            s.m_sliderSFX = Slider(pages[0], "m_sliderSFX", "Sound");
             s.m_sliderGraphics.onChange.Add(new EventDelegate(() => o.OnChangeGraphics(o.m_sliderGraphics.value)));
             s.m_sliderTexture.onChange.Add(new EventDelegate(() => o.OnChangeTexture(o.m_sliderTexture.value)));
             s.m_sliderBGM.onChange.Add(new EventDelegate(() => o.SetBGM(o.m_sliderBGM)));
             s.m_sliderSFX.onChange.Add(new EventDelegate(() => o.SetSFX(o.m_sliderSFX)));
             s.m_arGSCursors = Cursors(s.m_sliderGraphics, s.m_sliderTexture, s.m_sliderBGM, s.m_sliderSFX);
 
-            // languages: ten toggle buttons in the pad order, each with a cursor
-            s.m_gridLangs = ScrollGrid(w, "LangView", "m_scrollLang", "m_gridLangs", out s.m_scrollLang);
+            // languages: ten toggle buttons (one radio group) in the pad order, each with a cursor
+            s.m_gridLangs = ScrollGrid(pages[1], "LangView", "m_scrollLang", "m_gridLangs", out s.m_scrollLang);
             var langs = new Component[Languages.Length];
             for (int i = 0; i < Languages.Length; i++)
             {
                 langs[i] = Button(s.m_gridLangs.transform, "m_bt" + Languages[i], LanguageNames[i], toggle: true);
                 Set(s, "m_bt" + Languages[i], langs[i]);
+                langs[i].GetComponent<UIToggle>().group = 2;
             }
             s.m_arLangCursors = Cursors(langs);
 
             // controls: five check boxes and the two camera axis sliders
-            s.m_gridOthers = ScrollGrid(w, "OtherView", "m_scrollOther", "m_gridOthers", out s.m_scrollOther);
+            s.m_gridOthers = ScrollGrid(pages[2], "OtherView", "m_scrollOther", "m_gridOthers", out s.m_scrollOther);
             var ot = s.m_gridOthers.transform;
             s.m_checkAutoTarget = Button(ot, "m_checkAutoTarget", "Auto Target", toggle: true);
             s.m_checkAutoRun = Button(ot, "m_checkAutoRun", "Auto Run", toggle: true);
@@ -103,17 +117,17 @@ namespace IrePlayer
             s.m_arOtherCursors = Cursors(s.m_checkAutoTarget, s.m_checkAutoRun, s.m_checkAutoGuide, s.m_checkVirtualPad, s.m_checkInvertCam, s.m_sliderXAxis, s.m_sliderYAxis);
 
             // cloud
-            s.m_btiCloudLoad = Button(w, "m_btiCloudLoad", "Load from Cloud");
-            s.m_btiCloudUpload = Button(w, "m_btiCloudUpload", "Upload to Cloud");
+            s.m_btiCloudLoad = Button(pages[3], "m_btiCloudLoad", "Load from Cloud");
+            s.m_btiCloudUpload = Button(pages[3], "m_btiCloudUpload", "Upload to Cloud");
             s.m_arIcloudCursors = Cursors(s.m_btiCloudLoad, s.m_btiCloudUpload);
 
-            s.m_labelPlayTime = Label(w, "m_labelPlayTime", "");
-            s.m_labelDiedCount = Label(w, "m_labelDiedCount", "");
+            s.m_labelPlayTime = Label(pages[4], "m_labelPlayTime", "");
+            s.m_labelDiedCount = Label(pages[4], "m_labelDiedCount", "");
             s.m_arPadContainers = new UIWidget[4];
             for (int i = 0; i < 4; i++) s.m_arPadContainers[i] = Add<UIWidget>("PadContainer" + i, w, false);
 
             // the debug tab's effect toggles (the tab itself is removed)
-            var debug = Node("Debug", w, false).transform;
+            var debug = pages[6];
             s.m_btFx1 = Button(debug, "m_btFx1", "Fx1", toggle: true);
             s.m_btFx2 = Button(debug, "m_btFx2", "Fx2", toggle: true);
             s.m_btFx3 = Button(debug, "m_btFx3", "Fx3", toggle: true);

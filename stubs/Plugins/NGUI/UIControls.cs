@@ -81,18 +81,23 @@ public class UIButton : MonoBehaviour
     }
 }
 
-/// <summary>A check box: keeps its state, flips it on a click, and fires onChange.</summary>
+/// <summary>A check box: keeps its state, flips it on a click, and fires onChange. Toggles of one group
+/// (not 0) are radio buttons: checking one unchecks the other active ones; a checked one can't be unchecked directly.</summary>
 public class UIToggle : MonoBehaviour
 {
     public static UIToggle current;
     public List<EventDelegate> onChange = new List<EventDelegate>();
+    public int group;
+    public bool optionCanBeNone;
     bool mValue;
 
-    public bool value { get { return mValue; } set { Set(value); } }
+    public bool value { get { return mValue; } set { if (group == 0 || value || optionCanBeNone) Set(value); } }
 
     public void Set(bool state, bool notify = true)
     {
         if (mValue == state) return;
+        if (state && group != 0)
+            foreach (UIToggle t in FindObjectsOfType<UIToggle>()) if (t != this && t.group == group) t.Set(false, notify);
         mValue = state;
         if (!notify) return;
         UIToggle prev = current; current = this;
