@@ -38,8 +38,9 @@ namespace IrePlayer
                 Popup<HUDState_PopupContinueDisassemble>(t, "PopupContinueDisassemble"), Popup<HUDState_PopupContinueOptionRestart>(t, "PopupContinueOptionRestart"),
                 Popup<HUDState_PopupContinueIcloud>(t, "PopupContinueIcloud"), Popup<HUDState_PopupContinueCloud>(t, "PopupContinueCloud"),
                 Popup<HUDState_PopupContinueLocal>(t, "PopupContinueLocal"),
-                Confirm<HUDState_PopupConfirmErrorStart>(t, "PopupConfirmErrorStart"), Confirm<HUDState_PopupConfirmGuideReinforce>(t, "PopupConfirmGuideReinforce"),
-                Confirm<HUDState_PopupConfirmGuideStat>(t, "PopupConfirmGuideStat"), Confirm<HUDState_PopupConfirmIcloud>(t, "PopupConfirmIcloud"),
+                Confirm<HUDState_PopupConfirmErrorStart>(t, "PopupConfirmErrorStart"), Confirm<HUDState_PopupConfirmGuideReinforce>(t, "PopupConfirmGuideReinforce", "Forge"),
+                Confirm<HUDState_PopupConfirmGuideStat>(t, "PopupConfirmGuideStat", "Level Up", "Spend your ability points in Character."),
+                Confirm<HUDState_PopupConfirmIcloud>(t, "PopupConfirmIcloud"),
             });
             Fill(controls.gameObject, hud);
             // no 3D preview of the character yet (its prefabs come with the inventory and character screens)
@@ -84,6 +85,7 @@ namespace IrePlayer
             s.m_spriteCursor = Sprite(w, "m_spriteCursor", "Cursor", false);
             s.m_spriteCursor.width = s.m_spriteCursor.height = 40;
             s.m_btClearRound = Button(w, "m_btClearRound", "Next Round", active: false);
+            s.m_btClearRound.transform.localPosition = new Vector3(0f, -300f, 0f);
             s.m_sprMarkMenu = Sprite(w, "m_sprMarkMenu", "NewMark", false);
             // the side menu: shown and hidden by its FSM
             var menu = Node("SliceMenu", w, false);
@@ -150,13 +152,13 @@ namespace IrePlayer
             s.m_btConfirm = Button(r, "m_btConfirm", "Confirm");
 
             // the quest list's scroll tween, which reports back when done
-            s.m_fsmQuestLists = Add<PlayMakerFSM>("m_fsmQuestLists", s.transform);
-            var f = s.m_fsmQuestLists;
-            f.OnEvent("Event_Scroll", () =>
-            {
-                s.m_scrollViewQuest.transform.localPosition = f.FsmVariables.GetFsmVector3("toPos").Value;
-                s.SendMessage("OnFinishedScrollQuestLists");
-            });
+            var f = s.m_fsmQuestLists = Add<PlayMakerFSM>("m_fsmQuestLists", s.transform);
+            f.AddState("Idle");
+            f.AddState("Scroll", new NguiScrollViewMove { gameObject = new FsmOwnerDefault(s.m_scrollViewQuest.gameObject), everyFrame = true,
+                fromPos = f.FsmVariables.GetFsmVector3("fromPos"), toPos = f.FsmVariables.GetFsmVector3("toPos"), time = 0.25f });
+            f.AddState("Done", new SendMessageAction { target = s.gameObject, method = "OnFinishedScrollQuestLists" });
+            f.AddTransition(null, "Event_Scroll", "Scroll");
+            f.AddTransition("Scroll", Fsm.FinishedEvent, "Done");
             return s;
         }
 
@@ -275,6 +277,14 @@ namespace IrePlayer
             return f;
         }
 
+        /// <summary>PlayMaker's send-message action.</summary>
+        sealed class SendMessageAction : FsmStateAction
+        {
+            public GameObject target;
+            public string method;
+            public override void OnEnter() { target.SendMessage(method); Finish(); }
+        }
+
         /// <summary>NGUI's set-label-text action.</summary>
         sealed class SetLabelText : FsmStateAction
         {
@@ -353,14 +363,15 @@ namespace IrePlayer
             return s;
         }
 
-        static T Confirm<T>(Transform parent, string name) where T : HUDState_PopupConfirm
+        /// <summary>A confirm popup; the guides' scene text is given as title and description.</summary>
+        static T Confirm<T>(Transform parent, string name, string title = "", string text = "") where T : HUDState_PopupConfirm
         {
             var s = Add<T>(name, parent);
             s.m_sprFadeFront = Add<UISprite>("m_sprFadeFront", s.transform, false);
             s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
             var w = s.m_widget.transform;
-            s.m_labelTitle = Label(w, "m_labelTitle", "");
-            s.m_labelDescription = Label(w, "m_labelDescription", "");
+            s.m_labelTitle = Label(w, "m_labelTitle", title);
+            s.m_labelDescription = Label(w, "m_labelDescription", text);
             s.m_btConfirm = Button(w, "m_btConfirm", "OK");
             return s;
         }
