@@ -36,6 +36,10 @@ namespace IrePlayer
             SceneManager.RegisterScene("StageLoading", LoadingScenes.BuildStage);
             SceneManager.RegisterScene("WorldLoading", LoadingScenes.BuildWorld);
             SceneManager.RegisterScene("DebugMenuExample", DebugMenuScene.Build);
+            SceneManager.RegisterScene("Quest_1_1", QuestScene.Build); // the quest scenes the shipped quest data names
+            SceneManager.RegisterScene("Quest_2_1", QuestScene.Build);
+            SceneManager.RegisterScene("HUD_TypeDefault", HudStageScene.Build);
+            Prefabs.Register();
             HeadlessLoop.BeforeUpdate += () => { var a = m_inFrame; m_inFrame = null; a?.Invoke(); };
             if (scene == null) SceneManager.LoadScene(0); else SceneManager.LoadScene(scene);
             Frame();
@@ -115,6 +119,9 @@ namespace IrePlayer
             sb.AppendLine();
             foreach (var m in UnityEngine.Object.FindObjectsOfType<HudMng>())
                 if (m.m_listHudStates.Count > 0) sb.AppendLine("state: " + m.GetCurState().StateName);
+            var player = UnityEngine.Object.FindObjectOfType<GameMgr>()?.LocalPlayer;
+            if (player != null) sb.AppendLine("player: " + player.transform.position + " " + player.CharacterAnimation.GetCurrentStateName()
+                + (AudioController.GetCurrentMusic() != null ? ", music " + AudioController.GetCurrentMusic().audioID : ""));
             for (int i = 0; i < SceneManager.sceneCount; i++)
             {
                 var s = SceneManager.GetSceneAt(i);

@@ -31,7 +31,7 @@ namespace IrePlayer
                 World(t, stage), stage,
                 Inventory<HUDState_Inventory>(t, "Inventory"), Character(t), Screen<HUDState_ForgeMain>(t, "ForgeMain"),
                 Inventory<HUDState_ForgeReinforce>(t, "ForgeReinforce"), Inventory<HUDState_ForgeDisassemble>(t, "ForgeDisassemble"), Inventory<HUDState_ForgeSell>(t, "ForgeSell"),
-                Screen<HUDState_ShopBlackMarket>(t, "ShopBlackMarket"), Inapp(t),
+                Screen<HUDState_ShopBlackMarket>(t, "ShopBlackMarket"), Inapp(t), TitleScene.Option(t),
                 Altar(t), Screen<HUDState_PopupInBox>(t, "PopupInBox"), Screen<HUDState_PopupSellCount>(t, "PopupSellCount"), Screen<HUDState_PopupReset>(t, "PopupReset"),
                 Popup<HUDState_PopupContinueExit>(t, "PopupContinueExit"), Popup<HUDState_PopupContinueNextRounds>(t, "PopupContinueNextRounds"),
                 Popup<HUDState_PopupContinueBuy>(t, "PopupContinueBuy"), Popup<HUDState_PopupContinueSell>(t, "PopupContinueSell"),
@@ -47,7 +47,7 @@ namespace IrePlayer
             foreach (var inv in hud.GetComponentsInChildren<HUDState_Inventory>(true)) inv.m_spawnDummy = null;
             hud.GetComponentInChildren<HUDState_Character>(true).m_spawnDummy = null;
             // a sub-screen's controls live in its widget, shown only while the screen is
-            foreach (var s in mng.m_listHudStates.Skip(2).Where(s => s is HUDState_Inventory || s is HUDState_Character || s is HUDState_ForgeMain || s is HUDState_Shop))
+            foreach (var s in mng.m_listHudStates.Skip(2))
                 foreach (var c in Enumerable.Range(0, s.transform.childCount).Select(s.transform.GetChild).ToArray())
                     if (c.name != "m_widget" && c.name != "m_sprFadeFront") c.SetParent(s.m_widget.transform, false);
         }
@@ -109,9 +109,7 @@ namespace IrePlayer
         static HUDState_WorldStage Stage(Transform parent)
         {
             var s = Add<HUDState_WorldStage>("WorldStage", parent);
-            s.m_sprFadeFront = Add<UISprite>("m_sprFadeFront", s.transform, false);
-            s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
-            var w = s.m_widget.transform;
+            var w = Window(s);
             s.m_resQuestTag = Prefab("Prefabs/QuestTag", QuestTag);
             s.m_resItemReward = Prefab("Prefabs/ItemReward", ItemReward);
             s.m_labelQuestTitle = Label(w, "m_labelQuestTitle", "");
@@ -350,12 +348,18 @@ namespace IrePlayer
         }
 
         // ---------------- popups ----------------
+        /// <summary>A state's hidden window and its fade, which the fade FSMs show.</summary>
+        static Transform Window(HUDState s)
+        {
+            Set(s, "m_sprFadeFront", Add<UISprite>("m_sprFadeFront", s.transform, false));
+            s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
+            return s.m_widget.transform;
+        }
+
         static T Popup<T>(Transform parent, string name) where T : HUDState_PopupContinue
         {
             var s = Add<T>(name, parent);
-            s.m_sprFadeFront = Add<UISprite>("m_sprFadeFront", s.transform, false);
-            s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
-            var w = s.m_widget.transform;
+            var w = Window(s);
             s.m_labelTitle = Label(w, "m_labelTitle", "");
             s.m_labelDescription = Label(w, "m_labelDescription", "");
             s.m_btCancel = Button(w, "m_btCancel", "Cancel");
@@ -367,9 +371,7 @@ namespace IrePlayer
         static T Confirm<T>(Transform parent, string name, string title = "", string text = "") where T : HUDState_PopupConfirm
         {
             var s = Add<T>(name, parent);
-            s.m_sprFadeFront = Add<UISprite>("m_sprFadeFront", s.transform, false);
-            s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
-            var w = s.m_widget.transform;
+            var w = Window(s);
             s.m_labelTitle = Label(w, "m_labelTitle", title);
             s.m_labelDescription = Label(w, "m_labelDescription", text);
             s.m_btConfirm = Button(w, "m_btConfirm", "OK");
@@ -379,9 +381,7 @@ namespace IrePlayer
         static HUDState_PopupAltar Altar(Transform parent)
         {
             var s = Add<HUDState_PopupAltar>("PopupAltar", parent);
-            s.m_sprFadeFront = Add<UISprite>("m_sprFadeFront", s.transform, false);
-            s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
-            var w = s.m_widget.transform;
+            var w = Window(s);
             Label(w, "m_labelTitle", "Altar");
             s.m_labelValue = Label(w, "m_labelValue", "");
             s.m_btCancel = Button(w, "m_btCancel", "Cancel");

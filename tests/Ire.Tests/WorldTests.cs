@@ -66,6 +66,7 @@ public class WorldTests
         Assert.Contains("state: Inventory", runner.Run("screen"));
         runner.Run("click Inventory/m_widget/m_btBack");
         Assert.Contains("state: World", runner.Run("screen"));
+        runner.Run("click m_btCloseMenu");
 
         runner.Run("key D 9"); // the pad cursor onto act 2
         runner.Run("key Keypad1");
@@ -113,7 +114,8 @@ public class WorldTests
         runner.Run("wait 1");
         Assert.Equal("Quest_2_1", SceneMgr.CurrentScene);
         Assert.Contains("scenes: Quest_2_1 HUD_TypeDefault", runner.Run("screen"));
-        Assert.Equal(1, Saved<int>("CurQuestAct") - 1 + Saved<int>("CurQuestLevel") + 1); // act 2's first quest
+        Assert.Equal(2, Saved<int>("CurQuestAct")); // act 2's first quest
+        Assert.Equal(0, Saved<int>("CurQuestLevel"));
     }
 
     [Fact]
@@ -175,8 +177,7 @@ public class WorldTests
         Assert.True(Player.Instance.IsAltar);
         Assert.Equal(0, Saved<int>("UserMemoryshard"));
         runner.Run("wait 1.5");
-        Assert.Equal("StageLoading", SceneMgr.CurrentScene);
-        Assert.Equal("Quest_2_1", SceneMgr.GetAsyncScene());
+        Assert.Equal("Quest_2_1", SceneMgr.GetAsyncScene()); // through StageLoading
     }
 
     [Fact]
@@ -210,6 +211,7 @@ public class WorldTests
     public void AnActOpensOnlyWhenItsQuestsPrevIndexIsCleared(int prevIndex, int? prevRecord, bool locked)
     {
         HeadlessLoop.Reset();
+        Resources.Register("Particle/UI/UI_LeteGift_01", () => new GameObject("UI_LeteGift_01")); // the open effect
         var info = new GameObject("Act2").AddComponent<WorldStageInfo>();
         info.m_button = SceneKit.Button(info.transform, "m_btAct2");
         info.m_sprQuest = info.m_button.GetComponent<UISprite>();

@@ -1,0 +1,121 @@
+// The start: a quest scene (the scene SDataQuest.Scene names): GameMgr with its PlayerSpawner, the ground, the main
+// camera with CameraMan, one key Mother in its MotherGroup, a checkpoint, a tip trigger and a battle-music trigger.
+using Ire;
+using UnityEngine;
+using WellFired;
+using static IrePlayer.SceneKit;
+
+namespace IrePlayer
+{
+    public static class QuestScene
+    {
+        // along the road (the player starts at the origin, facing +z): a tip, the checkpoint, the battle music, the key Mother
+        static readonly Vector3 Tip = new Vector3(0f, 0f, 4f), CheckPoint = new Vector3(0f, 0f, 10f), Music = new Vector3(0f, 0f, 20f),
+            KeyMother = new Vector3(0f, 0f, 30f);
+
+        public static void Build()
+        {
+            var ground = Node("Ground");
+            ground.layer = LayerMask.NameToLayer("ground");
+            ground.tag = "Navigation";
+            var box = ground.AddComponent<BoxCollider>();
+            box.size = new Vector3(200f, 1f, 200f);
+            box.center = new Vector3(0f, -0.5f, 0f);
+
+            var cam = Node("Main Camera");
+            cam.tag = "MainCamera";
+            cam.AddComponent<Camera>();
+            cam.AddComponent<CameraMan>();
+
+            var gm = Node("GameMgr");
+            gm.tag = "GameManager";
+            var mgr = gm.AddComponent<GameMgr>();
+            mgr.cutScenes = new USSequencer[0];
+            mgr.playerMaterial = new GameMgr.SkinMaterial();
+            mgr.monsterMaterial = new GameMgr.SkinMaterial();
+            mgr.playerSpawner = PlayerSpawner();
+
+            var group = Node("MotherGroup").AddComponent<MotherGroup>();
+            var key = Mother(group.transform, "Mother_Key", KeyMother, true);
+            key.motherBGM = new BGM_Priority("BGM_Battle_01", 100);
+            // the spawners this Mother wakes (its InAttackDistance bindings) go under "Spawners"
+            Node("Spawners");
+
+            CheckPointAt(CheckPoint);
+            var tip = Zone("TipTrigger", Tip, new Vector3(8f, 3f, 2f)).AddComponent<TipTrigger>();
+            tip.localKey = "Tutorial_Text_010";
+            var music = Zone("MusicTrigger", Music, new Vector3(8f, 3f, 4f)).AddComponent<Trigger>();
+            music.InTrigger = new[] { Bind(key, "OnPlayBGM") };
+            music.OutTrigger = new[] { Bind(key, "OnStopBGM") };
+            NoEvents(music);
+        }
+
+        static PlayerSpawner PlayerSpawner()
+        {
+            var s = Node("PlayerSpawner").AddComponent<PlayerSpawner>();
+            s.start_animation = new string[0];
+            s.skinMaterial = new PlayerBaseSpawner.SkinMaterial();
+            // the gear used when the inventory has nothing equipped: the shipped default items
+            s.weapon = 755000; s.head = 58000; s.upper = 63000; s.lower = 68000; s.gloves = 73000; s.boots = 78000; s.cape = 0;
+            return s;
+        }
+
+        static Mother Mother(Transform parent, string name, Vector3 pos, bool isKey)
+        {
+            var go = Node(name, parent);
+            go.transform.position = pos;
+            var area = go.AddComponent<SphereCollider>();
+            area.radius = 6f;
+            area.isTrigger = true;
+            var m = go.AddComponent<Mother>();
+            m.is_key = isKey;
+            m.ResetEvent = m.InAttackDistance = m.InDetectedDistance = m.OutDetectDistance = m.OnHelpFriend = m.OnDieFriend =
+                m.Respawn = m.DestroySpawner = m.DestroyMother = new ComponentBinding[0];
+            m.OnHelpNearFriend = new MonoBehaviour[0];
+            m.respawn_count = 0;
+            return m;
+        }
+
+        /// <summary>A checkpoint: its trigger shows the pick button and the reward box while the player is near.</summary>
+        static PlayCheckPoint CheckPointAt(Vector3 pos)
+        {
+            var cp = Node("CheckPoint").AddComponent<PlayCheckPoint>();
+            cp.transform.position = pos;
+            var trigger = Node("Trigger", cp.transform).AddComponent<BoxCollider>();
+            trigger.size = new Vector3(4f, 3f, 4f);
+            var t = trigger.gameObject.AddComponent<Trigger>();
+            t.eventDistance = 3f;
+            t.InTrigger = new[] { Bind(cp, "OnEnablePick"), Bind(cp, "OnIdle") };
+            t.OutTrigger = new[] { Bind(cp, "OnDisablePick"), Bind(cp, "OnHide") };
+            NoEvents(t);
+            cp.m_trigger = t;
+            cp.m_itemSpawner = Node("ItemSpawner", t.transform).AddComponent<ItemSpawner>();
+            cp.m_itemSpawner.dropItemTable = new[] { new DropData(), new DropData(), new DropData(), new DropData() };
+            cp.m_itemSpawner.box = Node("TreasureBox", cp.transform, false);
+            cp.m_spotPoint = Node("Spot", cp.transform).transform;
+            cp.m_spotPoint.localPosition = new Vector3(0f, 0f, -1.5f);
+            return cp;
+        }
+
+        /// <summary>A trigger volume with the editor renderer the zone scripts hide.</summary>
+        static GameObject Zone(string name, Vector3 pos, Vector3 size)
+        {
+            var go = Node(name);
+            go.transform.position = pos + Vector3.up * size.y * 0.5f;
+            var c = go.AddComponent<BoxCollider>();
+            c.size = size;
+            c.isTrigger = true;
+            go.AddComponent<MeshRenderer>();
+            return go;
+        }
+
+        static ComponentBinding Bind(Component c, string method) => new ComponentBinding { component = c, method = method };
+
+        static void NoEvents(Trigger t)
+        {
+            t.InTrigger = t.InTrigger ?? new ComponentBinding[0];
+            t.OutTrigger = t.OutTrigger ?? new ComponentBinding[0];
+            t.StayTrigger = t.EventInTrigger = t.EventOutTrigger = new ComponentBinding[0];
+        }
+    }
+}
