@@ -61,7 +61,7 @@ namespace IrePlayer
                 case "save": Frame(); ProcessState.PrintSaves(); break;
                 case "screen": Frame(); Screen(); break;
                 case "quit": m_quit = true; break;
-                default: Console.WriteLine("unknown command: " + commandLine + " (click NAME | key KEY [FRAMES] | touch X Y [X2 Y2] [FRAMES] | wait SECONDS | slide NAME VALUE | screen | save | quit)"); Frame(); break;
+                default: Console.WriteLine("unknown command: " + commandLine + " (click NAME[#N] | key KEY [FRAMES] | touch X Y [X2 Y2] [FRAMES] | wait SECONDS | slide NAME VALUE | screen | save | quit)"); Frame(); break;
             }
         });
 
@@ -72,13 +72,25 @@ namespace IrePlayer
         /// <summary>A tap as NGUI delivers it, during the next frame; an IMGUI button of that text if no object has the name.</summary>
         void Click(string name)
         {
-            var go = GameObject.Find(name);
+            var go = Nth(name) ?? GameObject.Find(name);
             if (go != null)
                 m_inFrame = () => { if (!UICamera.Tap(go)) Console.WriteLine("click: " + name + " is disabled"); };
             else if (GUI.Drawn.Any(d => d.EndsWith(": " + name))) GUI.Click(name);
             else Console.WriteLine("click: no active object " + name);
             Frame();
         }
+
+        /// <summary>NAME#N: the Nth (from 1) active object of that name or path end, in the order `screen` lists them.</summary>
+        static GameObject Nth(string name)
+        {
+            int i = name.LastIndexOf('#');
+            if (i < 0 || !int.TryParse(name.Substring(i + 1), out int n)) return null;
+            string tail = "/" + name.Substring(0, i);
+            var found = Enumerable.Range(0, SceneManager.sceneCount).Select(SceneManager.GetSceneAt).Where(s => s.IsValid())
+                .SelectMany(s => s.GetRootGameObjects()).SelectMany(r => r.GetComponentsInChildren<Transform>()).Where(t => PathOf(t).EndsWith(tail)).ToList();
+            return n >= 1 && n <= found.Count ? found[n - 1].gameObject : null;
+        }
+        static string PathOf(Transform t) => t == null ? "" : PathOf(t.parent) + "/" + t.name;
 
         /// <summary>A drag of the slider NAME to VALUE (0..1), during the next frame: its onChange fires as NGUI's would.</summary>
         void Slide(string name, float value)
@@ -119,9 +131,12 @@ namespace IrePlayer
             sb.AppendLine();
             foreach (var m in UnityEngine.Object.FindObjectsOfType<HudMng>())
                 if (m.m_listHudStates.Count > 0) sb.AppendLine("state: " + m.GetCurState().StateName);
-            var player = UnityEngine.Object.FindObjectOfType<GameMgr>()?.LocalPlayer;
-            if (player != null) sb.AppendLine("player: " + player.transform.position + " " + player.CharacterAnimation.GetCurrentStateName()
+            var game = UnityEngine.Object.FindObjectOfType<GameMgr>();
+            var player = game?.LocalPlayer;
+            if (player != null) sb.AppendLine("player: " + player.transform.position + " " + player.CharacterAnimation.GetCurrentStateName() + ", HP " + Hp(player)
                 + (AudioController.GetCurrentMusic() != null ? ", music " + AudioController.GetCurrentMusic().audioID : ""));
+            foreach (var m in game != null ? game.Enemies : new System.Collections.Generic.List<MonsterController>())
+                sb.AppendLine("monster: " + m.name + " " + m.transform.position + " " + m.CharacterAnimation.GetCurrentStateName() + ", HP " + Hp(m));
             for (int i = 0; i < SceneManager.sceneCount; i++)
             {
                 var s = SceneManager.GetSceneAt(i);
@@ -130,6 +145,8 @@ namespace IrePlayer
             foreach (var d in GUI.Drawn) sb.AppendLine("gui " + d);
             Console.Write(sb.ToString());
         }
+
+        static string Hp(MoveController c) => Math.Ceiling(c.HP.health) + "/" + c.HP.maxHealth;
 
         static void Widgets(Transform t, string path, StringBuilder sb)
         {

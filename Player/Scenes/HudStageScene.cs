@@ -61,8 +61,8 @@ namespace IrePlayer
             s.m_labelSummonCost = Label(t, "m_labelSummonCost", "");
             s.m_gridToss = Add<UIGrid>("m_gridToss", t);
             s.m_gridToss.arrangement = UIGrid.Arrangement.Vertical;
-            s.m_listMonsterGauges = new List<BossGauge> { Add<BossGauge>("MonsterGauge", t) };
-            s.m_listBossGauges = new List<BossGauge> { Add<BossGauge>("BossGauge", t) };
+            s.m_listMonsterGauges = new List<BossGauge> { Gauge(t, "MonsterGauge") };
+            s.m_listBossGauges = new List<BossGauge> { Gauge(t, "BossGauge") };
 
             // super combo: a gauge and one sprite per step (5 = the longest combo)
             s.m_containerCombos = Add<UIWidget>("m_containerCombos", t);
@@ -98,7 +98,24 @@ namespace IrePlayer
             s.m_fsmEnding = Add<PlayMakerFSM>("m_fsmEnding", t);
             s.m_fsmEnding.OnEvent("Event_Start", () => s.Invoke("CheckEndingCutscene", 2f));
             s.m_fsmEnding.OnEvent("Event_Ending", () => s.Invoke("LoadScene", 2f));
+            // the hunted banner shows the FSM's "name"; the leave marker is a prefab the play state places
+            s.m_fsmHunted = Add<PlayMakerFSM>("m_fsmHunted", t);
+            var hunted = Label(s.m_fsmHunted.transform, "Banner", "");
+            s.m_fsmHunted.OnEvent("Event_Start", () => hunted.text = s.m_fsmHunted.Fsm.GetFsmString("name").Value);
+            s.m_resLeaveEnity = Resources.Load<GameObject>(Prefabs.LeaveMarker);
             return s;
+        }
+
+        /// <summary>A monster's gauge (BossGauge): its panel, the HP frame (shown with the gauge) holding the slider, damage label and name.</summary>
+        static BossGauge Gauge(Transform parent, string name)
+        {
+            var g = Add<BossGauge>(name, parent);
+            g.m_Panel = g.gameObject.AddComponent<UIWidget>();
+            g.m_spriteHp = Add<UISprite>("m_spriteHp", g.transform);
+            g.m_sliderHp = Slider(g.m_spriteHp.transform, "m_sliderHp", "HP");
+            g.m_labelDamage = Label(g.transform, "m_labelDamage", "");
+            g.m_labelName = Label(g.transform, "m_labelName", "");
+            return g;
         }
 
         static HUDState_StagePause Pause(Transform parent, InControl.TouchManager touch)

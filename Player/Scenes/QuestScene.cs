@@ -1,5 +1,6 @@
 // The start: a quest scene (the scene SDataQuest.Scene names): GameMgr with its PlayerSpawner, the ground, the main
-// camera with CameraMan, one key Mother in its MotherGroup, a checkpoint, a tip trigger and a battle-music trigger.
+// camera with CameraMan, one key Mother in its MotherGroup with its monster spawner, a checkpoint, a tip trigger and a
+// battle-music trigger.
 using Ire;
 using UnityEngine;
 using WellFired;
@@ -38,8 +39,12 @@ namespace IrePlayer
             var group = Node("MotherGroup").AddComponent<MotherGroup>();
             var key = Mother(group.transform, "Mother_Key", KeyMother, true);
             key.motherBGM = new BGM_Priority("BGM_Battle_01", 100);
-            // the spawners this Mother wakes (its InAttackDistance bindings) go under "Spawners"
-            Node("Spawners");
+            // the Mother's one monster: its spawner (a child of the Mother) spawns it when the player comes within attack distance
+            var spawner = Node("MonsterSpawner", key.transform).AddComponent<MonsterSpawner>();
+            spawner.transform.localPosition = new Vector3(0f, 0f, 3f);
+            spawner.monster_index = new[] { 1001, 1001, 1001, 1001 };
+            spawner.patrolPoints = new GameObject[0];
+            key.InAttackDistance = new[] { Bind(spawner, "OnAttack") };
 
             CheckPointAt(CheckPoint);
             var tip = Zone("TipTrigger", Tip, new Vector3(8f, 3f, 2f)).AddComponent<TipTrigger>();

@@ -143,7 +143,8 @@ namespace IrePlayer
             return r;
         }
 
-        static T Popup<T>(Transform parent, string name) where T : HUDState_PopupContinue
+        /// <summary>A continue popup (the World scene has the same ones).</summary>
+        public static T Popup<T>(Transform parent, string name) where T : HUDState_PopupContinue
         {
             var s = Add<T>(name, parent);
             s.m_sprFadeFront = Add<UISprite>("m_sprFadeFront", s.transform, false);
@@ -156,7 +157,7 @@ namespace IrePlayer
             return s;
         }
 
-        static HUDState_PopupCloudChoose CloudChoose(Transform parent)
+        public static HUDState_PopupCloudChoose CloudChoose(Transform parent)
         {
             var s = Add<HUDState_PopupCloudChoose>("PopupCloudChoose", parent);
             s.m_sprFadeFront = Add<UISprite>("m_sprFadeFront", s.transform, false);

@@ -6,6 +6,7 @@ using HutongGames.PlayMaker.Actions;
 using Ire;
 using UnityEngine;
 using static IrePlayer.SceneKit;
+using static IrePlayer.TitleScene;
 
 namespace IrePlayer
 {
@@ -23,27 +24,28 @@ namespace IrePlayer
             mng.m_fsmSessionFade = Fader(t, "m_fsmSessionFade");
             mng.m_fsmPopupFade = Fader(t, "m_fsmPopupFade");
             mng.m_btShop = Button(t, "m_btShop", "Store");
-            mng.m_resTossInfo = Prefab("Prefabs/TossInfo", () => Toss("TossInfo"));
-            mng.m_resCaption = Prefab("Prefabs/Caption", () => Toss("Caption"));
+            mng.m_btGameCenter = WorldShopScreens.GameCenter(t);
+            mng.m_resTossInfo = Resources.Load<GameObject>(Prefabs.TossInfo);
+            mng.m_resCaption = Resources.Load<GameObject>(Prefabs.Caption);
             var stage = Stage(t);
             mng.m_listHudStates.AddRange(new HUDState[]
             {
                 World(t, stage), stage,
-                Inventory<HUDState_Inventory>(t, "Inventory"), Character(t), Screen<HUDState_ForgeMain>(t, "ForgeMain"),
-                Inventory<HUDState_ForgeReinforce>(t, "ForgeReinforce"), Inventory<HUDState_ForgeDisassemble>(t, "ForgeDisassemble"), Inventory<HUDState_ForgeSell>(t, "ForgeSell"),
-                Screen<HUDState_ShopBlackMarket>(t, "ShopBlackMarket"), Inapp(t), TitleScene.Option(t),
-                Altar(t), Screen<HUDState_PopupInBox>(t, "PopupInBox"), Screen<HUDState_PopupSellCount>(t, "PopupSellCount"), Screen<HUDState_PopupReset>(t, "PopupReset"),
+                WorldGearScreens.Inventory(t), WorldGearScreens.Character(t), WorldGearScreens.ForgeMain(t),
+                WorldGearScreens.Reinforce(t), WorldGearScreens.Disassemble(t), WorldGearScreens.Sell(t),
+                WorldShopScreens.BlackMarket(t), WorldShopScreens.Inapp(t), TitleScene.Option(t),
+                Altar(t), WorldShopScreens.InBox(t), WorldGearScreens.SellCount(t), WorldGearScreens.Reset(t),
                 Popup<HUDState_PopupContinueExit>(t, "PopupContinueExit"), Popup<HUDState_PopupContinueNextRounds>(t, "PopupContinueNextRounds"),
                 Popup<HUDState_PopupContinueBuy>(t, "PopupContinueBuy"), Popup<HUDState_PopupContinueSell>(t, "PopupContinueSell"),
                 Popup<HUDState_PopupContinueDisassemble>(t, "PopupContinueDisassemble"), Popup<HUDState_PopupContinueOptionRestart>(t, "PopupContinueOptionRestart"),
                 Popup<HUDState_PopupContinueIcloud>(t, "PopupContinueIcloud"), Popup<HUDState_PopupContinueCloud>(t, "PopupContinueCloud"),
-                Popup<HUDState_PopupContinueLocal>(t, "PopupContinueLocal"),
+                Popup<HUDState_PopupContinueLocal>(t, "PopupContinueLocal"), CloudChoose(t),
                 Confirm<HUDState_PopupConfirmErrorStart>(t, "PopupConfirmErrorStart"), Confirm<HUDState_PopupConfirmGuideReinforce>(t, "PopupConfirmGuideReinforce", "Forge"),
                 Confirm<HUDState_PopupConfirmGuideStat>(t, "PopupConfirmGuideStat", "Level Up", "Spend your ability points in Character."),
                 Confirm<HUDState_PopupConfirmIcloud>(t, "PopupConfirmIcloud"),
             });
             Fill(controls.gameObject, hud);
-            // no 3D preview of the character yet (its prefabs come with the inventory and character screens)
+            // no 3D preview of the character (the code runs without its Dummy prefab)
             foreach (var inv in hud.GetComponentsInChildren<HUDState_Inventory>(true)) inv.m_spawnDummy = null;
             hud.GetComponentInChildren<HUDState_Character>(true).m_spawnDummy = null;
             // a sub-screen's controls live in its widget, shown only while the screen is
@@ -227,13 +229,6 @@ namespace IrePlayer
             return b.gameObject;
         }
 
-        static GameObject Toss(string name)
-        {
-            var info = new GameObject(name).AddComponent<PlayTossInfo>();
-            info.m_labelTossInfo = info.gameObject.AddComponent<UILabel>();
-            return info.gameObject;
-        }
-
         /// <summary>The UI effects the code loads by path.</summary>
         static void Effects()
         {
@@ -291,62 +286,6 @@ namespace IrePlayer
             public override void OnEnter() { label.text = text.Value; Finish(); }
         }
 
-        // ---------------- sub-screens (their own jobs wire them further) ----------------
-        static T Screen<T>(Transform parent, string name) where T : HUDState
-        {
-            var s = Add<T>(name, parent);
-            s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
-            return s;
-        }
-
-        static T Inventory<T>(Transform parent, string name) where T : HUDState_Inventory
-        {
-            var s = Screen<T>(parent, name);
-            s.m_resItemBox = Prefab("Prefabs/InvenItemBox", Box<InvenItemBox>);
-            s.m_resStatBox = Prefab("Prefabs/InvenItemStatBox", Box<InvenItemStatBox>);
-            s.m_resStatus = Prefab("Prefabs/InvenStatusValue", Box<InvenStatusValue>);
-            s.m_gridStatus = Rows<InvenStatusValue>(s.transform, "m_gridStatus", 14); // EXP, HP, ST, ... the four resists
-            return s;
-        }
-
-        static HUDState_Character Character(Transform parent)
-        {
-            var s = Screen<HUDState_Character>(parent, "Character");
-            s.m_resPassiveBox = Prefab("Prefabs/CharacterPassiveBox", Box<CharacterPassiveBox>);
-            s.m_gridStatus = Rows<InvenStatusValue>(s.transform, "m_gridStatus", 14);
-            s.m_gridMenu = Add<UIGrid>("m_gridMenu", s.transform); // the menu tabs, the last one left out
-            s.m_listMenuContainer = new System.Collections.Generic.List<UIWidget>();
-            for (int i = 0; i < 3; i++) Button(s.m_gridMenu.transform, "Menu" + i);
-            for (int i = 0; i < 2; i++) s.m_listMenuContainer.Add(Add<UIWidget>("Container" + i, s.transform, false));
-            var stats = Add<UIGrid>("Abilities", s.m_listMenuContainer[0].transform);
-            Add<CharacterAbilityStat>("AddAttackPower", stats.transform).m_typeSkill = SkillType.AddAttackPower;
-            s.m_gridAbilitySets = new[] { stats };
-            return s;
-        }
-
-        static HUDState_ShopInapp Inapp(Transform parent)
-        {
-            var s = Screen<HUDState_ShopInapp>(parent, "ShopInapp");
-            s.m_gridShop = Rows<ItemShopBox>(s.transform, "m_gridShop", 4); // one slot per store product (125104..125107)
-            return s;
-        }
-
-        static UIGrid Rows<T>(Transform parent, string name, int count) where T : Component
-        {
-            var g = Add<UIGrid>(name, parent);
-            for (int i = 0; i < count; i++) Add<T>(typeof(T).Name + i, g.transform);
-            return g;
-        }
-
-        /// <summary>A list-entry prefab: the component with its fields filled.</summary>
-        static GameObject Box<T>() where T : Component
-        {
-            var go = new GameObject(typeof(T).Name);
-            go.AddComponent<T>();
-            Fill(go);
-            return go;
-        }
-
         // ---------------- popups ----------------
         /// <summary>A state's hidden window and its fade, which the fade FSMs show.</summary>
         static Transform Window(HUDState s)
@@ -354,17 +293,6 @@ namespace IrePlayer
             Set(s, "m_sprFadeFront", Add<UISprite>("m_sprFadeFront", s.transform, false));
             s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
             return s.m_widget.transform;
-        }
-
-        static T Popup<T>(Transform parent, string name) where T : HUDState_PopupContinue
-        {
-            var s = Add<T>(name, parent);
-            var w = Window(s);
-            s.m_labelTitle = Label(w, "m_labelTitle", "");
-            s.m_labelDescription = Label(w, "m_labelDescription", "");
-            s.m_btCancel = Button(w, "m_btCancel", "Cancel");
-            s.m_btConfirm = Button(w, "m_btConfirm", "OK");
-            return s;
         }
 
         /// <summary>A confirm popup; the guides' scene text is given as title and description.</summary>

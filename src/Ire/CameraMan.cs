@@ -100,7 +100,7 @@ namespace Ire
 
 		/// <summary>
 		/// Locks on to the nearest targetable enemy in range; when already locked, moves the lock
-		/// to the nearest other one, if there is one.
+		/// to the nearest other one, if there is one. The locked enemy is the player's target.
 		/// </summary>
 		public void Lock()
 		{
@@ -115,12 +115,14 @@ namespace Ire
 			}
 			focusedMonster = target;
 			curLockState = LockState.Lock;
+			if (player != null) player.SetTargetController(target);
 		}
 
 		public void UnLock()
 		{
 			focusedMonster = null;
 			curLockState = LockState.UnLock;
+			if (player != null) player.ClearTargetController();
 		}
 
 		public void OnStartCutScene()

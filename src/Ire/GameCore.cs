@@ -479,7 +479,7 @@ namespace Ire
             var data = new Dictionary<string, object>();
             data["player_level"] = player.Level;
             data["total_play_time"] = player.PlayTime;            
-            AnalyticsEvent.Custom("clear_allquest", null);
+            AnalyticsEvent.Custom("clear_allquest", data);
         }
         
         public static void Send_PlayerDie( int quest_index, int quest_level )
@@ -492,7 +492,7 @@ namespace Ire
             data["quest_level"] = quest_level;
             
             data["player_level"] = player.Level;
-            AnalyticsEvent.Custom("player_die", null);
+            AnalyticsEvent.Custom("player_die", data);
         }
 
         public static void Send_PlayerRevive( int quest_index, int quest_level )
@@ -505,7 +505,7 @@ namespace Ire
             data["quest_level"] = quest_level;
             
             data["player_level"] = player.Level;
-            AnalyticsEvent.Custom("player_revive", null);
+            AnalyticsEvent.Custom("player_revive", data);
         }
         
         public static void Send_Purchase(int index, float price)
@@ -522,7 +522,7 @@ namespace Ire
             data["player_level"] = player.Level;
             data["total_play_time"] = player.PlayTime;
             data["item_index"] = index.ToString();
-            AnalyticsEvent.Custom("puchase_blackmarket", null);
+            AnalyticsEvent.Custom("puchase_blackmarket", data);
         }        
 
         public static void Send_StartAds()

@@ -39,6 +39,12 @@ namespace Ire
 			curSpeed = 0f;
 		}
 
+		/// <summary>An attack state takes its command, so the animator does not play it again, and half-way feeds the next queued one.</summary>
+		protected override void SetTransitionEvents()
+		{
+			states["Base Layer.Attack1", "Base Layer.Attack2"].TransitionIn(ClearCommand).At(0.5f, ApplyAICommand);
+		}
+
 		protected override void ApplyAICommand()
 		{
 			if (aiController == null)

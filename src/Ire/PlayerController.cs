@@ -174,7 +174,7 @@ namespace Ire
 					InventoryData data = items[inventoryIndex];
 					SDataItem itemData = SystemDataMgr.Instance.ItemMgr.Find(data.item_index, false);
 
-					if (itemData.Category == ItemCategory.Equipment)
+					if (itemData.Category == ItemCategory.Weapon)
 					{
 						elementType = itemData.Ability.ElementType;
 						abnormalType = itemData.Ability.AbnormalType;

@@ -57,7 +57,7 @@ namespace Ire.Tests
             Assert.Equal(ItemType.Gauntlet, player.Weapon_Type);
             foreach (var part in new[] { "Head_Default", "Upper_Default", "Lower_Default", "Gloves_Default", "Boots_Default" })
                 Assert.NotNull(player.transform.Find(part)?.GetComponent<SkinnedMeshRenderer>());
-            Assert.NotNull(player.transform.Find("Bip001/Bip001 R Hand/Weapon_R(Clone)"));
+            Assert.NotNull(player.transform.Find("Model/Bip001/Bip001 R Hand/Weapon_R(Clone)"));
         }
     
         [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (headless): Animator (parameters, states, time), controllers, AnimationClip, legacy Animation.
+// Stand-in for the Unity engine (headless): Animator (parameters, states, transitions, time), controllers, AnimationClip, legacy Animation.
 using System;
 using System.Collections.Generic;
 
@@ -33,15 +33,34 @@ namespace UnityEngine
         public bool Loop => clip != null ? clip.isLooping || loop : loop;
     }
 
+    public enum AnimatorConditionMode { If = 1, IfNot = 2, Greater = 3, Less = 4, Equals = 6, NotEqual = 7 }
+
+    // A transition of a controller: from a state (or "Any State") to another when its parameter meets the condition,
+    // and, with an exit time, once the state's normalized time has passed it; taken with a cross-fade of `duration` seconds.
+    public class AnimatorControllerTransition
+    {
+        public string from, to, parameter;
+        public AnimatorConditionMode mode;
+        public float threshold, exitTime = -1f, duration = 0.1f;
+        public int layer;
+    }
+
     public class RuntimeAnimatorController : Object
     {
         public List<string> layers = new List<string> { "Base Layer" };
         public List<AnimatorControllerState> states = new List<AnimatorControllerState>();
+        public List<AnimatorControllerTransition> transitions = new List<AnimatorControllerTransition>();
         public AnimatorControllerState AddState(string name, float length = 1f, bool loop = false, string next = null, int layer = 0)
         {
             AnimatorControllerState s = new AnimatorControllerState { name = name, length = length, loop = loop, next = next, layer = layer };
             states.Add(s);
             return s;
+        }
+        public AnimatorControllerTransition AddTransition(string from, string to, string parameter, AnimatorConditionMode mode, float threshold = 0f, float exitTime = -1f, int layer = 0)
+        {
+            AnimatorControllerTransition t = new AnimatorControllerTransition { from = from, to = to, parameter = parameter, mode = mode, threshold = threshold, exitTime = exitTime, layer = layer };
+            transitions.Add(t);
+            return t;
         }
         internal virtual AnimatorControllerState Find(int layer, int hash)
         {
@@ -66,7 +85,7 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController
         {
             get => m_base;
-            set { m_base = value; if (value != null) { layers = value.layers; states = value.states; } }
+            set { m_base = value; if (value != null) { layers = value.layers; states = value.states; transitions = value.transitions; } }
         }
         // by original clip name (or state name when the state has no clip)
         public AnimationClip this[string name] { get => m_over.TryGetValue(name, out var c) ? c : null; set => m_over[name] = value; }
@@ -263,6 +282,7 @@ namespace UnityEngine
             if (dt == 0f) return;
             foreach (Layer l in Layers)
             {
+                if (l.next == null) Transit(l, m_layers.IndexOf(l));
                 Step(l.cur, dt);
                 if (l.next != null)
                 {
@@ -279,6 +299,29 @@ namespace UnityEngine
             }
         }
         static void Step(Playing p, float dt) { if (p.length > 0f) p.time += dt * p.speed / p.length; }
+
+        // The controller's transitions out of the current state (or from any state), first match wins, as the
+        // parameters stand before this frame's advance; a trigger is used up by the transition it fires.
+        void Transit(Layer l, int li)
+        {
+            if (m_ctrl == null) return;
+            string layerName = m_ctrl.LayerName(li);
+            foreach (AnimatorControllerTransition t in m_ctrl.transitions)
+            {
+                if (t.layer != li || (t.exitTime >= 0f && l.cur.time < t.exitTime)) continue;
+                int to = StringToHash(layerName + "." + t.to);
+                if (t.from == "Any State" ? l.cur.full == to : StringToHash(layerName + "." + t.from) != l.cur.full) continue;
+                int id = StringToHash(t.parameter);
+                float v = In.TryGetValue(id, out int i) ? i : Fl.TryGetValue(id, out float f) ? f : GetBool(id) ? 1f : 0f;
+                bool holds = t.mode == AnimatorConditionMode.If ? v != 0f : t.mode == AnimatorConditionMode.IfNot ? v == 0f
+                    : t.mode == AnimatorConditionMode.Greater ? v > t.threshold : t.mode == AnimatorConditionMode.Less ? v < t.threshold
+                    : t.mode == AnimatorConditionMode.Equals ? v == t.threshold : v != t.threshold;
+                if (!holds) continue;
+                Tr.Remove(id);
+                CrossFadeInFixedTime(to, t.duration, li, 0f, false);
+                return;
+            }
+        }
 
         private void Update()
         {

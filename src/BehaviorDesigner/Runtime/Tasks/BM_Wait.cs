@@ -29,7 +29,7 @@ namespace BehaviorDesigner.Runtime.Tasks {
         }
 
         protected override TaskStatus Update() {
-            return TaskStatus.Failure;
+            return tm.Update(deltaTime) ? TaskStatus.Success : TaskStatus.Running;
         }
 
         public override void OnReset() {

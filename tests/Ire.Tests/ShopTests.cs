@@ -1,0 +1,263 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Ire;
+using IrePlayer;
+using UnityEngine.Purchasing;
+using Xunit;
+
+/// <summary>The World's shops, store, achievements, cloud save and analytics, through the Player.</summary>
+public class ShopTests
+{
+    static string NewDir() => Path.Combine(Path.GetTempPath(), "ire-shop-" + Guid.NewGuid().ToString("N"));
+
+    /// <summary>A save with the first quest cleared and <paramref name="gems"/>, changed by <paramref name="more"/>;
+    /// then the title's Continue. The log of the run so far is in <paramref name="log"/>.</summary>
+    static Runner Continue(int gems, out string log, Action more = null)
+    {
+        var dir = NewDir();
+        var runner = new Runner();
+        runner.Start(dir);
+        runner.Run("wait 1");
+        Player.Instance.Initialize();
+        SaveDataMgr.WriteUserData("CurQuestAct", 1);
+        SaveDataMgr.WriteUserData("CurQuestLevel", 0);
+        SaveDataMgr.WriteUserData("UserGem", gems);
+        SaveDataMgr.WriteUserData("UserQuestClear", Util.ObjectToByteArray(new Dictionary<long, int> { { 200011, 3 } }));
+        more?.Invoke();
+        SaveDataMgr.SaveUserData();
+        log = runner.Start(dir) + runner.Run("wait 1") + runner.Run("click m_controlContinue") + runner.Run("wait 1");
+        return runner;
+    }
+
+    static T Saved<T>(string key) { SaveDataMgr.LoadUserData(key, out T v); return v; }
+
+    static string Buy(Runner runner, string offer) => runner.Run("click " + offer) + runner.Run("click m_btBuy") + runner.Run("click PopupContinueBuy/m_widget/m_btConfirm");
+
+    [Fact]
+    public void BlackMarket_ShowsTheOffers_BuyingTakesTheGemsGivesTheCurrencyOrItemAndSaves_TooFewGemsIsRefused()
+    {
+        var runner = Continue(3700, out _);
+        runner.Run("click m_btSliceMenu");
+        runner.Run("click m_btBlackMarket");
+        var screen = runner.Run("screen");
+        Assert.Contains("Offer1/m_labelValue: 20", screen);
+        Assert.Contains("Offer1/m_labelPrice: 200 Gems", screen);
+        Assert.Contains("Offer4/m_sprValueIcon: Icon_Gold", screen);
+        Assert.Contains("Offer4/m_labelPrice: 1500 Gems", screen);
+        Assert.Contains("Offer8/m_labelPrice: 3000 Gems", screen);
+        Assert.Contains("m_labelDesciption: 20 memory shards.", screen); // the first offer is selected
+
+        Buy(runner, "Offer6"); // the cape, an item
+        screen = runner.Run("screen");
+        Assert.Contains("state: PopupInBox", screen);
+        Assert.Contains("PopupInBox/m_widget/m_sprIcon: Icon_Cape_Warding1", screen);
+        Assert.Contains("25051 x1", runner.Run("save"));
+        Assert.Equal(1200, Saved<int>("UserGem"));
+        runner.Run("click PopupInBox/m_widget/m_btConfirm");
+
+        var log = Buy(runner, "Offer2"); // 150 memory shards, a currency
+        Assert.Contains("[Analytics] puchase_blackmarket {player_level=1, total_play_time=", log);
+        Assert.Contains("item_index=200002}", log);
+        Assert.Contains("PopupInBox/m_widget/m_labelValue: +150", runner.Run("screen"));
+        runner.Run("click PopupInBox/m_widget/m_btConfirm");
+        Assert.Contains("PlayerInfo/Gem: 200", runner.Run("screen"));
+        Assert.Equal(200, Saved<int>("UserGem"));
+        Assert.Equal(250, Saved<int>("UserMemoryshard"));
+
+        Assert.Contains("is disabled", Buy(runner, "Offer4")); // 1500 gems
+        runner.Run("click PopupContinueBuy/m_widget/m_btCancel");
+        Assert.Contains("state: ShopBlackMarket", runner.Run("screen"));
+        Assert.Equal(200, Player.Instance.Gem);
+        Assert.Equal(100, Player.Instance.Coin);
+    }
+
+    [Theory]
+    [InlineData(199, false)]
+    [InlineData(200, true)]
+    public void AnOfferCanBeConfirmedOnlyWithAtLeastItsPriceInGems(int gems, bool enabled)
+    {
+        var runner = Continue(gems, out _);
+        runner.Run("click m_btSliceMenu");
+        runner.Run("click m_btBlackMarket");
+        runner.Run("click Offer1"); // 200 gems
+        runner.Run("click m_btBuy");
+        Assert.Equal(!enabled, runner.Run("screen").Contains("m_btConfirm \"OK\" (disabled)"));
+    }
+
+    [Fact]
+    public void InappStore_WithoutTheProductCatalog_ShowsThePacksWithoutPrices_APurchaseNeverReachesTheStore()
+    {
+        var runner = Continue(10, out var log);
+        Assert.Contains("[Purchasing] Initialize failed: no products", log);
+        runner.Run("click m_btShop");
+        var screen = runner.Run("screen");
+        Assert.Contains("state: ShopInapp", screen);
+        Assert.Contains("GemPack1/m_labelValue: 500", screen);
+        Assert.Contains("GemPack4/m_labelValue: 10000", screen);
+        Assert.DoesNotContain("GemPack1/m_labelPrice", screen); // the price comes from the store only
+
+        log = runner.Run("click GemPack2") + runner.Run("click m_btBuy") + runner.Run("wait 1");
+        Assert.DoesNotContain("[Purchasing]", log); // no store controller: PurchaseUnityIAP returns
+        Assert.Contains("m_sprWaitBackFade: Black alpha 0.7", runner.Run("screen")); // and no answer hides the cover
+        Assert.Equal(10, Saved<int>("UserGem"));
+    }
+
+    /// <summary>The store as the catalog would set it up: the game's four products under the game's own ids.</summary>
+    static void StoreWithTheGamesProducts()
+    {
+        var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+        foreach (var index in InAppPurchaseMgr.GetProducts().Keys) builder.AddProduct(ProductId(index), ProductType.Consumable);
+        var listener = (IStoreListener)typeof(InAppPurchaseMgr).GetField("StoreListener", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        UnityPurchasing.Initialize(listener, builder);
+    }
+
+    static string ProductId(int index) => (string)Private("IndexToProductID").Invoke(null, new object[] { index });
+    static MethodInfo Private(string name) => typeof(InAppPurchaseMgr).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static);
+
+    [Fact]
+    public void InappStore_WithProducts_AnUnpaidPurchaseReachesTheReceiverAsAFailure_OnlyATestsPaidAnswerAddsAndSavesTheGems()
+    {
+        var runner = Continue(10, out _);
+        StoreWithTheGamesProducts();
+        runner.Run("click m_btShop");
+        var log = runner.Run("click m_btBuy"); // 500 gems
+        Assert.Contains(": not paid (PaymentDeclined)", log);
+        Assert.DoesNotContain("m_sprWaitBackFade", runner.Run("screen")); // the receiver got -1
+        Assert.Equal(10, Saved<int>("UserGem"));
+        try
+        {
+            StandInStore.AnswerPaidForTests = true;
+            runner.Run("click m_btBuy");
+        }
+        finally { StandInStore.AnswerPaidForTests = false; }
+        var screen = runner.Run("screen");
+        Assert.Contains("state: PopupInBox", screen);
+        Assert.Contains("PopupInBox/m_widget/m_labelValue: +500", screen);
+        Assert.Equal(510, Saved<int>("UserGem"));
+    }
+
+    [Theory]
+    [InlineData(125104)]
+    [InlineData(125107)]
+    public void AProductIdTurnsBackIntoItsIndex(int index)
+    {
+        Assert.Equal(index, (int)Private("ProductIDToIndex").Invoke(null, new object[] { ProductId(index) }));
+        Assert.EndsWith("." + index, ProductId(index));
+        // the options' debug promotion passes an id that is no product id (HUDState_Option.OnPromotion)
+        var e = Assert.Throws<TargetInvocationException>(() => Private("ProductIDToIndex").Invoke(null, new object[] { "PROMOTION_PRODUCT_ID" }));
+        Assert.IsType<FormatException>(e.InnerException);
+    }
+
+    [Fact]
+    public void Achievements_SignInAndLevelUpTakeTheNotConnectedPaths_TheOptionsShowTheButton()
+    {
+        var runner = Continue(10, out var log, () =>
+        {
+            SaveDataMgr.WriteUserData("UserExp", 900L); // act 2's quest won: +150 EXP
+            SaveDataMgr.WriteUserData("CurQuestAct", 2);
+            SaveDataMgr.WriteUserData("UserQuestClear", Util.ObjectToByteArray(new Dictionary<long, int> { { 200011, 3 }, { 200021, -1 } }));
+            SaveDataMgr.WriteUserData("CurQuestSuccess", Util.ObjectToByteArray(new QuestRecorder(null) { Rank = QuestRank.A }));
+        });
+        Assert.Contains("[GooglePlayConnection] Connect: not connected", log); // the title's TryConnectSNS
+        Assert.Contains("[GooglePlayManager] LoadAchievements: not connected", log);
+        Assert.Contains("[Analytics] clear_allquest {player_level=4, total_play_time=", log);
+        Assert.Contains("state: WorldStage", runner.Run("screen")); // the result
+        log = runner.Run("click m_btConfirm");
+        Assert.Contains("[GooglePlayManager] UnlockAchievement ACHIEVEMENT_ID_LEVEL_5: not connected", log);
+        Assert.Equal(5, Player.Instance.Level);
+        runner.Run("wait 1");
+
+        Assert.DoesNotContain("m_btGameCenter", runner.Run("screen"));
+        runner.Run("click m_btSliceMenu");
+        runner.Run("click m_btOption");
+        Assert.Contains("sprite HUD/m_btGameCenter: googleplay", runner.Run("screen"));
+        Assert.Contains("[GooglePlayManager] ShowAchievementsUI: not connected", runner.Run("click m_btGameCenter"));
+        runner.Run("click Option/m_widget/m_btBack");
+        Assert.DoesNotContain("m_btGameCenter", runner.Run("screen"));
+    }
+
+    [Fact]
+    public void ALevelUpUnlocksTheLowestAchievementReachedOncePerCall()
+    {
+        AchievementMgr.Init();
+        var log = new List<string>();
+        var prev = Console.Out;
+        try
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                var sw = new StringWriter();
+                Console.SetOut(sw);
+                AchievementMgr.OnLevelUp(12);
+                log.Add(sw.ToString());
+            }
+        }
+        finally { Console.SetOut(prev); }
+        Assert.Contains("UnlockAchievement ACHIEVEMENT_ID_LEVEL_5:", log[0]);
+        Assert.Contains("UnlockAchievement ACHIEVEMENT_ID_LEVEL_10:", log[1]);
+        Assert.Equal("", log[2]); // level 20 not reached
+    }
+
+    [Fact]
+    public void CloudSave_TheOptionButtonsReachCloudMgr_NotConnected_NothingIsLoadedOrLost()
+    {
+        var runner = Continue(10, out _);
+        var save = runner.Run("save");
+        runner.Run("click m_btSliceMenu");
+        runner.Run("click m_btOption");
+        runner.Run("click Tab_Cloud");
+        foreach (var button in new[] { "m_btiCloudLoad", "m_btiCloudUpload" })
+        {
+            runner.Run("click " + button);
+            Assert.Contains("state: PopupContinueIcloud", runner.Run("screen"));
+            var log = runner.Run("click PopupContinueIcloud/m_widget/m_btConfirm");
+            Assert.DoesNotContain("[GooglePlaySavedGamesManager]", log); // CloudMgr stops at CanUseCloud
+            Assert.Contains("state: PopupContinueIcloud", runner.Run("screen"));
+            runner.Run("click PopupContinueIcloud/m_widget/m_btCancel");
+            Assert.Contains("state: Option", runner.Run("screen"));
+        }
+        Assert.False(CloudMgr.CanUseCloud());
+        runner.Run("click Option/m_widget/m_btBack");
+        Assert.Contains("state: World", runner.Run("screen"));
+        Assert.Equal(Lines(save, "UserData:"), Lines(runner.Run("save"), "UserData:"));
+    }
+
+    /// <summary>The save view from <paramref name="from"/> on, without the tags every save stamps.</summary>
+    static string Lines(string save, string from) => string.Join("\n", Array.FindAll(save.Substring(save.IndexOf(from)).Split('\n'),
+        l => !l.Contains("UserPlayTime") && !l.Contains("UserSaveTime")));
+
+    [Fact]
+    public void EachAnalyticsEventIsLoggedWithItsValues()
+    {
+        var runner = new Runner();
+        runner.Start(NewDir());
+        runner.Run("wait 1");
+        Player.Instance.Initialize();
+        var prev = Console.Out;
+        var sw = new StringWriter();
+        Console.SetOut(sw);
+        try
+        {
+            GameCore.Send_StartQuest(20001, 1);
+            GameCore.Send_SuccessQuest(20001, 1, 42f);
+            GameCore.Send_ClearAllQuest();
+            GameCore.Send_PlayerDie(20001, 1);
+            GameCore.Send_PlayerRevive(20001, 1);
+            GameCore.Send_PurchaseBlackMarket(200002);
+            GameCore.Send_Purchase(125104, 0.99f);
+            GameCore.Send_StartAds();
+        }
+        finally { Console.SetOut(prev); }
+        var log = sw.ToString();
+        Assert.Contains("[Analytics] level_start 20001 {quest_index=20001, quest_level=1, player_level=1}", log);
+        Assert.Contains("[Analytics] level_complete 20001 {quest_index=20001, quest_level=1, player_level=1, play_time=42}", log);
+        Assert.Contains("[Analytics] clear_allquest {player_level=1, total_play_time=", log);
+        Assert.Contains("[Analytics] player_die {quest_index=20001, quest_level=1, player_level=1}", log);
+        Assert.Contains("[Analytics] player_revive {quest_index=20001, quest_level=1, player_level=1}", log);
+        Assert.Contains("item_index=200002}", log);
+        Assert.Contains("[Analytics] Transaction 125104 0.99 USD", log);
+        Assert.Contains("[Analytics] ad_start rewarded=True", log);
+    }
+}
