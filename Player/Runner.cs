@@ -133,7 +133,7 @@ namespace IrePlayer
                 if (m.m_listHudStates.Count > 0) sb.AppendLine("state: " + m.GetCurState().StateName);
             var game = UnityEngine.Object.FindObjectOfType<GameMgr>();
             var player = game?.LocalPlayer;
-            if (player != null) sb.AppendLine("player: " + player.transform.position + " " + player.CharacterAnimation.GetCurrentStateName() + ", HP " + Hp(player)
+            if (player != null) sb.AppendLine("player: " + player.transform.position + " " + player.CharacterAnimation.GetCurrentStateName() + ", HP " + Hp(player) + ", rage " + player.Rage.rage + ", camera yaw " + Math.Round(Camera.main.transform.eulerAngles.y)
                 + (AudioController.GetCurrentMusic() != null ? ", music " + AudioController.GetCurrentMusic().audioID : ""));
             foreach (var m in game != null ? game.Enemies : new System.Collections.Generic.List<MonsterController>())
                 sb.AppendLine("monster: " + m.name + " " + m.transform.position + " " + m.CharacterAnimation.GetCurrentStateName() + ", HP " + Hp(m));

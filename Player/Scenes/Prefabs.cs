@@ -211,7 +211,7 @@ namespace IrePlayer
             var go = new GameObject("Ghoul") { tag = "Monster" };
             var model = Node("Model", go.transform);
             var animator = model.AddComponent<Animator>();
-            var c = Controller("GhoulAnimation", new[] { "Idle", "Run", "Attack1", "Hit.Hit1", "Hit.Hit2", "Hit.Hit3", "Hit.Explode", "Stun", "WakeUp",
+            var c = Controller("GhoulAnimation", new[] { "Idle", "Run", "Look", "Attack1", "Hit.Hit1", "Hit.Hit2", "Hit.Hit3", "Hit.Explode", "Stun", "WakeUp",
                 "Die", "Encounter", "Wait", "Back_Hold", "Back_Release", "Back_Hit" });
             c.states.Find(s => s.name == "Attack1").length = 1.2f;
             foreach (var from in new[] { "Idle", "Run" }) OnCommand(c, from, "Attack1", Command.Attack1);
@@ -242,16 +242,18 @@ namespace IrePlayer
             return go;
         }
 
-        /// <summary>The monster's brain, built from the project's BM tasks: wait for a target (search by hostility and
-        /// distance), when it is far run round to its back, when it is near attack and pause; the tree restarts when done.</summary>
+        /// <summary>The monster's brain, built from the project's BM tasks: look for a target (search by hostility and
+        /// distance; without one it looks around, a state of its own), when it is far run round to its back, when it is
+        /// near side-step to face it, attack and pause; the tree restarts when done.</summary>
         static Task MonsterTree()
         {
             var root = new BM_Sequence();
-            root.AddChild(new BM_PlayState { ani_state = "Idle", ExitWhenEnemyFound = true });
+            root.AddChild(new BM_PlayState { ani_state = "Look", ExitWhenEnemyFound = true });
             var far = new BM_If { Needs = NeedsNumeric.TARGET_DISTANCE, Compare = NeedsCompare.BIGGER, value = 2.5f };
             far.AddChild(new BM_TakeBack());
             var near = new BM_If { Needs = NeedsNumeric.TARGET_DISTANCE, Compare = NeedsCompare.LESS_OR_EQUAL, value = 2.5f };
             var attack = new BM_Sequence();
+            attack.AddChild(new BM_MoveTo { weavingWidth = 0.5f }); // a side step that turns it to face the target
             attack.AddChild(new BM_SetCommand { command = Command.Attack1 });
             attack.AddChild(new BM_Wait { waitTimeMS = 1500 });
             near.AddChild(attack);

@@ -163,7 +163,6 @@ namespace Ire
 		Weapon = 0,
 		Armor,
 		Accessory,
-		Equipment,
 		Shard,
 		Expendable,
 		Currency,

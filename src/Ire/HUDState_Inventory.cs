@@ -1128,7 +1128,7 @@ namespace Ire
                 SDataItem item = SystemDataMgr.Instance.ItemMgr.Find(data.item_index, false);
 
                 // 무기의 속성과 상태 이상 가져오기
-                if (item.Category == ItemCategory.Equipment)
+                if (item.Category == ItemCategory.Weapon)
                 {
                     elemType = item.Ability.ElementType;
                     abnorType = item.Ability.AbnormalType;
@@ -1156,7 +1156,7 @@ namespace Ire
                 Ability currentStatus = AbilityCalculator.GetAbility(tempCompare);
 
                 // 무기의 속성과 상태 이상 가져오기
-                if (current_data.Category == ItemCategory.Equipment)
+                if (current_data.Category == ItemCategory.Weapon)
                 {
                     elemType = current_data.Ability.ElementType;
                     abnorType = current_data.Ability.AbnormalType;
