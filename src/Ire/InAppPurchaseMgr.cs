@@ -13,7 +13,7 @@ namespace Ire
 */
 public class InAppPurchaseMgr
 {
-	const string prefix = "com.mivafen.animus.";
+	const string prefix = "com.studio.game."; // the app id of the store link HUDState_Option opens
 
 	static IStoreController                     m_Controller;
     static IUnityChannelExtensions              m_UnityChannelExtensions;

@@ -86,42 +86,19 @@ public class ShopTests
         Assert.Equal(!enabled, runner.Run("screen").Contains("m_btConfirm \"OK\" (disabled)"));
     }
 
-    [Fact]
-    public void InappStore_WithoutTheProductCatalog_ShowsThePacksWithoutPrices_APurchaseNeverReachesTheStore()
-    {
-        var runner = Continue(10, out var log);
-        Assert.Contains("[Purchasing] Initialize failed: no products", log);
-        runner.Run("click m_btShop");
-        var screen = runner.Run("screen");
-        Assert.Contains("state: ShopInapp", screen);
-        Assert.Contains("GemPack1/m_labelValue: 500", screen);
-        Assert.Contains("GemPack4/m_labelValue: 10000", screen);
-        Assert.DoesNotContain("GemPack1/m_labelPrice", screen); // the price comes from the store only
-
-        log = runner.Run("click GemPack2") + runner.Run("click m_btBuy") + runner.Run("wait 1");
-        Assert.DoesNotContain("[Purchasing]", log); // no store controller: PurchaseUnityIAP returns
-        Assert.Contains("m_sprWaitBackFade: Black alpha 0.7", runner.Run("screen")); // and no answer hides the cover
-        Assert.Equal(10, Saved<int>("UserGem"));
-    }
-
-    /// <summary>The store as the catalog would set it up: the game's four products under the game's own ids.</summary>
-    static void StoreWithTheGamesProducts()
-    {
-        var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
-        foreach (var index in InAppPurchaseMgr.GetProducts().Keys) builder.AddProduct(ProductId(index), ProductType.Consumable);
-        var listener = (IStoreListener)typeof(InAppPurchaseMgr).GetField("StoreListener", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        UnityPurchasing.Initialize(listener, builder);
-    }
-
     static string ProductId(int index) => (string)Private("IndexToProductID").Invoke(null, new object[] { index });
     static MethodInfo Private(string name) => typeof(InAppPurchaseMgr).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static);
 
     [Fact]
-    public void InappStore_WithProducts_AnUnpaidPurchaseReachesTheReceiverAsAFailure_OnlyATestsPaidAnswerAddsAndSavesTheGems()
+    public void InappStore_ShowsThePacksWithTheirPrices_AnUnpaidPurchaseReachesTheReceiverAsAFailure_OnlyATestsPaidAnswerAddsAndSavesTheGems()
     {
         var runner = Continue(10, out _);
-        StoreWithTheGamesProducts();
         runner.Run("click m_btShop");
+        var screen = runner.Run("screen");
+        Assert.Contains("state: ShopInapp", screen);
+        Assert.Contains("GemPack1/m_labelValue: 500", screen);
+        Assert.Contains("GemPack1/m_labelPrice: $0.99", screen);
+        Assert.Contains("GemPack4/m_labelPrice: $9.99", screen);
         var log = runner.Run("click m_btBuy"); // 500 gems
         Assert.Contains(": not paid (PaymentDeclined)", log);
         Assert.DoesNotContain("m_sprWaitBackFade", runner.Run("screen")); // the receiver got -1
@@ -132,7 +109,7 @@ public class ShopTests
             runner.Run("click m_btBuy");
         }
         finally { StandInStore.AnswerPaidForTests = false; }
-        var screen = runner.Run("screen");
+        screen = runner.Run("screen");
         Assert.Contains("state: PopupInBox", screen);
         Assert.Contains("PopupInBox/m_widget/m_labelValue: +500", screen);
         Assert.Equal(510, Saved<int>("UserGem"));
