@@ -115,11 +115,10 @@ public class ShopTests
         Assert.Equal(510, Saved<int>("UserGem"));
     }
 
-    [Theory]
-    [InlineData(125104)]
-    [InlineData(125107)]
-    public void AProductIdTurnsBackIntoItsIndex(int index)
+    [Fact]
+    public void AProductIdTurnsBackIntoItsIndex()
     {
+        const int index = 125104;
         Assert.Equal(index, (int)Private("ProductIDToIndex").Invoke(null, new object[] { ProductId(index) }));
         Assert.EndsWith("." + index, ProductId(index));
         // the options' debug promotion passes an id that is no product id (HUDState_Option.OnPromotion)

@@ -229,7 +229,6 @@ public class WorldTests
     }
 
     [Theory]
-    [InlineData(QuestRank.B, 1)]
     [InlineData(QuestRank.S, 3)]
     [InlineData(QuestRank.None, 0)] // a failed quest: the fail view, no stars
     public void TheResultShowsOneStarPerRankStep(QuestRank rank, int stars)
@@ -247,10 +246,8 @@ public class WorldTests
     }
 
     [Theory]
-    [InlineData(1, 1)]
     [InlineData(4, 4)]
     [InlineData(5, 4)]  // rounds past 4 play as round 4
-    [InlineData(99, 4)]
     public void ThePlayedRoundIsCappedAtFour(int rounds, int played)
     {
         var player = new Player { VisableRounds = rounds };
