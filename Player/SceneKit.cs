@@ -69,6 +69,27 @@ namespace IrePlayer
             return g;
         }
 
+        public static UISprite Sprite(Transform parent, string name, string sprite, bool active = true)
+        {
+            var s = Add<UISprite>(name, parent, active);
+            s.spriteName = sprite;
+            return s;
+        }
+
+        /// <summary>A prefab asset (not in the scene) for a scene field.</summary>
+        public static GameObject Prefab(string path, System.Func<GameObject> build)
+        {
+            Resources.Register(path, build);
+            return Resources.Load<GameObject>(path);
+        }
+
+        /// <summary>The UI effects the code loads by path (Particle/UI/NAME).</summary>
+        public static void Effects(params string[] names)
+        {
+            foreach (var fx in names)
+                Resources.Register("Particle/UI/" + fx, () => new GameObject(fx).AddComponent<ObjectDestructor>().gameObject);
+        }
+
         public static void Set(object target, string field, object value) => target.GetType().GetField(field).SetValue(target, value);
 
         // ---------------- Fill ----------------

@@ -160,7 +160,7 @@ namespace IrePlayer
             s.m_btDisassemble = Button(w, "m_btDisassemble", "Disassemble");
             s.m_btBack = Button(w, "m_btBack", "Back");
             s.m_sprSelector = Sprite(w, "m_sprSelector", "Selector");
-            Effect("UI_Reinforce_01", "UI_Salvation_Reward_01", "UI_Get_Gold_02");
+            Effects("UI_Reinforce_01", "UI_Salvation_Reward_01", "UI_Get_Gold_02");
             return s;
         }
 
@@ -265,27 +265,6 @@ namespace IrePlayer
             fade = Add<UISprite>("m_sprFadeFront", s.transform, false);
             s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
             return s.m_widget.transform;
-        }
-
-        static UISprite Sprite(Transform parent, string name, string sprite, bool active = true)
-        {
-            var s = Add<UISprite>(name, parent, active);
-            s.spriteName = sprite;
-            return s;
-        }
-
-        /// <summary>A prefab asset (not in the scene) for a scene field.</summary>
-        static GameObject Prefab(string path, System.Func<GameObject> build)
-        {
-            Resources.Register(path, build);
-            return Resources.Load<GameObject>(path);
-        }
-
-        /// <summary>The UI effects the forge loads by path.</summary>
-        static void Effect(params string[] names)
-        {
-            foreach (var fx in names)
-                Resources.Register("Particle/UI/" + fx, () => new GameObject(fx).AddComponent<ObjectDestructor>().gameObject);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace IrePlayer
     {
         public static void Build()
         {
-            Effects();
+            Effects("UI_LeteGift_01", "UI_Kerr_Reward_01", "UI_Levelup_01", "UI_Mission_Grade_01", "UI_Reforging_Skill_01");
             var controls = new GameObject("BindingControls").AddComponent<BindingControls>();
             var hud = new GameObject("HUD");
             var mng = hud.AddComponent<HudWorldMng>();
@@ -186,21 +186,7 @@ namespace IrePlayer
             return g;
         }
 
-        static UISprite Sprite(Transform parent, string name, string sprite, bool active = true)
-        {
-            var s = Add<UISprite>(name, parent, active);
-            s.spriteName = sprite;
-            return s;
-        }
-
         // ---------------- prefabs ----------------
-        /// <summary>A prefab asset (not in the scene) for a scene field.</summary>
-        static GameObject Prefab(string path, System.Func<GameObject> build)
-        {
-            Resources.Register(path, build);
-            return Resources.Load<GameObject>(path);
-        }
-
         static GameObject QuestTag()
         {
             var b = Button(null, "QuestTag");
@@ -229,12 +215,6 @@ namespace IrePlayer
             return b.gameObject;
         }
 
-        /// <summary>The UI effects the code loads by path.</summary>
-        static void Effects()
-        {
-            foreach (var fx in new[] { "UI_LeteGift_01", "UI_Kerr_Reward_01", "UI_Levelup_01", "UI_Mission_Grade_01", "UI_Reforging_Skill_01" })
-                Resources.Register("Particle/UI/" + fx, () => new GameObject(fx).AddComponent<ObjectDestructor>().gameObject);
-        }
 
         // ---------------- FSMs ----------------
         /// <summary>The fade FSM: Event_In shows the state's widget and its fade, Event_Out hides them.</summary>

@@ -4,30 +4,13 @@ using System.IO;
 using Ire;
 using IrePlayer;
 using Xunit;
+using static Saves;
 
 /// <summary>The World's gear screens through the Player: inventory and equip, character abilities, the forge.</summary>
 public class GearTests
 {
-    static string NewDir() => Path.Combine(Path.GetTempPath(), "ire-gear-" + Guid.NewGuid().ToString("N"));
-
     /// <summary>A save with the first quest cleared, its inventory changed by <paramref name="more"/>; then Continue.</summary>
-    static Runner Continue(Action more = null)
-    {
-        var dir = NewDir();
-        var runner = new Runner();
-        runner.Start(dir);
-        runner.Run("wait 1");
-        Player.Instance.Initialize();
-        SaveDataMgr.WriteUserData("CurQuestAct", 1);
-        SaveDataMgr.WriteUserData("CurQuestLevel", 0);
-        SaveDataMgr.WriteUserData("UserQuestClear", Util.ObjectToByteArray(new Dictionary<long, int> { { 200011, 3 } }));
-        more?.Invoke();
-        SaveDataMgr.WriteUserData("UserInventory", Util.ObjectToByteArray(Player.Instance.InvenMgr));
-        SaveDataMgr.SaveUserData();
-        runner.Start(dir);
-        foreach (var c in new[] { "wait 1", "click m_controlContinue", "wait 1" }) runner.Run(c);
-        return runner;
-    }
+    static Runner Continue(Action more = null) => Saves.Continue(() => { more?.Invoke(); SaveInventory(); });
 
     /// <summary>Opens a screen from the World's side menu (which stays open on the way back).</summary>
     static void Open(Runner runner, string button)
@@ -42,7 +25,6 @@ public class GearTests
         for (int i = 0; i < steps; i++) { runner.Run("click " + button); runner.Run("wait 0.5"); }
     }
 
-    static T Saved<T>(string key) { SaveDataMgr.LoadUserData(key, out T v); return v; }
 
     [Fact]
     public void Inventory_ListsTheSlotsItems_EquipChangesTheStatus_GradeFilter_CapeToggleAndNewMarksAreSaved()

@@ -6,32 +6,15 @@ using Ire;
 using IrePlayer;
 using UnityEngine.Purchasing;
 using Xunit;
+using static Saves;
 
 /// <summary>The World's shops, store, achievements, cloud save and analytics, through the Player.</summary>
 public class ShopTests
 {
-    static string NewDir() => Path.Combine(Path.GetTempPath(), "ire-shop-" + Guid.NewGuid().ToString("N"));
-
     /// <summary>A save with the first quest cleared and <paramref name="gems"/>, changed by <paramref name="more"/>;
-    /// then the title's Continue. The log of the run so far is in <paramref name="log"/>.</summary>
-    static Runner Continue(int gems, out string log, Action more = null)
-    {
-        var dir = NewDir();
-        var runner = new Runner();
-        runner.Start(dir);
-        runner.Run("wait 1");
-        Player.Instance.Initialize();
-        SaveDataMgr.WriteUserData("CurQuestAct", 1);
-        SaveDataMgr.WriteUserData("CurQuestLevel", 0);
-        SaveDataMgr.WriteUserData("UserGem", gems);
-        SaveDataMgr.WriteUserData("UserQuestClear", Util.ObjectToByteArray(new Dictionary<long, int> { { 200011, 3 } }));
-        more?.Invoke();
-        SaveDataMgr.SaveUserData();
-        log = runner.Start(dir) + runner.Run("wait 1") + runner.Run("click m_controlContinue") + runner.Run("wait 1");
-        return runner;
-    }
-
-    static T Saved<T>(string key) { SaveDataMgr.LoadUserData(key, out T v); return v; }
+    /// then the title's Continue.</summary>
+    static Runner Continue(int gems, out string log, Action more = null) =>
+        Saves.Continue(out log, () => { SaveDataMgr.WriteUserData("UserGem", gems); more?.Invoke(); });
 
     static string Buy(Runner runner, string offer) => runner.Run("click " + offer) + runner.Run("click m_btBuy") + runner.Run("click PopupContinueBuy/m_widget/m_btConfirm");
 

@@ -4,20 +4,11 @@ using System.IO;
 using Ire;
 using IrePlayer;
 using Xunit;
+using static Saves;
 
 /// <summary>The title's jobs through the Player: new game, continue, options (restart, language), save and load.</summary>
 public class TitleJobsTests
 {
-    static string NewDir() => Path.Combine(Path.GetTempPath(), "ire-titlejobs-" + Guid.NewGuid().ToString("N"));
-
-    static Runner StartAt(string dir)
-    {
-        var runner = new Runner();
-        runner.Start(dir);
-        runner.Run("wait 1");
-        return runner;
-    }
-
     [Fact]
     public void NewGame_WithoutASaveStartsTheFirstQuest_WithASaveAsksAndClearsIt()
     {

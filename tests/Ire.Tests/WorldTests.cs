@@ -6,47 +6,13 @@ using IrePlayer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Saves;
 
 /// <summary>The world map's jobs through the Player: map, stage select and loading, stage result, altar, next round.</summary>
 public class WorldTests
 {
-    static string NewDir() => Path.Combine(Path.GetTempPath(), "ire-world-" + Guid.NewGuid().ToString("N"));
-
-    static Runner StartAt(string dir)
-    {
-        var runner = new Runner();
-        runner.Start(dir);
-        runner.Run("wait 1");
-        return runner;
-    }
-
-    /// <summary>A save with the first quest cleared (as a played game has it), changed by <paramref name="more"/>;
-    /// then the title's Continue.</summary>
-    static Runner Continue(Action more = null)
-    {
-        var dir = NewDir();
-        StartAt(dir);
-        Player.Instance.Initialize();
-        SaveDataMgr.WriteUserData("CurQuestAct", 1);
-        SaveDataMgr.WriteUserData("CurQuestLevel", 0);
-        Clears(new Dictionary<long, int> { { 200011, 3 } });
-        more?.Invoke();
-        SaveDataMgr.SaveUserData();
-        var runner = StartAt(dir);
-        runner.Run("click m_controlContinue");
-        runner.Run("wait 1");
-        return runner;
-    }
-
     static void Clears(Dictionary<long, int> clears) => SaveDataMgr.WriteUserData("UserQuestClear", Util.ObjectToByteArray(clears));
-    static void SaveInventory() => SaveDataMgr.WriteUserData("UserInventory", Util.ObjectToByteArray(Player.Instance.InvenMgr));
-    static T Saved<T>(string key) { SaveDataMgr.LoadUserData(key, out T v); return v; }
 
-    /// <summary>Blank stand-ins of the quest scenes and the stage HUD, unless the Player has them.</summary>
-    static void StageScenes()
-    {
-        foreach (var s in new[] { "Quest_1_1", "Quest_2_1", "HUD_TypeDefault" }) SceneManager.RegisterScene(s, () => new GameObject(s));
-    }
 
     [Fact]
     public void WorldMap_MarkersFollowTheClears_CursorOpensAnAct_MenuOpensScreens_BackAsksToExit()
@@ -86,7 +52,6 @@ public class WorldTests
             while (Player.Instance.InvenMgr.InventoryCount < GameCore.m_totalInventory) Util.GenerateInvenItem(58000, 1);
             SaveInventory();
         });
-        StageScenes();
         runner.Run("click m_btAct2");
         runner.Run("wait 1");
         var screen = runner.Run("screen");
