@@ -98,6 +98,9 @@ namespace IrePlayer
             s.m_fsmEnding = Add<PlayMakerFSM>("m_fsmEnding", t);
             s.m_fsmEnding.OnEvent("Event_Start", () => s.Invoke("CheckEndingCutscene", 2f));
             s.m_fsmEnding.OnEvent("Event_Ending", () => s.Invoke("LoadScene", 2f));
+            // the HUD's slide out and in around a cut scene; once back in, EndCutScene
+            s.m_fsmHudInOut = Add<PlayMakerFSM>("m_fsmHudInOut", t);
+            s.m_fsmHudInOut.OnEvent("Event_In", () => s.Invoke("EndCutScene", 0.5f));
             // the hunted banner shows the FSM's "name"; the leave marker is a prefab the play state places
             s.m_fsmHunted = Add<PlayMakerFSM>("m_fsmHunted", t);
             var hunted = Label(s.m_fsmHunted.transform, "Banner", "");
@@ -155,6 +158,7 @@ namespace IrePlayer
         {
             var s = Add<HUDState_StageCutScene>("StageCutScene", parent);
             s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
+            Label(s.m_widget.transform, "Hint", "Y / Back: Skip");
             return s;
         }
 

@@ -1,6 +1,7 @@
-// The start: the prefabs the code loads by path (Resources.Register): the player of the starting weapon type with its
-// model (animator controller: states, transitions and Mecanim events), dummies and parts, the equipment parts, the quest's
-// monster with its behaviour tree, the drop item, the potion's healing orbs, the leave marker and the HUD's notices.
+// The start: the prefabs the code loads by path (Resources.Register): the player of the starting weapon type and the comrade
+// of that type with their model (animator controller: states, transitions and Mecanim events), dummies and parts, the
+// equipment parts, the quest's monster and the comrade with their behaviour trees, the drop item, the potion's healing
+// orbs, the leave marker and the HUD's notices.
 using System;
 using BehaviorDesigner.Runtime.Tasks;
 using Ire;
@@ -19,7 +20,8 @@ namespace IrePlayer
 
         public static void Register()
         {
-            Resources.Register("Player/Gauntlet/Player", () => Player<GauntletPlayerAnimation>(GauntletStates));
+            Resources.Register("Player/Gauntlet/Player", () => Fighter<PlayerController, GauntletPlayerAnimation>("Player", null));
+            Resources.Register("Player/Gauntlet/Comrade", () => Fighter<ComradeController, GauntletComradeAnimation>("Comrade", Comrade));
             Resources.Register("Player/Parts/Gauntlet/Gauntlet_Default", () => Weapon("Gauntlet_Default"));
             foreach (var part in new[] { "Head", "Upper", "Lower", "Gloves", "Boots" })
                 Resources.Register("Player/Parts/" + part + "/" + part + "_Default", () => Part(part + "_Default"));
@@ -131,17 +133,19 @@ namespace IrePlayer
             Ev("UsePortion", 0.5f, "RecoverHP");
         }
 
-        /// <summary>Player/&lt;Type&gt;/Player: the controller (HP, status, stamina, rage, decay) with its model as child 0 (the
-        /// Animator, the weapon's animation class and the Mecanim event emitter, the bones and the dummies the actions start from).</summary>
-        static GameObject Player<TAnim>(string[] states) where TAnim : PlayerAnimation
+        /// <summary>Player/&lt;Type&gt;/Player or Comrade: the controller (HP, status, stamina, decay; the player's rage) with its model
+        /// as child 0 (the Animator, the weapon's animation class and the Mecanim event emitter, the bones and the dummies the
+        /// actions start from). A comrade gets its brain first (the AI controller finds it when it wakes).</summary>
+        static GameObject Fighter<TCtrl, TAnim>(string name, Action<GameObject, RuntimeAnimatorController> brain) where TCtrl : MoveController where TAnim : CharacterAnimation
         {
-            var go = new GameObject("Player");
+            var go = new GameObject(name);
             var model = Node("Model", go.transform);
             var animator = model.AddComponent<Animator>();
-            var controller = Controller(typeof(TAnim).Name, states);
+            var controller = Controller(typeof(TAnim).Name, GauntletStates);
             GauntletTransitions(controller);
             animator.runtimeAnimatorController = controller;
-            var player = go.AddComponent<PlayerController>(); // brings Rage, Status, Stamina, HP and the CharacterController
+            brain?.Invoke(go, controller);
+            var fighter = go.AddComponent<TCtrl>(); // brings Status, HP, Stamina, the CharacterController (the player's Rage)
             go.GetComponent<Status>().abnormalStatus = Abnormals();
             Decay(go, 1f);
             var anim = model.AddComponent<TAnim>();
@@ -151,13 +155,37 @@ namespace IrePlayer
             var emitter = model.AddComponent<MecanimEventEmitter>();
             emitter.animator = animator;
             emitter.animatorController = controller;
-            player.mecanimEventData = go.AddComponent<MecanimEventData>();
-            GauntletEvents(player.mecanimEventData, controller);
-            var bip = Node("Bip001", model.transform).transform;
-            foreach (var b in Bones) Node(b, bip);
+            fighter.mecanimEventData = go.AddComponent<MecanimEventData>();
+            GauntletEvents(fighter.mecanimEventData, controller);
+            Skeleton(model.transform);
             Add<Dummy>("Center", model.transform).transform.localPosition = new Vector3(0f, 1f, 0f);
             HitBox(model.transform, "Dummy_Fist", new Vector3(0f, 1f, 1f), 1f);
             HitBox(model.transform, "Dummy_Self", new Vector3(0f, 1f, 0f), 0.5f);
+            return go;
+        }
+
+        static void Skeleton(Transform model)
+        {
+            var bip = Node("Bip001", model).transform;
+            foreach (var b in Bones) Node(b, bip);
+        }
+
+        /// <summary>A comrade's brain and legs: its behaviour tree, a navigation agent, a run on the AI's Run command (as a
+        /// monster's), and the point its HP gauge hangs from.</summary>
+        static void Comrade(GameObject go, RuntimeAnimatorController c)
+        {
+            go.AddComponent<BM_BehaviorTree>().RootTask = Tree(new BM_Patrol { isPlayer = true });
+            go.AddComponent<UnityEngine.NavMeshAgent>();
+            OnCommand(c, "Idle", "Run", Command.Run);
+            Node("HPGauge_Dummy", go.transform.GetChild(0)).transform.localPosition = new Vector3(0f, 2.2f, 0f);
+        }
+
+        /// <summary>A cut scene's actor: a body with its Animator and bones, dressed in the player's gear by the game (SetPlayerToActor).</summary>
+        public static GameObject Actor(Transform parent)
+        {
+            var go = Node("Player", parent);
+            go.AddComponent<Animator>();
+            Skeleton(go.transform);
             return go;
         }
 
@@ -219,7 +247,7 @@ namespace IrePlayer
             c.AddTransition("Run", "Idle", "Command", Mode.NotEqual, (int)Command.Run);
             animator.runtimeAnimatorController = c;
             var tree = go.AddComponent<BM_BehaviorTree>();
-            tree.RootTask = MonsterTree();
+            tree.RootTask = Tree(new BM_PlayState { ani_state = "Look", ExitWhenEnemyFound = true });
             go.AddComponent<UnityEngine.NavMeshAgent>();
             var monster = go.AddComponent<MonsterController>();
             monster.speedRun = 4f;
@@ -242,13 +270,14 @@ namespace IrePlayer
             return go;
         }
 
-        /// <summary>The monster's brain, built from the project's BM tasks: look for a target (search by hostility and
-        /// distance; without one it looks around, a state of its own), when it is far run round to its back, when it is
-        /// near side-step to face it, attack and pause; the tree restarts when done.</summary>
-        static Task MonsterTree()
+        /// <summary>A brain built from the project's BM tasks: find a target (the monster looks around, a state of its own,
+        /// searching by hostility and distance; a comrade heads for the camps, the Mothers, taking an enemy it finds on the
+        /// way), when it is far run round to its back, when it is near side-step to face it, attack and pause; the tree
+        /// restarts when done.</summary>
+        static Task Tree(Task search)
         {
             var root = new BM_Sequence();
-            root.AddChild(new BM_PlayState { ani_state = "Look", ExitWhenEnemyFound = true });
+            root.AddChild(search);
             var far = new BM_If { Needs = NeedsNumeric.TARGET_DISTANCE, Compare = NeedsCompare.BIGGER, value = 2.5f };
             far.AddChild(new BM_TakeBack());
             var near = new BM_If { Needs = NeedsNumeric.TARGET_DISTANCE, Compare = NeedsCompare.LESS_OR_EQUAL, value = 2.5f };

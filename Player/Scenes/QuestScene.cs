@@ -1,6 +1,6 @@
 // The start: a quest scene (the scene SDataQuest.Scene names): GameMgr with its PlayerSpawner, the ground, the main
-// camera with CameraMan, one key Mother in its MotherGroup with its monster spawner, a checkpoint, a tip trigger and a
-// battle-music trigger.
+// camera with CameraMan, one key Mother in its MotherGroup with its monster spawner, a checkpoint, a tip trigger, a
+// battle-music trigger, a companion point beside the road and, behind the start, the gate's cut scene and its trigger.
 using Ire;
 using UnityEngine;
 using WellFired;
@@ -12,7 +12,7 @@ namespace IrePlayer
     {
         // along the road (the player starts at the origin, facing +z): a tip, the checkpoint, the battle music, the key Mother
         static readonly Vector3 Tip = new Vector3(0f, 0f, 4f), CheckPoint = new Vector3(0f, 0f, 10f), Music = new Vector3(0f, 0f, 20f),
-            KeyMother = new Vector3(0f, 0f, 30f);
+            KeyMother = new Vector3(0f, 0f, 30f), Companion = new Vector3(-5f, 0f, 6f), Gate = new Vector3(0f, 0f, -6f);
 
         public static void Build()
         {
@@ -31,7 +31,7 @@ namespace IrePlayer
             var gm = Node("GameMgr");
             gm.tag = "GameManager";
             var mgr = gm.AddComponent<GameMgr>();
-            mgr.cutScenes = new USSequencer[0];
+            mgr.cutScenes = new[] { CutScene() };
             mgr.playerMaterial = new GameMgr.SkinMaterial();
             mgr.monsterMaterial = new GameMgr.SkinMaterial();
             mgr.playerSpawner = PlayerSpawner();
@@ -53,6 +53,46 @@ namespace IrePlayer
             music.InTrigger = new[] { Bind(key, "OnPlayBGM") };
             music.OutTrigger = new[] { Bind(key, "OnStopBGM") };
             NoEvents(music);
+
+            CompanionPointAt(Companion);
+            // walking back to the gate plays its cut scene (index 0), after which the player is put back at the road's start
+            var gate = Zone("CutSceneTrigger", Gate, new Vector3(8f, 3f, 2f)).AddComponent<CutSceneTrigger>();
+            gate.cutSceneIndex = 0;
+            gate.warpTo = Node("GateWarp").transform;
+        }
+
+        /// <summary>The gate's cut scene: a sequence of a few seconds whose actor "Player" the game dresses as the player.</summary>
+        static USSequencer CutScene()
+        {
+            var seq = Node("CutScene_Gate").AddComponent<USSequencer>();
+            seq.Duration = 4f;
+            Prefabs.Actor(seq.transform);
+            return seq;
+        }
+
+        /// <summary>A companion point: its picker's trigger offers the summon (its cost in memory shards) and shows the
+        /// tombstone while the player is near; the spawner under the picker brings the NPC comrade of the quest level.</summary>
+        static void CompanionPointAt(Vector3 pos)
+        {
+            var point = Node("CompanionPoint").AddComponent<PlayCompanionPoint>();
+            point.transform.position = pos;
+            point.m_cost = 60;
+            var box = Node("Picker", point.transform).AddComponent<BoxCollider>();
+            box.size = new Vector3(3f, 3f, 3f);
+            var picker = box.gameObject.AddComponent<Picker>();
+            picker.InTrigger = new[] { Bind(point, "OnEnablePick"), Bind(point, "OnIdle") };
+            picker.OutTrigger = new[] { Bind(point, "OnDisablePick"), Bind(point, "OnHide") };
+            NoEvents(picker);
+            point.m_picker = picker;
+            var spawner = Node("CompanionSpawner", picker.transform).AddComponent<QuestCompanionSpawner>();
+            spawner.transform.localPosition = new Vector3(0f, 0f, 2f);
+            spawner.companion = new[] { 5001, 5001, 5001, 5001 };
+            spawner.skinMaterial = new PlayerBaseSpawner.SkinMaterial();
+            point.m_spawner = spawner;
+            var tomb = Node("TombStone", spawner.transform);
+            tomb.AddComponent<MeshRenderer>();
+            tomb.AddComponent<HP>();
+            tomb.AddComponent<PickerSpawnedController>();
         }
 
         static PlayerSpawner PlayerSpawner()

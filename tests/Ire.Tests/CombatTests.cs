@@ -16,12 +16,20 @@ namespace Ire.Tests
         static GameMgr Game => UnityEngine.Object.FindObjectOfType<GameMgr>();
         static MonsterController Monster => Game?.Enemies.FirstOrDefault();
 
-        /// <summary>A new game (the first quest), walked up the road to the key Mother until its monster stands close.</summary>
-        static Runner Fight()
+        /// <summary>A new game: the first quest, played.</summary>
+        static Runner NewGame()
         {
             var runner = new Runner();
             runner.Start(Path.Combine(Path.GetTempPath(), "ire-combat-" + Guid.NewGuid().ToString("N")));
-            foreach (var c in new[] { "wait 1", "click m_controlNew", "wait 6", "key W 200" }) runner.Run(c);
+            foreach (var c in new[] { "wait 1", "click m_controlNew", "wait 6" }) runner.Run(c);
+            return runner;
+        }
+
+        /// <summary>A new game, walked up the road to the key Mother until its monster stands close.</summary>
+        static Runner Fight()
+        {
+            var runner = NewGame();
+            runner.Run("key W 200");
             Until(runner, () => Monster != null && Monster.GetTargetDistance() < 2.5f);
             return runner;
         }
@@ -71,6 +79,40 @@ namespace Ire.Tests
             var saves = runner.Run("save");
             Assert.Contains("CurQuestSuccess = QuestRecorder rank S", saves);
             Assert.Contains("UserQuestClear = {200011: -1}", saves);
+        }
+
+        [Fact]
+        public void TheCompanionPointRefusesTooFewShards_ForItsCostSummonsTheComrade_WhoGoesToTheCampAndFightsItsMonster()
+        {
+            var runner = NewGame();
+            Player.Instance.Memoryshard = 59;
+            runner.Run("key W 40");
+            runner.Run("key A 35"); // beside the road, to the companion point (cost 60)
+            var screen = runner.Run("screen");
+            Assert.Contains("label HUD/StagePlay/m_labelSummonCost: [B74C4C]60[-]", screen);
+            runner.Run("click m_controlPick");
+            screen = runner.Run("screen");
+            Assert.DoesNotContain("comrade:", screen);
+            Assert.Contains("button HUD/StagePlay/m_controlPick \"Pick\"", screen);
+            Assert.Equal(59, Player.Instance.Memoryshard);
+
+            Player.Instance.Memoryshard = 60;
+            runner.Run("key D 35");
+            runner.Run("key A 35");
+            Assert.Contains("label HUD/StagePlay/m_labelSummonCost: [D9AC1A]60[-]", runner.Run("screen"));
+            runner.Run("click m_controlPick");
+            screen = runner.Run("screen");
+            Assert.Contains("comrade: Wandering Knight (-5.0, 0.0, 8.0) Base Layer.Encounter, HP 500/500", screen);
+            Assert.Contains("label HUD/StagePlay/MonsterGauge/m_labelName: Wandering Knight", screen);
+            Assert.DoesNotContain("m_controlPick", screen);
+            Assert.Equal(0, Saves.Saved<int>("UserMemoryshard"));
+
+            // it heads for the key Mother; when the player brings out its monster, the comrade strikes it
+            var comrade = Game.Players.OfType<ComradeController>().Single();
+            Until(runner, () => (comrade.transform.position - new Vector3(0f, 0f, 30f)).magnitude < 2f, "wait 0.5", 30);
+            runner.Run("key D 35");
+            runner.Run("key W 150");
+            Until(runner, () => Monster != null && comrade.TargetController == Monster && Monster.HP.health < Monster.HP.maxHealth, "wait 0.5", 40);
         }
 
         [Fact]

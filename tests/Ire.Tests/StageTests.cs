@@ -122,6 +122,32 @@ namespace Ire.Tests
         }
 
         [Fact]
+        public void TheGateBehindTheStartPlaysItsCutSceneWithTheCutSceneHud_YSkipsIt_AndPlayResumesAtTheRoadsStart()
+        {
+            var runner = Enter();
+            runner.Run("key S 40");
+            var screen = runner.Run("screen");
+            Assert.Contains("state: StageCutScene", screen);
+            Assert.Contains("label HUD/StageCutScene/m_widget/Hint: Y / Back: Skip", screen);
+            Assert.Contains("button HUD/StagePlay/m_widgetSkip/m_btSkip \"Skip\"", screen);
+            Assert.True(Game.IsSuspend);
+            var actor = GameObject.Find("CutScene_Gate/Player");
+            Assert.NotNull(actor.GetComponent<SetPlayerToActor>()); // dressed as the player
+            Assert.NotNull(actor.transform.Find("Upper_Default"));
+            runner.Run("wait 1");
+            Assert.Contains("state: StageCutScene", runner.Run("screen"));
+
+            runner.Run("key Keypad3");
+            screen = runner.Run("screen");
+            Assert.Contains("state: StagePlay", screen);
+            Assert.Contains("player: (0.0, 0.0, 0.0)", screen);
+            Assert.DoesNotContain("m_btSkip", screen);
+            Assert.False(Game.IsSuspend || GameObject.Find("CutScene_Gate") != null);
+            runner.Run("key S 40"); // once only
+            Assert.Contains("state: StagePlay", runner.Run("screen"));
+        }
+
+        [Fact]
         public void TheRoadsTriggersShowATipOfferTheCheckpointWithItsRewardAndChangeTheMusic()
         {
             var runner = Enter();
