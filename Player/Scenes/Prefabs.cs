@@ -31,8 +31,7 @@ namespace IrePlayer
             Resources.Register("Entity/DropItem", DropItemPrefab);
             Resources.Register("AffectEffect/HPRecover", HealingOrbs);
             Resources.Register(LeaveMarker, () => { var go = new GameObject("LeaveMarker"); Add<ParticleSystem>("Light", go.transform); return go; });
-            foreach (var fx in new[] { "UI_SuccessCombo_01", "UI_Add_ComboGauge_01" }) // the super combo's effects
-                Resources.Register("Particle/UI/" + fx, () => new GameObject(fx).AddComponent<ObjectDestructor>().gameObject);
+            Effects("UI_SuccessCombo_01", "UI_Add_ComboGauge_01"); // the super combo's effects
             Resources.Register(TossInfo, () => Toss("TossInfo"));
             Resources.Register(Caption, () => Toss("Caption"));
         }
