@@ -90,6 +90,14 @@ namespace IrePlayer
                 Resources.Register("Particle/UI/" + fx, () => new GameObject(fx).AddComponent<ObjectDestructor>().gameObject);
         }
 
+        /// <summary>A state's hidden window and its fade, which the fade FSMs show.</summary>
+        public static Transform Window(HUDState s)
+        {
+            Set(s, "m_sprFadeFront", Add<UISprite>("m_sprFadeFront", s.transform, false));
+            s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
+            return s.m_widget.transform;
+        }
+
         public static void Set(object target, string field, object value) => target.GetType().GetField(field).SetValue(target, value);
 
         // ---------------- Fill ----------------

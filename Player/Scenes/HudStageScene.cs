@@ -125,9 +125,7 @@ namespace IrePlayer
         {
             var s = Add<HUDState_StagePause>("StagePause", parent);
             s.m_touchMgr = touch;
-            s.m_sprFadeFront = Add<UISprite>("m_sprFadeFront", s.transform, false);
-            s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
-            var w = s.m_widget.transform;
+            var w = Window(s);
             Label(w, "Title", "Pause");
             s.m_labelCoinValue = Label(w, "m_labelCoinValue", "");
             s.m_labelMemorysharValue = Label(w, "m_labelMemorysharValue", "");
@@ -141,9 +139,7 @@ namespace IrePlayer
         {
             var s = Add<HUDState_StageRevive>("StageRevive", parent);
             s.m_touchMgr = touch;
-            s.m_sprFadeFront = Add<UISprite>("m_sprFadeFront", s.transform, false);
-            s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
-            var w = s.m_widget.transform;
+            var w = Window(s);
             s.m_labelDescription = Label(w, "m_labelDescription", "");
             s.m_labelCoinValue = Label(w, "m_labelCoinValue", "");
             s.m_labelMemorysharValue = Label(w, "m_labelMemorysharValue", "");

@@ -55,9 +55,7 @@ namespace IrePlayer
         public static HUDState_Option Option(Transform parent)
         {
             var s = Add<HUDState_Option>("Option", parent);
-            s.m_sprFadeFront = Add<UISprite>("m_sprFadeFront", s.transform, false);
-            s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
-            var w = s.m_widget.transform;
+            var w = Window(s);
             s.m_btBack = Button(w, "m_btBack", "Back");
 
             // tabs, one radio group: a tab's onChange shows its page (OnSetTabControl), the page's toggle shows
@@ -147,9 +145,7 @@ namespace IrePlayer
         public static T Popup<T>(Transform parent, string name) where T : HUDState_PopupContinue
         {
             var s = Add<T>(name, parent);
-            s.m_sprFadeFront = Add<UISprite>("m_sprFadeFront", s.transform, false);
-            s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
-            var w = s.m_widget.transform;
+            var w = Window(s);
             s.m_labelTitle = Label(w, "m_labelTitle", "");
             s.m_labelDescription = Label(w, "m_labelDescription", "");
             s.m_btCancel = Button(w, "m_btCancel", "Cancel");
@@ -160,9 +156,7 @@ namespace IrePlayer
         public static HUDState_PopupCloudChoose CloudChoose(Transform parent)
         {
             var s = Add<HUDState_PopupCloudChoose>("PopupCloudChoose", parent);
-            s.m_sprFadeFront = Add<UISprite>("m_sprFadeFront", s.transform, false);
-            s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
-            var w = s.m_widget.transform;
+            var w = Window(s);
             s.m_labelLocal = Label(w, "m_labelLocal", "");
             s.m_labelCloud = Label(w, "m_labelCloud", "");
             s.m_btCancel = Button(w, "m_btCancel", "Cancel");

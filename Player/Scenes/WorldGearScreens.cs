@@ -71,9 +71,7 @@ namespace IrePlayer
         static T Lists<T>(Transform parent, string name, out Transform w) where T : HUDState_Inventory
         {
             var s = Add<T>(name, parent);
-            s.m_sprFadeFront = Add<UISprite>("m_sprFadeFront", s.transform, false);
-            s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
-            w = s.m_widget.transform;
+            w = Window(s);
             s.m_resItemBox = Prefab("Prefabs/InvenItemBox", () => ItemBox(null, "InvenItemBox").gameObject);
             s.m_resStatBox = Prefab("Prefabs/InvenItemStatBox", StatBox);
             s.m_labelMenuTitle = Label(w, "m_labelMenuTitle", "");
@@ -154,7 +152,7 @@ namespace IrePlayer
         public static HUDState_ForgeMain ForgeMain(Transform parent)
         {
             var s = Add<HUDState_ForgeMain>("ForgeMain", parent);
-            var w = Window(s, out s.m_sprFadeFront);
+            var w = Window(s);
             s.m_btReinforce = Button(w, "m_btReinforce", "Reinforce");
             s.m_btSell = Button(w, "m_btSell", "Sell");
             s.m_btDisassemble = Button(w, "m_btDisassemble", "Disassemble");
@@ -167,7 +165,7 @@ namespace IrePlayer
         public static HUDState_PopupSellCount SellCount(Transform parent)
         {
             var s = Add<HUDState_PopupSellCount>("PopupSellCount", parent);
-            var w = Window(s, out s.m_sprFadeFront);
+            var w = Window(s);
             s.m_labelCount = Label(w, "m_labelCount", "");
             s.m_btDown = Button(w, "m_btDown", "-");
             s.m_btUp = Button(w, "m_btUp", "+");
@@ -182,7 +180,7 @@ namespace IrePlayer
         public static HUDState_Character Character(Transform parent)
         {
             var s = Add<HUDState_Character>("Character", parent);
-            var w = Window(s, out s.m_sprFadeFront);
+            var w = Window(s);
             s.m_resPassiveBox = Prefab("Prefabs/CharacterPassiveBox", PassiveBox);
             s.m_labelRemainPoint = Label(w, "m_labelRemainPoint", "");
             // the menu tabs (abilities, status and passives); the grid's last child is left out of the menu
@@ -250,7 +248,7 @@ namespace IrePlayer
         public static HUDState_PopupReset Reset(Transform parent)
         {
             var s = Add<HUDState_PopupReset>("PopupReset", parent);
-            var w = Window(s, out s.m_sprFadeFront);
+            var w = Window(s);
             Label(w, "m_labelTitle", "Reset the abilities for memory shards?");
             s.m_labelValue = Label(w, "m_labelValue", "");
             s.m_btCancel = Button(w, "m_btCancel", "Cancel");
@@ -259,12 +257,5 @@ namespace IrePlayer
         }
 
         // ---------------- helpers ----------------
-        /// <summary>A state's hidden window and its fade.</summary>
-        static Transform Window(HUDState s, out UISprite fade)
-        {
-            fade = Add<UISprite>("m_sprFadeFront", s.transform, false);
-            s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
-            return s.m_widget.transform;
-        }
     }
 }

@@ -267,14 +267,6 @@ namespace IrePlayer
         }
 
         // ---------------- popups ----------------
-        /// <summary>A state's hidden window and its fade, which the fade FSMs show.</summary>
-        static Transform Window(HUDState s)
-        {
-            Set(s, "m_sprFadeFront", Add<UISprite>("m_sprFadeFront", s.transform, false));
-            s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
-            return s.m_widget.transform;
-        }
-
         /// <summary>A confirm popup; the guides' scene text is given as title and description.</summary>
         static T Confirm<T>(Transform parent, string name, string title = "", string text = "") where T : HUDState_PopupConfirm
         {

@@ -22,9 +22,7 @@ namespace IrePlayer
         static T Shop<T>(Transform parent, string name, string slot, int slots) where T : HUDState_Shop
         {
             var s = Add<T>(name, parent);
-            s.m_sprFadeFront = Add<UISprite>("m_sprFadeFront", s.transform, false);
-            s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
-            var w = s.m_widget.transform;
+            var w = Window(s);
             s.m_btBack = Button(w, "m_btBack", "Back");
             s.m_gridShop = Add<UIGrid>("m_gridShop", w);
             s.m_gridShop.maxPerLine = 4;
@@ -54,9 +52,7 @@ namespace IrePlayer
         public static HUDState_PopupInBox InBox(Transform parent)
         {
             var s = Add<HUDState_PopupInBox>("PopupInBox", parent);
-            s.m_sprFadeFront = Add<UISprite>("m_sprFadeFront", s.transform, false);
-            s.m_widget = Add<UIWidget>("m_widget", s.transform, false);
-            var w = s.m_widget.transform;
+            var w = Window(s);
             s.m_sprIcon = Add<UISprite>("m_sprIcon", w);
             s.m_labelValue = Label(w, "m_labelValue", "");
             s.m_btConfirm = Button(w, "m_btConfirm", "OK");
