@@ -23,7 +23,7 @@ namespace IrePlayer
             Panel();
         }
 
-        /// <summary>"Show" (the start state) reads the player's coins, counts up, fills the slider, tints the icon,
+        /// <summary>"Show" (the start state) sets the player's coins and reads them back, counts up, fills the slider, tints the icon,
         /// fades the title's shadow, reads the name field and scrolls the list with its bar; "Next" locks two buttons
         /// ("Lock", left again by the next "Next").</summary>
         static void Panel()
@@ -55,8 +55,8 @@ namespace IrePlayer
             var cancel = Button(p, "m_btCancel", "Cancel");
 
             fsm.AddState("Show",
+                new DefineSetPlayer { value = 1500, types = AnimusPlayerType.Coin },
                 new DefineGetPlayer { value = new FsmVar(coin), types = AnimusPlayerType.Coin },
-                new DefineSetPlayer { value = 0, types = AnimusPlayerType.Coin }, // writes nothing (no case of it does)
                 new IntegerTo { intVariable = count, integerTo = 100, time = 1f, delay = 0f, changed = false },
                 new AnimateFloatLimit { animCurve = new FsmAnimationCurve { curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 2f)) },
                     floatVariable = fill, floatLimitMin = 0f, floatLimitMax = 1f },

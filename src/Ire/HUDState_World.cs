@@ -569,6 +569,10 @@ namespace Ire
             {
                 if (_btn.WasPressed == true)
                 {
+                    if (m_selectAct == -1)
+                    {
+                        m_selectAct = m_lastAct;
+                    }
                     if (m_selectAct > 0)
                     {
                         m_arControlStages[m_selectAct - 1].transform.localScale = Vector3.one;

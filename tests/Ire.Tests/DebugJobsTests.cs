@@ -43,7 +43,7 @@ namespace Ire.Tests
             runner = Start("DebugMenuExample");
             runner.Run("wait 1.5");
             screen = runner.Run("screen");
-            Assert.Contains("label FsmPanel/m_labelCoin: Coin 0", screen);
+            Assert.Contains("label FsmPanel/m_labelCoin: Coin 1,500", screen); // set by DefineSetPlayer, read back by DefineGetPlayer
             Assert.Contains("label FsmPanel/m_labelCount: Count 100", screen);
             Assert.Contains("slider FsmPanel/m_slider 1", screen);
             Assert.Contains("sprite FsmPanel/m_sprIcon: icon_ready color 1 0.5 0", screen);

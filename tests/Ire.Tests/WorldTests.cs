@@ -45,6 +45,14 @@ public class WorldTests
     }
 
     [Fact]
+    public void R2FirstOnTheMap_SelectsTheActAfterTheLastOne()
+    {
+        var runner = Continue();
+        Assert.DoesNotContain("Exception", runner.Run("key KeypadEnter"));
+        Assert.Equal(Vector3.one * 1.2f, GameObject.Find("m_btAct1").transform.localScale); // no last act saved: act 1
+    }
+
+    [Fact]
     public void StageSelect_ShowsTheQuestCard_RefusesAFullInventory_ElseLoadsTheQuestThroughStageLoading()
     {
         var runner = Continue(() =>

@@ -80,16 +80,18 @@ namespace HutongGames.PlayMaker.Actions
 
 		public void SetCurrency()
 		{
-			// No case here writes anything yet, so this action has no effect for any type.
 			switch (types)
 			{
 				case AnimusPlayerType.Coin:
+					Ire.Player.Instance.Coin = value.Value;
 					break;
 				case AnimusPlayerType.Gem:
+					Ire.Player.Instance.Gem = value.Value;
 					break;
 				case AnimusPlayerType.Level:
 					break;
 				case AnimusPlayerType.MemoryShard:
+					Ire.Player.Instance.Memoryshard = value.Value;
 					break;
 			}
 		}
