@@ -31,6 +31,7 @@ namespace IrePlayer
             var gm = Node("GameMgr");
             gm.tag = "GameManager";
             var mgr = gm.AddComponent<GameMgr>();
+            mgr.questIndex = SystemDataMgr.Instance.QuestMgr.GetAllQuest().Find(q => q.Scene == gm.scene.name).Index;
             mgr.cutScenes = new[] { CutScene() };
             mgr.playerMaterial = new GameMgr.SkinMaterial();
             mgr.monsterMaterial = new GameMgr.SkinMaterial();
@@ -139,6 +140,7 @@ namespace IrePlayer
             cp.m_itemSpawner.box = Node("TreasureBox", cp.transform, false);
             cp.m_spotPoint = Node("Spot", cp.transform).transform;
             cp.m_spotPoint.localPosition = new Vector3(0f, 0f, -1.5f);
+            Zone("RespawnTrigger", pos, new Vector3(4f, 3f, 4f)).AddComponent<RespawnTrigger>(); // where the Checkpoint revive puts the player
             return cp;
         }
 
