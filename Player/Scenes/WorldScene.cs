@@ -141,7 +141,7 @@ namespace IrePlayer
             s.m_widgetResultSuccess = Add<UIWidget>("m_widgetResultSuccess", r);
             s.m_widgetResultFail = Add<UIWidget>("m_widgetResultFail", r);
             Label(s.m_widgetResultFail.transform, "Failed", "Quest failed");
-            s.m_widgetResultBonus = Add<UIWidget>("m_widgetResultBonus", r);
+            s.m_widgetResultBonus = Add<UIWidget>("m_widgetResultBonus", s.m_widgetResultSuccess.transform);
             Label(s.m_widgetResultBonus.transform, "Bonus", "S rank bonus +10");
             var ok = s.m_widgetResultSuccess.transform;
             s.m_gridResultStar = Stars(ok, "m_gridResultStar");
