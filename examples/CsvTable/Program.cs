@@ -13,9 +13,11 @@ static class Program
         {
             table.Load(File.ReadAllText(path));
         }
-        catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is IndexOutOfRangeException || e is FormatException || e is OverflowException)
+        catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is IndexOutOfRangeException || e is FormatException || e is OverflowException
+            || e is Microsoft.VisualBasic.FileIO.MalformedLineException)
         {
-            // The table reads its 42 columns by position: a short row or a non-number in a number column stops the load.
+            // The table reads its 42 columns by position: a short row or a non-number in a number column stops the load,
+            // and so does a field whose quote is never closed.
             Console.Error.WriteLine("cannot load {0} as an item sheet (42 columns, header row first): {1}", path, e.Message);
             return 1;
         }
