@@ -30,6 +30,7 @@ namespace IrePlayer
             ProcessState.Fresh();
             m_quit = false; m_inFrame = null;
             Application.SetPersistentDataPath(dataDir ?? Path.Combine(AppContext.BaseDirectory, "data"));
+            for (int l = 0; l < 32; l++) Physics.IgnoreLayerCollision(LayerMask.NameToLayer("UI"), l); // the project's collision matrix: NGUI's UI layer touches nothing
             SceneManager.RegisterScene("Boot", BootScene.Build); // build index 0
             SceneManager.RegisterScene("Title", TitleScene.Build);
             SceneManager.RegisterScene("World", WorldScene.Build);
@@ -53,15 +54,16 @@ namespace IrePlayer
             if (Ended) { Console.WriteLine("(ended)"); return; }
             switch (a[0].ToLowerInvariant())
             {
-                case "click" when a.Length > 1: Click(string.Join(" ", a.Skip(1))); break;
+                case "click" when a.Length > 1: Click(a.Skip(1).ToArray()); break;
                 case "key" when a.Length > 1: Key(a[1], a.Length > 2 ? Int(a[2]) : 1); break;
                 case "touch" when a.Length > 2: Touch(a.Skip(1).Select(Num).ToArray()); break;
                 case "wait" when a.Length > 1: HeadlessLoop.RunSeconds(Num(a[1])); break;
                 case "slide" when a.Length > 2: Slide(a[1], Num(a[2])); break;
+                case "type" when a.Length > 2: AfterLabel("type", a[1], string.Join(" ", a.Skip(2))); break;
                 case "save": Frame(); ProcessState.PrintSaves(); break;
                 case "screen": Frame(); Screen(); break;
                 case "quit": m_quit = true; break;
-                default: Console.WriteLine("unknown command: " + commandLine + " (click NAME[#N] | key KEY [FRAMES] | touch X Y [X2 Y2] [FRAMES] | wait SECONDS | slide NAME VALUE | screen | save | quit)"); Frame(); break;
+                default: Console.WriteLine("unknown command: " + commandLine + " (click NAME[#N] [FRAMES] | key KEY [FRAMES] | touch X Y [X2 Y2] [FRAMES] | wait SECONDS | slide NAME VALUE | type NAME TEXT | screen | save | quit)"); Frame(); break;
             }
         });
 
@@ -69,14 +71,36 @@ namespace IrePlayer
         static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);
         static int Int(string s) => Math.Max(1, int.Parse(s, CultureInfo.InvariantCulture));
 
-        /// <summary>A tap as NGUI delivers it, during the next frame; an IMGUI button of that text if no object has the name.</summary>
-        void Click(string name)
+        /// <summary>NAME [FRAMES]: a tap as NGUI delivers it, during the next frame, or a press held for FRAMES frames;
+        /// an IMGUI button or toggle of that text if no object has the name.</summary>
+        void Click(string[] words)
         {
+            int frames = 0;
+            bool counted = words.Length > 1 && int.TryParse(words[words.Length - 1], out frames);
+            string name = string.Join(" ", counted ? words.Take(words.Length - 1) : words);
+            frames = Math.Max(1, frames);
             var go = Nth(name) ?? GameObject.Find(name);
             if (go != null)
-                m_inFrame = () => { if (!UICamera.Tap(go)) Console.WriteLine("click: " + name + " is disabled"); };
-            else if (GUI.Drawn.Any(d => d.EndsWith(": " + name))) GUI.Click(name);
+            {
+                bool held = false;
+                m_inFrame = () => { if (!UICamera.Press(go)) Console.WriteLine("click: " + name + " is disabled"); else if (frames == 1) UICamera.Release(go); else held = true; };
+                for (int i = 0; i < frames && !HeadlessLoop.Quit; i++) Frame();
+                if (held) { m_inFrame = () => UICamera.Release(go); Frame(); }
+                return;
+            }
+            if (Drew(d => d.EndsWith(": " + name) || d.Split('\r', '\n')[0].EndsWith("] " + name))) GUI.Click(name); // a toggle by its label's first line
             else Console.WriteLine("click: no active object " + name);
+            Frame();
+        }
+
+        /// <summary>Whether OnGUI drew a matching entry in the frame just before the command's frame (run first).</summary>
+        bool Drew(Func<string, bool> match) { Frame(); return GUI.Drawn.Any(match); }
+
+        /// <summary>The IMGUI slider or text field drawn right after the label starting with NAME takes VALUE during the next frame.</summary>
+        void AfterLabel(string command, string name, object value)
+        {
+            if (Drew(d => d.StartsWith("Label: " + name))) GUI.SetAfterLabel(name, value);
+            else Console.WriteLine(command + ": no label " + name);
             Frame();
         }
 
@@ -92,12 +116,13 @@ namespace IrePlayer
         }
         static string PathOf(Transform t) => t == null ? "" : PathOf(t.parent) + "/" + t.name;
 
-        /// <summary>A drag of the slider NAME to VALUE (0..1), during the next frame: its onChange fires as NGUI's would.</summary>
+        /// <summary>A drag of the slider NAME to VALUE (0..1), during the next frame: its onChange fires as NGUI's would; with no
+        /// such NGUI slider, the IMGUI slider after the label NAME.</summary>
         void Slide(string name, float value)
         {
             var bar = GameObject.Find(name)?.GetComponent<UIProgressBar>();
-            if (bar != null && bar.gameObject.activeInHierarchy) m_inFrame = () => bar.value = value;
-            else Console.WriteLine("slide: no active slider " + name);
+            if (bar == null || !bar.gameObject.activeInHierarchy) { AfterLabel("slide", name, value); return; }
+            m_inFrame = () => bar.value = value;
             Frame();
         }
 

@@ -36,6 +36,7 @@ namespace IrePlayer
         public static HUDEventControlButton Button(Transform parent, string name, string text = null, bool toggle = false, bool active = true)
         {
             var go = Node(name, parent, active);
+            go.layer = LayerMask.NameToLayer("UI");
             go.AddComponent<UISprite>();
             go.AddComponent<BoxCollider>();
             var ui = go.AddComponent<UIButton>();

@@ -1,5 +1,5 @@
 // The start: the "HUD_TypeDefault" scene, loaded additively over a quest scene (HudStageMng with the play,
-// pause, revive and cut-scene states, the virtual stick under InControl's TouchManager, the FSMs the play state waits on).
+// pause, revive and cut-scene states, the virtual stick and the look stick under InControl's TouchManager, the FSMs the play state waits on).
 using System.Collections.Generic;
 using Ire;
 using UnityEngine;
@@ -11,9 +11,9 @@ namespace IrePlayer
     {
         public static void Build()
         {
-            var controls = new GameObject("BindingControls").AddComponent<BindingControls>();
             var hud = new GameObject("HUD");
-            var mng = hud.AddComponent<HudStageMng>();
+            var mng = hud.AddComponent<HudStageMng>(); // updates before BindingControls and the buttons, so a command set by a tap or a held button reaches ProcessCommand
+            var controls = new GameObject("BindingControls").AddComponent<BindingControls>();
             mng.m_bindControls = controls;
             mng.m_tempCamera = Add<Camera>("TempCamera", hud.transform);
             mng.m_uiCamera = Add<Camera>("UICamera", hud.transform);
@@ -45,6 +45,12 @@ namespace IrePlayer
             var stick = Node("m_stickMove", sticks);
             s.m_stickMove = stick.AddComponent<InControl.CustomTouchStickControl>();
             s.m_stickMove.uiCam = uiCam;
+            // the look control on the right half: a drag there drives the right stick (ActionControls.Look)
+            var look = Add<InControl.TouchStickControl>("m_stickLook", sticks);
+            look.anchor = InControl.TouchControlAnchor.BottomRight;
+            look.Offset = new Vector2(-0.5f, 0.5f);
+            look.activeArea = new Rect(0.5f, 0f, 0.5f, 1f);
+            look.target = InControl.AnalogTarget.RightStick;
 
             // gauges, counters and labels
             s.m_sliderHp = Slider(t, "m_sliderHp", "HP");
@@ -68,7 +74,7 @@ namespace IrePlayer
             s.m_containerCombos = Add<UIWidget>("m_containerCombos", t);
             s.m_sliderCombos = Slider(s.m_containerCombos.transform, "m_sliderCombos", "Combo");
             s.m_listSpriteCombos = new List<UISprite>();
-            for (int i = 0; i < 5; i++) s.m_listSpriteCombos.Add(Add<UISprite>("Combo" + i, s.m_containerCombos.transform, false));
+            for (int i = 0; i < 5; i++) s.m_listSpriteCombos.Add(Add<UISprite>("Combo" + i, t, false)); // beside the container, which the code hides as it shows them
             s.m_listParticleSkills = Particles(t, "ParticleSkill", 4); // charge levels 0..3
             s.m_listParticleCombos = Particles(t, "ParticleCombo", 5);
 
@@ -162,6 +168,7 @@ namespace IrePlayer
         static HUDEventControlAction Action(Transform parent, string name, string text, bool active = true)
         {
             var go = Node(name, parent, active);
+            go.layer = LayerMask.NameToLayer("UI");
             go.AddComponent<UISprite>();
             go.AddComponent<BoxCollider>();
             var a = go.AddComponent<HUDEventControlAction>();

@@ -82,6 +82,16 @@ namespace Ire.Tests
         }
 
         [Fact]
+        public void ATapOnTheAttackButtonNearTheMonsterPlaysAnAttackThatHitsIt()
+        {
+            var runner = Fight();
+            runner.Run("click m_controlAttack1");
+            runner.Run("wait 0.1");
+            Assert.StartsWith("Base Layer.Attack.", Game.LocalPlayer.CharacterAnimation.GetCurrentStateName());
+            Until(runner, () => Monster.HP.health < Monster.HP.maxHealth, "wait 0.1", 10);
+        }
+
+        [Fact]
         public void TheCompanionPointRefusesTooFewShards_ForItsCostSummonsTheComrade_WhoGoesToTheCampAndFightsItsMonster()
         {
             var runner = NewGame();
@@ -129,9 +139,9 @@ namespace Ire.Tests
             Assert.Equal(1, Player.Instance.DiedCount);
 
             Until(runner, () => runner.Run("screen").Contains("state: StageRevive"), "wait 1", 60);
-            runner.Run("click m_btCheckpoint"); // no checkpoint picked yet: back at the start, the Mother reset
+            runner.Run("click m_btCheckpoint"); // back at the checkpoint passed on the way (its RespawnTrigger), the Mother reset
             runner.Run("wait 0.5");
-            Assert.True(player.HP.IsAlive && player.transform.position.magnitude < 0.5f);
+            Assert.True(player.HP.IsAlive && (player.transform.position - new Vector3(0f, 0f, 10f)).magnitude < 0.5f);
             Assert.Null(Monster);
             Assert.Equal(2, ReviveStones);
 

@@ -29,11 +29,20 @@ public class UICamera : MonoBehaviour
     }
 
     /// <summary>A tap as NGUI delivers it: OnPress(true), OnPress(false), OnClick. False if go takes no clicks.</summary>
-    public static bool Tap(GameObject go)
+    public static bool Tap(GameObject go) => Press(go) && Release(go);
+
+    /// <summary>A finger down on go: OnPress(true); it stays pressed until <see cref="Release"/>. False if go takes no clicks.</summary>
+    public static bool Press(GameObject go)
     {
         if (!IsClickable(go)) return false;
         currentTouch.pressed = go;
         Notify(go, "OnPress", true);
+        return true;
+    }
+
+    /// <summary>The finger lifted: OnPress(false), then OnClick if go still takes clicks.</summary>
+    public static bool Release(GameObject go)
+    {
         Notify(go, "OnPress", false);
         if (IsClickable(go)) Notify(go, "OnClick", null);
         currentTouch.pressed = null;

@@ -100,12 +100,13 @@ namespace UnityEngine
         public static readonly List<string> Drawn = new List<string>();
         static readonly List<string> s_building = new List<string>();
         static readonly HashSet<string> s_clicks = new HashSet<string>(), s_active = new HashSet<string>(), s_used = new HashSet<string>();
-        static readonly Dictionary<string, string> s_typed = new Dictionary<string, string>();
+        static readonly Dictionary<string, object> s_afterLabel = new Dictionary<string, object>();
 
         /// <summary>Player hook: clicks the control showing that text in the next frame's OnGUI.</summary>
         public static void Click(string text) => s_clicks.Add(text ?? "");
-        /// <summary>Player hook: types into the TextField whose current text is <paramref name="fieldText"/> in the next frame.</summary>
-        public static void Type(string fieldText, string newText) => s_typed[fieldText ?? ""] = newText ?? "";
+        /// <summary>Player hook: in the next frame, the HorizontalSlider (a float) or TextField (a string) drawn right after a Label
+        /// starting with <paramref name="label"/> returns <paramref name="value"/>, as a drag or typing would.</summary>
+        public static void SetAfterLabel(string label, object value) => s_afterLabel[label ?? ""] = value;
 
         internal static void BeginFrame()
         {
@@ -114,9 +115,16 @@ namespace UnityEngine
             changed = false;
         }
         internal static void BeginCall() { changed = false; color = backgroundColor = contentColor = Color.white; enabled = true; s_skin = null; matrix = Matrix4x4.identity; }
-        internal static void EndFrame() { Drawn.Clear(); Drawn.AddRange(s_building); s_typed.Clear(); }
-        internal static void ResetAll() { Drawn.Clear(); s_building.Clear(); s_clicks.Clear(); s_active.Clear(); s_used.Clear(); s_typed.Clear(); changed = false; color = backgroundColor = contentColor = Color.white; enabled = true; }
+        internal static void EndFrame() { Drawn.Clear(); Drawn.AddRange(s_building); s_afterLabel.Clear(); }
+        internal static void ResetAll() { Drawn.Clear(); s_building.Clear(); s_clicks.Clear(); s_active.Clear(); s_used.Clear(); s_afterLabel.Clear(); changed = false; color = backgroundColor = contentColor = Color.white; enabled = true; }
         static void Rec(string kind, string text) => s_building.Add(kind + ": " + text);
+        static object AfterLabel()
+        {
+            string last = s_building.Count > 0 ? s_building[s_building.Count - 1] : "";
+            foreach (var kv in s_afterLabel)
+                if (enabled && last.StartsWith("Label: " + kv.Key)) { s_afterLabel.Remove(kv.Key); changed = true; return kv.Value; }
+            return null;
+        }
         static bool Hit(string text) { text = text ?? ""; if (!enabled || !s_active.Contains(text) || !s_used.Add(text)) return false; changed = true; return true; }
 
         public static Color color { get; set; } = Color.white;
@@ -153,7 +161,7 @@ namespace UnityEngine
         public static bool RepeatButton(Rect position, string text) => Button(position, text);
         public static bool RepeatButton(Rect position, string text, GUIStyle style) => Button(position, text);
 
-        public static bool Toggle(Rect position, bool value, string text) { Rec("Toggle", (value ? "[x] " : "[ ] ") + text); return Hit(text) ? !value : value; }
+        public static bool Toggle(Rect position, bool value, string text) { Rec("Toggle", (value ? "[x] " : "[ ] ") + text); return Hit(text?.Split('\r', '\n')[0]) ? !value : value; } // clicked by its label's first line
         public static bool Toggle(Rect position, bool value, string text, GUIStyle style) => Toggle(position, value, text);
         public static bool Toggle(Rect position, bool value, GUIContent content) => Toggle(position, value, content?.Label);
         public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) => Toggle(position, value, content?.Label);
@@ -171,8 +179,8 @@ namespace UnityEngine
 
         public static string TextField(Rect position, string text)
         {
-            text = text ?? ""; Rec("TextField", text);
-            if (enabled && s_typed.TryGetValue(text, out var n) && n != text) { s_typed.Remove(text); changed = true; return n; }
+            text = AfterLabel() as string ?? text ?? "";
+            Rec("TextField", text);
             return text;
         }
         public static string TextField(Rect position, string text, int maxLength) { var r = TextField(position, text); return r.Length > maxLength && maxLength > 0 ? r.Substring(0, maxLength) : r; }
@@ -182,7 +190,12 @@ namespace UnityEngine
         public static string TextArea(Rect position, string text, GUIStyle style) => TextField(position, text);
         public static string PasswordField(Rect position, string password, char maskChar) => TextField(position, password);
 
-        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { Rec("Slider", value.ToString("0.###")); return value; }
+        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
+        {
+            if (AfterLabel() is float set) value = set;
+            Rec("Slider", value.ToString("0.###"));
+            return value;
+        }
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb) => HorizontalSlider(position, value, leftValue, rightValue);
         public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) => HorizontalSlider(position, value, topValue, bottomValue);
         public static float HorizontalScrollbar(Rect position, float value, float size, float leftValue, float rightValue) => value;
