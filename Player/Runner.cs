@@ -122,7 +122,7 @@ namespace IrePlayer
         }
         static void Finger(Vector2 p) => Input.SetTouches(new[] { new UnityEngine.Touch { fingerId = 0, position = p } });
 
-        /// <summary>What a player would see: scenes, the HUD state, the player, monsters and comrades, the active labels, buttons, sprites, toggles, sliders and IMGUI.</summary>
+        /// <summary>What a player would see: scenes, the HUD state, the player, monsters and comrades (allies), doors and breakables, the active labels, buttons, sprites, toggles, sliders and IMGUI.</summary>
         static void Screen()
         {
             var sb = new StringBuilder();
@@ -137,8 +137,11 @@ namespace IrePlayer
                 + (AudioController.GetCurrentMusic() != null ? ", music " + AudioController.GetCurrentMusic().audioID : ""));
             foreach (var m in game != null ? game.Enemies : new System.Collections.Generic.List<MonsterController>())
                 sb.AppendLine("monster: " + m.name + " " + m.transform.position + " " + m.CharacterAnimation.GetCurrentStateName() + ", HP " + Hp(m));
-            foreach (var c in game != null ? game.Players.OfType<ComradeController>() : Enumerable.Empty<ComradeController>())
-                sb.AppendLine("comrade: " + c.characterName + " " + c.transform.position + " " + c.CharacterAnimation.GetCurrentStateName() + ", HP " + Hp(c));
+            foreach (var c in game != null ? game.Players.OfType<MonsterController>() : Enumerable.Empty<MonsterController>())
+                sb.AppendLine("comrade: " + ((c as ComradeController)?.characterName ?? (c as ActorController)?.characterName) + " " + c.transform.position + " " + c.CharacterAnimation.GetCurrentStateName() + ", HP " + Hp(c)
+                    + (c is ComradeController b && b.Buffs.Count > 0 ? ", buffs " + string.Join(" ", b.Buffs.Select(x => x.GetSkllType())) : ""));
+            foreach (var d in UnityEngine.Object.FindObjectsOfType<DoorController>()) sb.AppendLine("door: " + d.name + (d.GetComponent<Collider>().enabled ? " closed" : " open"));
+            foreach (var b in UnityEngine.Object.FindObjectsOfType<BreakableController>()) sb.AppendLine("breakable: " + b.name + " " + b.transform.position + ", HP " + Hp(b));
             for (int i = 0; i < SceneManager.sceneCount; i++)
             {
                 var s = SceneManager.GetSceneAt(i);

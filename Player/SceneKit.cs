@@ -98,7 +98,8 @@ namespace IrePlayer
             return s.m_widget.transform;
         }
 
-        public static void Set(object target, string field, object value) => target.GetType().GetField(field).SetValue(target, value);
+        public static void Set(object target, string field, object value)
+            => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 
         // ---------------- Fill ----------------
         /// <summary>

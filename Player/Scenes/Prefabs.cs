@@ -27,13 +27,14 @@ namespace IrePlayer
                 Resources.Register("Player/Parts/" + part + "/" + part + "_Default", () => Part(part + "_Default"));
             foreach (var cape in new[] { "Cape_Warding1", "Cape_Warding2" }) // the capes the inventory can equip
                 Resources.Register("Player/Parts/Cape/" + cape, () => Part(cape));
-            Resources.Register("Monster/Ghoul", Monster);
+            Resources.Register("Monster/Ghoul", () => Monster<MonsterController>("Ghoul"));
             Resources.Register("Entity/DropItem", DropItemPrefab);
             Resources.Register("AffectEffect/HPRecover", HealingOrbs);
             Resources.Register(LeaveMarker, () => { var go = new GameObject("LeaveMarker"); Add<ParticleSystem>("Light", go.transform); return go; });
             Effects("UI_SuccessCombo_01", "UI_Add_ComboGauge_01"); // the super combo's effects
             Resources.Register(TossInfo, () => Toss("TossInfo"));
             Resources.Register(Caption, () => Toss("Caption"));
+            StageObjectPrefabs.Register();
         }
 
         // ---------------- the player ----------------
@@ -230,12 +231,12 @@ namespace IrePlayer
         }
 
         // ---------------- the monster ----------------
-        /// <summary>Monster/Ghoul (the Resource of the shipped monster row): tagged Monster, the MonsterController (HP, status,
+        /// <summary>Monster/Ghoul (the Resource of the shipped monster row): tagged Monster, the controller T (HP, status,
         /// character controller), a navigation agent, the behaviour tree, a decay, and its model as child 0 (Animator with the
         /// monster's states and transitions, MonsterAnimation, the Mecanim event emitter), the centre, the HP gauge point and the claw.</summary>
-        static GameObject Monster()
+        internal static GameObject Monster<T>(string name) where T : MonsterController
         {
-            var go = new GameObject("Ghoul") { tag = "Monster" };
+            var go = new GameObject(name) { tag = "Monster" };
             var model = Node("Model", go.transform);
             var animator = model.AddComponent<Animator>();
             var c = Controller("GhoulAnimation", new[] { "Idle", "Run", "Look", "Attack1", "Hit.Hit1", "Hit.Hit2", "Hit.Hit3", "Hit.Explode", "Stun", "WakeUp",
@@ -248,7 +249,7 @@ namespace IrePlayer
             var tree = go.AddComponent<BM_BehaviorTree>();
             tree.RootTask = Tree(new BM_PlayState { ani_state = "Look", ExitWhenEnemyFound = true });
             go.AddComponent<UnityEngine.NavMeshAgent>();
-            var monster = go.AddComponent<MonsterController>();
+            var monster = go.AddComponent<T>();
             monster.speedRun = 4f;
             monster.speedWalk = 2f;
             go.GetComponent<Status>().abnormalStatus = Abnormals();

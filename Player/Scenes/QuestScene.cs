@@ -45,6 +45,7 @@ namespace IrePlayer
             spawner.monster_index = new[] { 1001, 1001, 1001, 1001 };
             spawner.patrolPoints = new GameObject[0];
             key.InAttackDistance = new[] { Bind(spawner, "OnAttack") };
+            if (gm.scene.name == "Quest_2_1") StageObjects.Build(mgr, group); // its stage objects, on a side road
 
             CheckPointAt(CheckPoint);
             var tip = Zone("TipTrigger", Tip, new Vector3(8f, 3f, 2f)).AddComponent<TipTrigger>();
@@ -105,7 +106,7 @@ namespace IrePlayer
             return s;
         }
 
-        static Mother Mother(Transform parent, string name, Vector3 pos, bool isKey)
+        internal static Mother Mother(Transform parent, string name, Vector3 pos, bool isKey)
         {
             var go = Node(name, parent);
             go.transform.position = pos;
@@ -143,7 +144,7 @@ namespace IrePlayer
         }
 
         /// <summary>A trigger volume with the editor renderer the zone scripts hide.</summary>
-        static GameObject Zone(string name, Vector3 pos, Vector3 size)
+        internal static GameObject Zone(string name, Vector3 pos, Vector3 size)
         {
             var go = Node(name);
             go.transform.position = pos + Vector3.up * size.y * 0.5f;
@@ -154,7 +155,7 @@ namespace IrePlayer
             return go;
         }
 
-        static ComponentBinding Bind(Component c, string method) => new ComponentBinding { component = c, method = method };
+        internal static ComponentBinding Bind(Component c, string method) => new ComponentBinding { component = c, method = method };
 
         static void NoEvents(Trigger t)
         {

@@ -709,6 +709,11 @@ namespace Ire
                     {
                         gm.Recorder.AddKillMonster(this.monsterIndex);
                     }
+                    else if (teamType == TeamType.Red && monsterIndex > 0)
+                    {
+                        // A rival (a corrupt) is recorded by its NPC index.
+                        gm.Recorder.AddKillCorrupt(this.monsterIndex);
+                    }
                     if (affect.Creator is BombController)
                     {
                         gm.Recorder.OnDrumKill();

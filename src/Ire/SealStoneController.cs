@@ -64,6 +64,8 @@ namespace Ire
 
 			if (center == null)
 				center = Util.FindRecursively(cachedTransform, "Center");
+			if (hpGaugeDummy == null)
+				hpGaugeDummy = Util.FindRecursively(cachedTransform, "HPGauge_Dummy");	// the HUD hangs its gauge there
 		}
 
 		protected override void Reset()

@@ -4,6 +4,7 @@ namespace Ire
 {
 	public class SealStoneSpawner : ObjectSpawner
 	{
+		[SerializeField]	// the seal stone's monster row, set in the scene
 		protected int index = -1;
 
 		public override void Init()

@@ -66,6 +66,7 @@ namespace Ire
 		protected override void SpawnCoroutine()
 		{
 			controller = spawned.GetComponent<MonsterController>();
+			controller.Spawner = this;	// as MonsterBaseSpawner: the monster reports to this spawner, the HUD reads its state
 
 			List<GameObject> spawner_list = new List<GameObject>();
 			spawner_list.Add(gameObject);
