@@ -59,7 +59,8 @@ namespace IrePlayer
                 return "items " + string.Join(", ", items.Select(d => d.item_index + " x" + d.item_count + (equipped.Contains(d.inven_sn) ? " (equipped)" : "")));
             }
             if (o is QuestRecorder q) return "QuestRecorder rank " + q.Rank + ", " + Math.Round(q.PlaySecond) + " s, potions " + q.UsePortionCount + ", deaths " + q.DeathCount
-                + ", revives " + q.ReviveCount + ", gold " + q.Gold + ", shards " + q.Memoryshard + ", drops " + string.Join(" ", q.Drop_Items.Values.Select(d => d.index + " x" + d.count));
+                + ", revives " + q.ReviveCount + ", gold " + q.Gold + ", shards " + q.Memoryshard + ", drops " + string.Join(" ", q.Drop_Items.Values.Select(d => d.index + " x" + d.count))
+                + (q.KillCorrupts.Count > 0 ? ", rivals killed " + string.Join(" ", q.KillCorrupts) : "");
             if (o is IDictionary dict) return "{" + string.Join(", ", dict.Keys.Cast<object>().Select(k => k + ": " + dict[k])) + "}";
             if (o is IEnumerable list) return "[" + string.Join(", ", list.Cast<object>()) + "]";
             return o?.GetType().Name ?? "null";
