@@ -63,6 +63,7 @@ namespace IrePlayer
             s.m_gridToss.arrangement = UIGrid.Arrangement.Vertical;
             s.m_listMonsterGauges = new List<BossGauge> { Gauge(t, "MonsterGauge") };
             s.m_listBossGauges = new List<BossGauge> { Gauge(t, "BossGauge") };
+            s.m_listBossGauges[0].m_sliderStability = Slider(s.m_listBossGauges[0].transform, "m_sliderStability", "Stability"); // a boss's stagger
 
             // super combo: a gauge and one sprite per step (5 = the longest combo)
             s.m_containerCombos = Add<UIWidget>("m_containerCombos", t);

@@ -28,6 +28,7 @@ namespace IrePlayer
             foreach (var cape in new[] { "Cape_Warding1", "Cape_Warding2" }) // the capes the inventory can equip
                 Resources.Register("Player/Parts/Cape/" + cape, () => Part(cape));
             Resources.Register("Monster/Ghoul", Monster);
+            BossPrefabs.Register();
             Resources.Register("Entity/DropItem", DropItemPrefab);
             Resources.Register("AffectEffect/HPRecover", HealingOrbs);
             Resources.Register(LeaveMarker, () => { var go = new GameObject("LeaveMarker"); Add<ParticleSystem>("Light", go.transform); return go; });
@@ -66,7 +67,7 @@ namespace IrePlayer
             new[] { "Evade_Attack", "Left_BodyBlow", "Left_Impact" },
         };
 
-        static RuntimeAnimatorController Controller(string name, string[] states)
+        internal static RuntimeAnimatorController Controller(string name, string[] states)
         {
             var c = new RuntimeAnimatorController { name = name };
             foreach (var s in states)
@@ -78,7 +79,7 @@ namespace IrePlayer
             return c;
         }
 
-        static void OnCommand(RuntimeAnimatorController c, string from, string to, Command cmd, float exitTime = -1f)
+        internal static void OnCommand(RuntimeAnimatorController c, string from, string to, Command cmd, float exitTime = -1f)
             => c.AddTransition(from, to, "Command", Mode.Equals, (int)cmd, exitTime);
 
         /// <summary>The transitions the gauntlet's animation classes rely on: commands out of the neutral states, guard
@@ -109,7 +110,8 @@ namespace IrePlayer
 
         /// <summary>The Mecanim event data of the gauntlet (which receiver fires at which time of which state): each attack opens
         /// its hit box (the action of its name) for a moment and spends stamina, an evade steps, is invincible and spends
-        /// stamina, the charge counts its levels, a skill strikes, the potion heals.</summary>
+        /// stamina, the charge counts its levels, a skill strikes, the potion heals, a back attack and a part attack strike
+        /// and end.</summary>
         static void GauntletEvents(MecanimEventData data, UnityEngine.Object controller)
         {
             void Ev(string state, float t, string fn, object p = null) => data.AddEvent(controller, 0, "Base Layer." + state, new MecanimEvent(fn, t, p));
@@ -129,6 +131,11 @@ namespace IrePlayer
                 Ev(step, 0.5f, "Move", "0,0,0");
             }
             for (int i = 1; i <= 3; i++) Ev("Charge", 0.25f * i, "SetChargeCount", i);
+            Ev("Back_Attack", 0.5f, "PlayAction", "Back_Blow"); // the blow from behind, then the hold ends
+            Ev("Back_Attack", 0.9f, "EndBack_Attack");
+            Ev("Part_Attack", 0.3f, "PlayAction", "Part_Break"); // two blows on a held part, then it breaks
+            Ev("Part_Attack", 0.6f, "PlayAction", "Part_Break");
+            Ev("Part_Attack", 0.9f, "EndPart_Attack");
             Ev("UsePortion", 0.5f, "RecoverHP");
         }
 
@@ -201,7 +208,7 @@ namespace IrePlayer
         }
 
         /// <summary>A dummy an action clones: its trigger volume hits while the action acts (Projectile turns it on).</summary>
-        static void HitBox(Transform parent, string name, Vector3 at, float radius)
+        internal static void HitBox(Transform parent, string name, Vector3 at, float radius)
         {
             var p = Add<Projectile>(name, parent);
             p.transform.localPosition = at;
@@ -230,29 +237,40 @@ namespace IrePlayer
         }
 
         // ---------------- the monster ----------------
-        /// <summary>Monster/Ghoul (the Resource of the shipped monster row): tagged Monster, the MonsterController (HP, status,
-        /// character controller), a navigation agent, the behaviour tree, a decay, and its model as child 0 (Animator with the
-        /// monster's states and transitions, MonsterAnimation, the Mecanim event emitter), the centre, the HP gauge point and the claw.</summary>
+        /// <summary>Monster/Ghoul (the Resource of the shipped monster row): the monster's body with its claw, its brain looking
+        /// around until it finds a target.</summary>
         static GameObject Monster()
         {
-            var go = new GameObject("Ghoul") { tag = "Monster" };
-            var model = Node("Model", go.transform);
-            var animator = model.AddComponent<Animator>();
             var c = Controller("GhoulAnimation", new[] { "Idle", "Run", "Look", "Attack1", "Hit.Hit1", "Hit.Hit2", "Hit.Hit3", "Hit.Explode", "Stun", "WakeUp",
                 "Die", "Encounter", "Wait", "Back_Hold", "Back_Release", "Back_Hit" });
             c.states.Find(s => s.name == "Attack1").length = 1.2f;
             foreach (var from in new[] { "Idle", "Run" }) OnCommand(c, from, "Attack1", Command.Attack1);
             OnCommand(c, "Idle", "Run", Command.Run);
             c.AddTransition("Run", "Idle", "Command", Mode.NotEqual, (int)Command.Run);
-            animator.runtimeAnimatorController = c;
-            var tree = go.AddComponent<BM_BehaviorTree>();
-            tree.RootTask = Tree(new BM_PlayState { ani_state = "Look", ExitWhenEnemyFound = true });
-            go.AddComponent<UnityEngine.NavMeshAgent>();
-            var monster = go.AddComponent<MonsterController>();
+            var monster = MonsterBody<MonsterController>("Ghoul", c, Tree(new BM_PlayState { ani_state = "Look", ExitWhenEnemyFound = true }), 2f, 0.5f);
             monster.speedRun = 4f;
             monster.speedWalk = 2f;
+            monster.mecanimEventData.AddEvent(c, 0, "Base Layer.Attack1", new MecanimEvent("StartBodyAction", 0.4f, "Claw"));
+            monster.mecanimEventData.AddEvent(c, 0, "Base Layer.Attack1", new MecanimEvent("EndBodyAction", 0.55f, "Claw"));
+            HitBox(monster.transform.GetChild(0), "Dummy_Claw", new Vector3(0f, 1f, 1.2f), 1f);
+            return monster.gameObject;
+        }
+
+        /// <summary>A monster's body: tagged Monster, its controller T (HP, status, character controller), a navigation agent,
+        /// the behaviour tree, a decay, and its model as child 0 (Animator with the controller's states and transitions,
+        /// MonsterAnimation, the Mecanim event emitter), the centre and the HP gauge point for its height.</summary>
+        internal static T MonsterBody<T>(string name, RuntimeAnimatorController c, Task brain, float height, float decay) where T : MonsterController
+        {
+            var go = new GameObject(name) { tag = "Monster" };
+            var model = Node("Model", go.transform);
+            var animator = model.AddComponent<Animator>();
+            animator.runtimeAnimatorController = c;
+            var tree = go.AddComponent<BM_BehaviorTree>();
+            tree.RootTask = brain;
+            go.AddComponent<UnityEngine.NavMeshAgent>();
+            var monster = go.AddComponent<T>();
             go.GetComponent<Status>().abnormalStatus = Abnormals();
-            Decay(go, 0.5f);
+            Decay(go, decay);
             var anim = model.AddComponent<MonsterAnimation>();
             anim.animator = animator;
             anim.particlePrefabs = new Transform[0];
@@ -261,12 +279,9 @@ namespace IrePlayer
             emitter.animator = animator;
             emitter.animatorController = c;
             monster.mecanimEventData = go.AddComponent<MecanimEventData>();
-            monster.mecanimEventData.AddEvent(c, 0, "Base Layer.Attack1", new MecanimEvent("StartBodyAction", 0.4f, "Claw"));
-            monster.mecanimEventData.AddEvent(c, 0, "Base Layer.Attack1", new MecanimEvent("EndBodyAction", 0.55f, "Claw"));
-            Add<Dummy>("Center", model.transform).transform.localPosition = new Vector3(0f, 1f, 0f);
-            Node("HPGauge_Dummy", model.transform).transform.localPosition = new Vector3(0f, 2.2f, 0f);
-            HitBox(model.transform, "Dummy_Claw", new Vector3(0f, 1f, 1.2f), 1f);
-            return go;
+            Add<Dummy>("Center", model.transform).transform.localPosition = new Vector3(0f, height * 0.5f, 0f);
+            Node("HPGauge_Dummy", model.transform).transform.localPosition = new Vector3(0f, height + 0.2f, 0f);
+            return monster;
         }
 
         /// <summary>A brain built from the project's BM tasks: find a target (the monster looks around, a state of its own,

@@ -59,6 +59,7 @@ namespace IrePlayer
             var gate = Zone("CutSceneTrigger", Gate, new Vector3(8f, 3f, 2f)).AddComponent<CutSceneTrigger>();
             gate.cutSceneIndex = 0;
             gate.warpTo = Node("GateWarp").transform;
+            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Quest_2_1") BossStage.Build(); // act 2 ends on its boss
         }
 
         /// <summary>The gate's cut scene: a sequence of a few seconds whose actor "Player" the game dresses as the player.</summary>
@@ -105,7 +106,7 @@ namespace IrePlayer
             return s;
         }
 
-        static Mother Mother(Transform parent, string name, Vector3 pos, bool isKey)
+        internal static Mother Mother(Transform parent, string name, Vector3 pos, bool isKey)
         {
             var go = Node(name, parent);
             go.transform.position = pos;
@@ -154,7 +155,7 @@ namespace IrePlayer
             return go;
         }
 
-        static ComponentBinding Bind(Component c, string method) => new ComponentBinding { component = c, method = method };
+        internal static ComponentBinding Bind(Component c, string method) => new ComponentBinding { component = c, method = method };
 
         static void NoEvents(Trigger t)
         {

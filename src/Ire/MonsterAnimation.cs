@@ -15,6 +15,7 @@ namespace Ire
 		protected int skill3_State = Animator.StringToHash("Base Layer.Skill3");
 		protected int charge_State = Animator.StringToHash("Base Layer.Charge");
 		protected int wakeUp_State = Animator.StringToHash("Base Layer.WakeUp");
+		protected int groggy_State = Animator.StringToHash("Base Layer.Groggy");
 
 		public MonsterAnimation()
 		{
@@ -43,6 +44,34 @@ namespace Ire
 		protected override void SetTransitionEvents()
 		{
 			states["Base Layer.Attack1", "Base Layer.Attack2"].TransitionIn(ClearCommand).At(0.5f, ApplyAICommand);
+			// Entered once the groggy status is set, so the breakable parts can show.
+			states["Base Layer.Groggy"].TransitionIn(ShowAllBreakablePart);
+		}
+
+		/// <summary>A groggy monster (a boss) stands dazed in Groggy.</summary>
+		public override void Groggy()
+		{
+			if (!owner.HP.IsAlive)
+			{
+				return;
+			}
+
+			ClearAll();
+			animator.Play(groggy_State, 0);
+		}
+
+		/// <summary>A blow on a held part: the hardest flinch, from its start.</summary>
+		public override void Part_Hit(BreakablePart breakable_part)
+		{
+			animator.Play(hit3_State, 0, 0f);
+		}
+
+		private void ShowAllBreakablePart()
+		{
+			if (owner.Status != null)
+			{
+				owner.Status.ShowAllBreakablePart();
+			}
 		}
 
 		protected override void ApplyAICommand()
