@@ -36,7 +36,7 @@ namespace IrePlayer
             readonly Dictionary<MonsterController, Action<Affect_Damage, Ability>> m_hooks = new Dictionary<MonsterController, Action<Affect_Damage, Ability>>();
             PlayerController m_player;
 
-            void Update()
+            void LateUpdate() // after the HUD's Update, which may hook its gauge anew
             {
                 var gm = Util.GetGameManager();
                 if (gm == null || gm.LocalPlayer == null) return;
@@ -49,7 +49,7 @@ namespace IrePlayer
                 }
             }
 
-            static void Print(Affect_Damage a, MoveController to) => Debug.Log("hit: " + a.GetActionType() + " " + a.Name + " " + a.Creator.name + " -> " + to.name
+            static void Print(Affect_Damage a, MoveController to) => UnityEngine.Debug.Log("hit: " + a.GetActionType() + " " + a.Name + " " + a.Creator.name + " -> " + to.name
                 + (a.IsEvaded() ? " (evaded)" : ", -" + Mathf.Floor(a.GetPhysicalDamage()) + ", HP " + Mathf.Ceil(to.HP.health) + "/" + to.HP.maxHealth));
         }
     }
