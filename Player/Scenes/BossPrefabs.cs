@@ -13,15 +13,15 @@ namespace IrePlayer
     {
         public static void Register() => Resources.Register("Monster/Giant", Giant);
 
-        /// <summary>The giant: asleep in Wait, a stomp on Attack1 and a spit on Attack2, a roar, a throw and an orb played by
-        /// its brain, dazed in Groggy. Each attack state fires its action (Body, Shot, Throw then Floor where it lands, Homming,
-        /// Gesture) from its dummy.</summary>
+        /// <summary>The giant: asleep in Wait, a stomp on Attack1 and a spit on Attack2, a roar, a tail sweep, a throw and an orb
+        /// played by its brain, dazed in Groggy. Each attack state fires its action (Body, Shot, Gesture, Enclose, Throw then
+        /// Floor where it lands, Homming) from its dummy.</summary>
         static GameObject Giant()
         {
-            var c = Prefabs.Controller("GiantAnimation", new[] { "Idle", "Run", "Wait", "Roar", "Attack1", "Attack2", "Throw", "Orb", "Groggy",
+            var c = Prefabs.Controller("GiantAnimation", new[] { "Idle", "Run", "Wait", "Roar", "Attack1", "Sweep", "Attack2", "Throw", "Orb", "Groggy",
                 "Hit.Hit1", "Hit.Hit2", "Hit.Hit3", "Hit.Explode", "Stun", "WakeUp", "Die", "Encounter", "Back_Hold", "Back_Release", "Back_Hit" });
             foreach (var s in c.states)
-                if (s.name == "Roar" || s.name == "Attack1" || s.name == "Throw") s.length = 1.5f;
+                if (s.name == "Roar" || s.name == "Attack1" || s.name == "Sweep" || s.name == "Throw") s.length = 1.5f;
                 else if (s.name == "Groggy") { s.loop = true; s.next = null; }
             foreach (var from in new[] { "Idle", "Run" })
             {
@@ -40,6 +40,7 @@ namespace IrePlayer
             void Ev(string state, float t, string fn, string action) => giant.mecanimEventData.AddEvent(c, 0, "Base Layer." + state, new MecanimEvent(fn, t, action));
             Ev("Attack1", 0.45f, "StartBodyAction", "Stomp");
             Ev("Attack1", 0.6f, "EndBodyAction", "Stomp");
+            Ev("Sweep", 0.3f, "PlayAction", "Sweep"); // its tail round it twice
             Ev("Attack2", 0.5f, "PlayAction", "Spit");
             Ev("Throw", 0.5f, "PlayAction", "Boulder"); // lands as the Quake
             Ev("Orb", 0.5f, "PlayAction", "Orb");
@@ -53,6 +54,7 @@ namespace IrePlayer
                 p.transform.localPosition = at;
             }
             Prefabs.HitBox(model, "Dummy_Foot", new Vector3(0f, 0.5f, 2f), 1.5f);
+            Prefabs.HitBox(model, "Dummy_Sweep", new Vector3(0f, 1f, -1f), 3f);
             Prefabs.HitBox(model, "Dummy_Mouth", new Vector3(0f, 3.5f, 1.5f), 0.4f);
             Prefabs.HitBox(model, "Dummy_Hand", new Vector3(1f, 3.5f, 0.5f), 0.6f);
             Prefabs.HitBox(model, "Dummy_Orb", new Vector3(0f, 2.5f, 1.5f), 0.5f);
@@ -62,13 +64,16 @@ namespace IrePlayer
         }
 
         /// <summary>The giant's brain, of the project's BM tasks: it roars, turning to its target; near, the melee tree it
-        /// references steps to face the target, stomps and pauses; far, it picks at random (not the same twice running) a spit, a
+        /// references steps to face the target, stomps or sweeps its tail round it (at random) and pauses; far, it picks at random (not the same twice running) a spit, a
         /// thrown boulder or a homing orb; then half the times it backs away (weaving) for a second.</summary>
         static Task Brain()
         {
             var stomp = new BM_Sequence();
             stomp.AddChild(new BM_MoveTo { weavingWidth = 0.5f });
-            stomp.AddChild(new BM_SetCommand { command = Command.Attack1 });
+            var blow = new BM_RandomSelector();
+            blow.AddChild(new BM_SetCommand { command = Command.Attack1 });
+            blow.AddChild(new BM_PlayAni { ani_state = "Sweep" });
+            stomp.AddChild(blow);
             stomp.AddChild(new BM_Wait { waitTimeMS = 1200 });
             var melee = ScriptableObject.CreateInstance<ExternalBehavior>();
             melee.RootTask = stomp;
