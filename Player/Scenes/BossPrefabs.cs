@@ -64,8 +64,9 @@ namespace IrePlayer
         }
 
         /// <summary>The giant's brain, of the project's BM tasks: it roars, turning to its target; near, the melee tree it
-        /// references steps to face the target, stomps or sweeps its tail round it (at random) and pauses; far, it picks at random (not the same twice running) a spit, a
-        /// thrown boulder or a homing orb; then half the times it backs away (weaving) for a second.</summary>
+        /// references steps to face the target, stomps or sweeps its tail (at random) and pauses; far, it picks at random (not
+        /// the same twice running) a spit, a thrown boulder or a homing orb; then half the times it backs away (weaving) for a
+        /// second.</summary>
         static Task Brain()
         {
             var stomp = new BM_Sequence();
