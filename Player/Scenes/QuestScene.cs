@@ -61,6 +61,7 @@ namespace IrePlayer
             var gate = Zone("CutSceneTrigger", Gate, new Vector3(8f, 3f, 2f)).AddComponent<CutSceneTrigger>();
             gate.cutSceneIndex = 0;
             gate.warpTo = Node("GateWarp").transform;
+            if (gm.scene.name == "Quest_2_1") BossStage.Build(); // act 2 ends on its boss
         }
 
         /// <summary>The gate's cut scene: a sequence of a few seconds whose actor "Player" the game dresses as the player.</summary>
