@@ -1,8 +1,10 @@
-// The start: the prefabs the code loads by path (Resources.Register): the player of the starting weapon type and the comrade
-// of that type with their model (animator controller: states, transitions and Mecanim events), dummies and parts, the
-// equipment parts, the quest's monster and the comrade with their behaviour trees, the drop item, the potion's healing
-// orbs, the leave marker and the HUD's notices.
+// The start: the prefabs the code loads by path (Resources.Register): the player and the comrade of each weapon type
+// whose animation class src has, with their model (animator controller: states, transitions and Mecanim events, built
+// alike from the type's data in WeaponPrefabs), dummies and weapon parts, the equipment parts, the quest's monster and
+// the comrade with their behaviour trees, the drop item, the potion's healing orbs, the leave marker and the HUD's notices.
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using BehaviorDesigner.Runtime.Tasks;
 using Ire;
 using UnityEngine;
@@ -23,6 +25,8 @@ namespace IrePlayer
             Resources.Register("Player/Gauntlet/Player", () => Fighter<PlayerController, GauntletPlayerAnimation>("Player", null));
             Resources.Register("Player/Gauntlet/Comrade", () => Fighter<ComradeController, GauntletComradeAnimation>("Comrade", Comrade));
             Resources.Register("Player/Parts/Gauntlet/Gauntlet_Default", () => Weapon("Gauntlet_Default"));
+            foreach (var kind in WeaponPrefabs.Kinds) // the other weapon types
+                if (kind.Type != ItemType.Gauntlet) Register(kind);
             foreach (var part in new[] { "Head", "Upper", "Lower", "Gloves", "Boots" })
                 Resources.Register("Player/Parts/" + part + "/" + part + "_Default", () => Part(part + "_Default"));
             foreach (var cape in new[] { "Cape_Warding1", "Cape_Warding2" }) // the capes the inventory can equip
@@ -36,35 +40,42 @@ namespace IrePlayer
             Resources.Register(Caption, () => Toss("Caption"));
         }
 
+        /// <summary>A weapon type's player and comrade (where src has its class) and its weapon part.</summary>
+        static void Register(WeaponKind k)
+        {
+            string dir = "Player/" + k.Type + "/";
+            if (k.Player != null) Resources.Register(dir + "Player", () => Fighter(k, typeof(PlayerController), k.Player, "Player", null));
+            if (k.Comrade != null) Resources.Register(dir + "Comrade", () => Fighter(k, typeof(ComradeController), k.Comrade, "Comrade", Comrade));
+            Resources.Register("Player/Parts/" + k.Type + "/" + k.Type + "_Default", () => Weapon(k.Type + "_Default", k.Hands));
+        }
+
         // ---------------- the player ----------------
         /// <summary>Looping states; every other state plays once and goes back to Idle (Die and the fatal holds stay).</summary>
         static readonly string[] Loops = { "Idle", "Run", "GuardIdle", "GuardRun", "Falling", "Stun", "Wait", "Fatal_Hold1", "Fatal_Hold2", "Back_Hold" };
         static readonly string[] Stays = { "Die", "Mission_Success", "Mission_Fail" };
+        /// <summary>States of 1.5 s: the charges (their three levels) and the parry.</summary>
+        static readonly string[] Long = { "Charge", "Guard_Charge", "Parry" };
 
-        /// <summary>The states CharacterAnimation, PlayerAnimation and GauntletPlayerAnimation name (Idle first: the default state).</summary>
-        static readonly string[] GauntletStates =
+        /// <summary>The states CharacterAnimation, PlayerAnimation and ComradeAnimation name (Idle first: the default state); each
+        /// weapon type adds its guard, steps, attacks and states of its own.</summary>
+        static readonly string[] SharedStates =
         {
             "Idle", "Run", "Summon", "Wait", "Encounter", "Gesture", "Pray", "UsePortion", "Revive", "Falling", "Stun", "Die", "WakeUp",
             "Hit.Hit1", "Hit.Hit2", "Hit.Hit3", "Hit.Explode", "Back_Attack", "Back_Hold", "Back_Release", "Back_Hit", "Parry_Attack",
             "Mission_Success", "Mission_Fail", "Charge", "Skill1", "Skill2", "Skill3", "Part_Attack",
             "StartFatal1", "StartFatal2", "Fatal1", "Fatal2", "Fatal_Hold1", "Fatal_Hit1", "Fatal_Hold2", "Fatal_Hit2", "Fatal_Attack1", "Fatal_Attack2",
-            "Defense.Defense0", "Defense.Defense1", "Defense.Defense2", "Defense.Defense3", "Defense.Defense4",
-            "GuardIdle", "GuardRun", "Evade.ForwardStep", "Evade.BackStep",
-            "Attack.Evade_Attack", "Attack.Right_Hook", "Attack.Left_BodyBlow", "Attack.Right_Straight", "Attack.Right_InstantImpact",
-            "Attack.Right_BackSpinBlow", "Attack.Right_FinishUppercut", "Attack.Double_Impact", "Attack.Right_Impact", "Attack.Left_Impact",
-            "Attack.Left_Compression", "Attack.Left_ShoulderCharge", "Attack.Left_InstantImpact", "Attack.Jump_Impact", "Attack.Ground_Impact",
+            "Defense.Defense0", "Defense.Defense1", "Defense.Defense2", "Defense.Defense3", "Defense.Defense4", "Attack.Evade_Attack",
         };
 
-        /// <summary>The gauntlet's chains: from an attack, Attack1 leads to the second state and Attack2 to the third
-        /// (the combo labels GauntletPlayerAnimation.SetAttackCombo gives each state), taken from half-way on.</summary>
-        static readonly string[][] GauntletChains =
+        static string[] States(WeaponKind k)
         {
-            new[] { "Right_Hook", "Left_BodyBlow", "Right_InstantImpact" }, new[] { "Left_BodyBlow", "Right_Straight", "Left_InstantImpact" },
-            new[] { "Right_InstantImpact", "Right_FinishUppercut", "Ground_Impact" }, new[] { "Left_InstantImpact", "Left_Compression", "Jump_Impact" },
-            new[] { "Right_Impact", "Right_BackSpinBlow", "Left_Impact" }, new[] { "Left_Impact", "Left_ShoulderCharge", "Double_Impact" },
-            new[] { "Right_BackSpinBlow", "Right_FinishUppercut", "Ground_Impact" }, new[] { "Left_ShoulderCharge", "Left_Compression", "Jump_Impact" },
-            new[] { "Evade_Attack", "Left_BodyBlow", "Left_Impact" },
-        };
+            var states = new List<string>(SharedStates) { k.Guard };
+            if (k.Guard == "GuardIdle") states.Add("GuardRun");
+            foreach (var step in k.Steps) states.Add(step[0]);
+            foreach (var a in k.Attacks) states.Add("Attack." + a);
+            states.AddRange(k.Own);
+            return states.ToArray();
+        }
 
         static RuntimeAnimatorController Controller(string name, string[] states)
         {
@@ -72,82 +83,118 @@ namespace IrePlayer
             foreach (var s in states)
             {
                 bool loop = Array.IndexOf(Loops, s) >= 0, stay = Array.IndexOf(Stays, s) >= 0;
-                c.AddState(s, s == "Encounter" ? 2f : s == "Charge" ? 1.5f : 1f, loop, loop || stay ? null : "Idle").nextTransition = 0.1f;
+                c.AddState(s, s == "Encounter" ? 2f : Array.IndexOf(Long, s) >= 0 ? 1.5f : 1f, loop, loop || stay ? null : "Idle").nextTransition = 0.1f;
             }
             c.AddTransition("Stun", "Idle", "Stun", Mode.IfNot, 0f, 0.1f);
             return c;
         }
 
-        static void OnCommand(RuntimeAnimatorController c, string from, string to, Command cmd, float exitTime = -1f)
+        static AnimatorControllerTransition OnCommand(RuntimeAnimatorController c, string from, string to, Command cmd, float exitTime = -1f)
             => c.AddTransition(from, to, "Command", Mode.Equals, (int)cmd, exitTime);
 
-        /// <summary>The transitions the gauntlet's animation classes rely on: commands out of the neutral states, guard
-        /// held while its command stands, run and guard-run by speed, the attack chains and the attack after an evade.</summary>
-        static void GauntletTransitions(RuntimeAnimatorController c)
+        /// <summary>A condition of the weapon data: "Param" (true), "!Param" (false), "Param&lt;N" or "Param&gt;N".</summary>
+        static (Mode, float, string) Condition(string s)
         {
+            var p = s.TrimStart('!').Split('<', '>');
+            var mode = s.Contains('<') ? Mode.Less : s.Contains('>') ? Mode.Greater : s[0] == '!' ? Mode.IfNot : Mode.If;
+            return (mode, p.Length > 1 ? float.Parse(p[1], CultureInfo.InvariantCulture) : 0f, p[0]);
+        }
+
+        static void When(AnimatorControllerTransition t, string condition)
+        {
+            if (condition == null) return;
+            var (mode, threshold, parameter) = Condition(condition);
+            t.AddCondition(mode, threshold, parameter);
+        }
+
+        /// <summary>The transitions the animation classes rely on: commands out of the neutral states (the chains' openers,
+        /// the guard, the steps), guard held while its command stands, run and guard-run by speed, the attack chains, the
+        /// attack after an evade, and the type's links.</summary>
+        static void Transitions(RuntimeAnimatorController c, WeaponKind k)
+        {
+            string At(string[] row, int i) => row.Length > i ? row[i] : null;
             foreach (var from in new[] { "Idle", "Run" })
             {
-                OnCommand(c, from, "Attack.Right_Hook", Command.Attack1);
-                OnCommand(c, from, "Attack.Right_Impact", Command.Attack2);
-                OnCommand(c, from, "GuardIdle", Command.Guard);
-                OnCommand(c, from, "Evade.ForwardStep", Command.ForwardStep);
-                OnCommand(c, from, "Evade.BackStep", Command.BackStep);
+                foreach (var ch in Array.FindAll(k.Chains, ch => ch[0] == "Idle"))
+                {
+                    When(OnCommand(c, from, "Attack." + ch[1], Command.Attack1), At(ch, 3));
+                    When(OnCommand(c, from, "Attack." + ch[2], Command.Attack2), At(ch, 3));
+                }
+                OnCommand(c, from, k.Guard, Command.Guard);
+                foreach (var step in k.Steps) When(OnCommand(c, from, step[0], (Command)Enum.Parse(typeof(Command), step[1])), At(step, 3));
             }
             c.AddTransition("Idle", "Run", "Speed", Mode.Greater, 1f);
             c.AddTransition("Run", "Idle", "Speed", Mode.Less, 1f);
-            c.AddTransition("GuardIdle", "GuardRun", "Speed", Mode.Greater, 1f);
-            c.AddTransition("GuardRun", "GuardIdle", "Speed", Mode.Less, 1f);
-            foreach (var g in new[] { "GuardIdle", "GuardRun" }) c.AddTransition(g, "Idle", "Command", Mode.NotEqual, (int)Command.Guard);
-            foreach (var ch in GauntletChains)
+            if (k.Guard == "GuardIdle")
             {
-                OnCommand(c, "Attack." + ch[0], "Attack." + ch[1], Command.Attack1, 0.5f);
-                OnCommand(c, "Attack." + ch[0], "Attack." + ch[2], Command.Attack2, 0.5f);
+                c.AddTransition("GuardIdle", "GuardRun", "Speed", Mode.Greater, 1f);
+                c.AddTransition("GuardRun", "GuardIdle", "Speed", Mode.Less, 1f);
+                foreach (var g in new[] { "GuardIdle", "GuardRun" }) c.AddTransition(g, "Idle", "Command", Mode.NotEqual, (int)Command.Guard);
             }
-            foreach (var step in new[] { "Evade.ForwardStep", "Evade.BackStep" })
-                foreach (var cmd in new[] { Command.Attack1, Command.Attack2 }) OnCommand(c, step, "Attack.Evade_Attack", cmd, 0.5f);
+            foreach (var ch in Array.FindAll(k.Chains, ch => ch[0] != "Idle"))
+            {
+                if (ch[1] != null) OnCommand(c, "Attack." + ch[0], "Attack." + ch[1], Command.Attack1, 0.5f);
+                if (ch[2] != null) OnCommand(c, "Attack." + ch[0], "Attack." + ch[2], Command.Attack2, 0.5f);
+            }
+            foreach (var step in k.Steps)
+                foreach (var cmd in new[] { Command.Attack1, Command.Attack2 }) OnCommand(c, step[0], "Attack.Evade_Attack", cmd, 0.5f);
+            foreach (var link in k.Links)
+            {
+                var (mode, threshold, parameter) = Condition(link[2]);
+                c.AddTransition(link[0], link[1], parameter, mode, threshold, 0.9f);
+            }
         }
 
-        /// <summary>The Mecanim event data of the gauntlet (which receiver fires at which time of which state): each attack opens
-        /// its hit box (the action of its name) for a moment and spends stamina, an evade steps, is invincible and spends
-        /// stamina, the charge counts its levels, a skill strikes, the potion heals.</summary>
-        static void GauntletEvents(MecanimEventData data, UnityEngine.Object controller)
+        /// <summary>The Mecanim event data of a weapon type (which receiver fires at which time of which state): each attack,
+        /// skill and counter opens its hit box (the action of its name) over the type's hit window and an attack spends
+        /// stamina, an evade steps, is invincible and spends stamina, a charge counts its levels, the parry takes its
+        /// stance, the potion heals.</summary>
+        static void Events(MecanimEventData data, UnityEngine.Object controller, WeaponKind k, string[] states)
         {
             void Ev(string state, float t, string fn, object p = null) => data.AddEvent(controller, 0, "Base Layer." + state, new MecanimEvent(fn, t, p));
-            foreach (var s in GauntletStates)
+            foreach (var s in states)
             {
-                if (!s.StartsWith("Attack.") && !s.StartsWith("Skill")) continue;
                 string action = s.Substring(s.IndexOf('.') + 1);
-                Ev(s, 0.3f, "StartBodyAction", action);
-                Ev(s, 0.45f, "EndBodyAction", action);
-                if (s.StartsWith("Attack.")) Ev(s, 0.1f, "ResumeStamina", 10);
+                if (s.StartsWith("Attack.") || action.Contains("Skill") || s == "Parry_Attack")
+                {
+                    Ev(s, k.HitFrom, "StartBodyAction", action);
+                    Ev(s, k.HitTo, "EndBodyAction", action);
+                    if (s.StartsWith("Attack.")) Ev(s, 0.1f, "ResumeStamina", 10);
+                }
+                if (s == "Charge" || s == "Guard_Charge")
+                    for (int i = 1; i <= 3; i++) Ev(s, 0.25f * i, "SetChargeCount", i);
+                if (s == "Parry") Ev(s, 0.05f, "PlayAction", "Parry");
             }
-            foreach (var (step, dir) in new[] { ("Evade.ForwardStep", "0,0,6"), ("Evade.BackStep", "0,0,-6") })
+            foreach (var step in k.Steps)
             {
-                Ev(step, 0.05f, "Move", dir);
-                Ev(step, 0.05f, "PlayAction", "Evade");
-                Ev(step, 0.05f, "ResumeStamina", 20);
-                Ev(step, 0.5f, "Move", "0,0,0");
+                Ev(step[0], 0.05f, "Move", step[2]);
+                Ev(step[0], 0.05f, "PlayAction", "Evade");
+                Ev(step[0], 0.05f, "ResumeStamina", 20);
+                Ev(step[0], 0.5f, "Move", "0,0,0");
             }
-            for (int i = 1; i <= 3; i++) Ev("Charge", 0.25f * i, "SetChargeCount", i);
             Ev("UsePortion", 0.5f, "RecoverHP");
         }
+
+        static GameObject Fighter<TCtrl, TAnim>(string name, Action<GameObject, RuntimeAnimatorController> brain) where TCtrl : MoveController where TAnim : CharacterAnimation
+            => Fighter(WeaponPrefabs.Of(typeof(TAnim)), typeof(TCtrl), typeof(TAnim), name, brain);
 
         /// <summary>Player/&lt;Type&gt;/Player or Comrade: the controller (HP, status, stamina, decay; the player's rage) with its model
         /// as child 0 (the Animator, the weapon's animation class and the Mecanim event emitter, the bones and the dummies the
         /// actions start from). A comrade gets its brain first (the AI controller finds it when it wakes).</summary>
-        static GameObject Fighter<TCtrl, TAnim>(string name, Action<GameObject, RuntimeAnimatorController> brain) where TCtrl : MoveController where TAnim : CharacterAnimation
+        static GameObject Fighter(WeaponKind kind, Type ctrl, Type animation, string name, Action<GameObject, RuntimeAnimatorController> brain)
         {
             var go = new GameObject(name);
             var model = Node("Model", go.transform);
             var animator = model.AddComponent<Animator>();
-            var controller = Controller(typeof(TAnim).Name, GauntletStates);
-            GauntletTransitions(controller);
+            var states = States(kind);
+            var controller = Controller(animation.Name, states);
+            Transitions(controller, kind);
             animator.runtimeAnimatorController = controller;
             brain?.Invoke(go, controller);
-            var fighter = go.AddComponent<TCtrl>(); // brings Status, HP, Stamina, the CharacterController (the player's Rage)
+            var fighter = (MoveController)go.AddComponent(ctrl); // brings Status, HP, Stamina, the CharacterController (the player's Rage)
             go.GetComponent<Status>().abnormalStatus = Abnormals();
             Decay(go, 1f);
-            var anim = model.AddComponent<TAnim>();
+            var anim = (CharacterAnimation)model.AddComponent(animation);
             anim.animator = animator;
             anim.particlePrefabs = new Transform[0];
             anim.elementParticlePrefabs = new string[0];
@@ -155,10 +202,10 @@ namespace IrePlayer
             emitter.animator = animator;
             emitter.animatorController = controller;
             fighter.mecanimEventData = go.AddComponent<MecanimEventData>();
-            GauntletEvents(fighter.mecanimEventData, controller);
+            Events(fighter.mecanimEventData, controller, kind, states);
             Skeleton(model.transform);
             Add<Dummy>("Center", model.transform).transform.localPosition = new Vector3(0f, 1f, 0f);
-            HitBox(model.transform, "Dummy_Fist", new Vector3(0f, 1f, 1f), 1f);
+            HitBox(model.transform, kind.Hitbox, new Vector3(0f, 1f, kind.Reach), 1f);
             HitBox(model.transform, "Dummy_Self", new Vector3(0f, 1f, 0f), 0.5f);
             return go;
         }
@@ -208,12 +255,13 @@ namespace IrePlayer
             p.gameObject.AddComponent<SphereCollider>().radius = radius;
         }
 
-        /// <summary>Player/Parts/&lt;Type&gt;/&lt;Prefab&gt; of a weapon: one mount per hand bone, each holding the weapon model.</summary>
-        static GameObject Weapon(string name)
+        /// <summary>Player/Parts/&lt;Type&gt;/&lt;Prefab&gt; of a weapon: one mount per hand bone that holds it (both by default),
+        /// each holding the weapon model.</summary>
+        static GameObject Weapon(string name, string[] hands = null)
         {
             var go = new GameObject(name);
-            Node("Weapon_R", Node("Bip001 R Hand", go.transform).transform).AddComponent<MeshRenderer>();
-            Node("Weapon_L", Node("Bip001 L Hand", go.transform).transform).AddComponent<MeshRenderer>();
+            foreach (var hand in hands ?? new[] { "R", "L" })
+                Node("Weapon_" + hand, Node("Bip001 " + hand + " Hand", go.transform).transform).AddComponent<MeshRenderer>();
             return go;
         }
 

@@ -43,6 +43,13 @@ namespace UnityEngine
         public AnimatorConditionMode mode;
         public float threshold, exitTime = -1f, duration = 0.1f;
         public int layer;
+        internal readonly List<AnimatorControllerTransition> also = new List<AnimatorControllerTransition>();
+        /// <summary>One more condition the transition needs (Unity's AnimatorStateTransition.AddCondition).</summary>
+        public AnimatorControllerTransition AddCondition(AnimatorConditionMode mode, float threshold, string parameter)
+        {
+            also.Add(new AnimatorControllerTransition { parameter = parameter, mode = mode, threshold = threshold });
+            return this;
+        }
     }
 
     public class RuntimeAnimatorController : Object
@@ -311,16 +318,20 @@ namespace UnityEngine
                 if (t.layer != li || (t.exitTime >= 0f && l.cur.time < t.exitTime)) continue;
                 int to = StringToHash(layerName + "." + t.to);
                 if (t.from == "Any State" ? l.cur.full == to : StringToHash(layerName + "." + t.from) != l.cur.full) continue;
-                int id = StringToHash(t.parameter);
-                float v = In.TryGetValue(id, out int i) ? i : Fl.TryGetValue(id, out float f) ? f : GetBool(id) ? 1f : 0f;
-                bool holds = t.mode == AnimatorConditionMode.If ? v != 0f : t.mode == AnimatorConditionMode.IfNot ? v == 0f
-                    : t.mode == AnimatorConditionMode.Greater ? v > t.threshold : t.mode == AnimatorConditionMode.Less ? v < t.threshold
-                    : t.mode == AnimatorConditionMode.Equals ? v == t.threshold : v != t.threshold;
-                if (!holds) continue;
-                Tr.Remove(id);
+                if (!Holds(t) || !t.also.TrueForAll(Holds)) continue;
+                Tr.Remove(StringToHash(t.parameter));
                 CrossFadeInFixedTime(to, t.duration, li, 0f, false);
                 return;
             }
+        }
+
+        bool Holds(AnimatorControllerTransition t)
+        {
+            int id = StringToHash(t.parameter);
+            float v = In.TryGetValue(id, out int i) ? i : Fl.TryGetValue(id, out float f) ? f : GetBool(id) ? 1f : 0f;
+            return t.mode == AnimatorConditionMode.If ? v != 0f : t.mode == AnimatorConditionMode.IfNot ? v == 0f
+                : t.mode == AnimatorConditionMode.Greater ? v > t.threshold : t.mode == AnimatorConditionMode.Less ? v < t.threshold
+                : t.mode == AnimatorConditionMode.Equals ? v == t.threshold : v != t.threshold;
         }
 
         private void Update()
