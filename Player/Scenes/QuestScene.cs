@@ -86,7 +86,7 @@ namespace IrePlayer
             point.m_picker = picker;
             var spawner = Node("CompanionSpawner", picker.transform).AddComponent<QuestCompanionSpawner>();
             spawner.transform.localPosition = new Vector3(0f, 0f, 2f);
-            spawner.companion = new[] { 5001, 5001, 5001, 5001 };
+            spawner.companion = new[] { 5001, 5002, 5003, 5004 }; // by play round: a gauntlet, blade, lance and dual comrade
             spawner.skinMaterial = new PlayerBaseSpawner.SkinMaterial();
             point.m_spawner = spawner;
             var tomb = Node("TombStone", spawner.transform);
