@@ -1,6 +1,7 @@
 // The start: a quest scene (the scene SDataQuest.Scene names): GameMgr with its PlayerSpawner, the ground, the main
 // camera with CameraMan, one key Mother in its MotherGroup with its monster spawner, a checkpoint, a tip trigger, a
-// battle-music trigger, a companion point beside the road and, behind the start, the gate's cut scene and its trigger.
+// battle-music trigger, companion points beside the road (a comrade of each weapon type) and, behind the start, the
+// gate's cut scene and its trigger.
 using Ire;
 using UnityEngine;
 using WellFired;
@@ -54,7 +55,11 @@ namespace IrePlayer
             music.OutTrigger = new[] { Bind(key, "OnStopBGM") };
             NoEvents(music);
 
-            CompanionPointAt(Companion);
+            CompanionPointAt(Companion, 5001);
+            // three more beside the road, a comrade of another weapon type at each: blade, lance, dual
+            CompanionPointAt(new Vector3(5f, 0f, 6f), 5002);
+            CompanionPointAt(new Vector3(-5f, 0f, 14f), 5003);
+            CompanionPointAt(new Vector3(5f, 0f, 14f), 5004);
             // walking back to the gate plays its cut scene (index 0), after which the player is put back at the road's start
             var gate = Zone("CutSceneTrigger", Gate, new Vector3(8f, 3f, 2f)).AddComponent<CutSceneTrigger>();
             gate.cutSceneIndex = 0;
@@ -71,8 +76,8 @@ namespace IrePlayer
         }
 
         /// <summary>A companion point: its picker's trigger offers the summon (its cost in memory shards) and shows the
-        /// tombstone while the player is near; the spawner under the picker brings the NPC comrade of the quest level.</summary>
-        static void CompanionPointAt(Vector3 pos)
+        /// tombstone while the player is near; the spawner under the picker brings the NPC comrade <paramref name="npc"/>.</summary>
+        static void CompanionPointAt(Vector3 pos, int npc)
         {
             var point = Node("CompanionPoint").AddComponent<PlayCompanionPoint>();
             point.transform.position = pos;
@@ -86,7 +91,7 @@ namespace IrePlayer
             point.m_picker = picker;
             var spawner = Node("CompanionSpawner", picker.transform).AddComponent<QuestCompanionSpawner>();
             spawner.transform.localPosition = new Vector3(0f, 0f, 2f);
-            spawner.companion = new[] { 5001, 5002, 5003, 5004 }; // by play round: a gauntlet, blade, lance and dual comrade
+            spawner.companion = new[] { npc, npc, npc, npc };
             spawner.skinMaterial = new PlayerBaseSpawner.SkinMaterial();
             point.m_spawner = spawner;
             var tomb = Node("TombStone", spawner.transform);
