@@ -17,8 +17,8 @@ namespace IrePlayer
         public string[] Attacks;
         /// <summary>Its other states (stances, rage, parry, the guard stance's charge and skills).</summary>
         public string[] Own = new string[0];
-        /// <summary>{ from, on Attack1, on Attack2[, condition] }: from "Idle" a chain opens (from Idle and Run); from an
-        /// attack it leads on from half-way. A condition is "Param", "!Param", "Param&lt;N" or "Param&gt;N".</summary>
+        /// <summary>{ from, on Attack1, on Attack2[, condition] }: from "Idle" a chain opens (from Idle and Run, when the
+        /// condition holds: "Param", "!Param", "Param&lt;N" or "Param&gt;N"); from an attack it leads on from half-way.</summary>
         public string[][] Chains;
         /// <summary>{ state, the command that enters it from Idle and Run, its move "x,y,z"[, condition] }.</summary>
         public string[][] Steps;
@@ -26,6 +26,7 @@ namespace IrePlayer
         public string Guard = "GuardIdle";
         /// <summary>{ from, to, condition }: left from 0.9 of the state on when the condition holds.</summary>
         public string[][] Links = new string[0][];
+        /// <summary>The dummy its actions strike from, its reach ahead, and the hit window of its attacks and skills.</summary>
         public string Hitbox;
         public float Reach = 1f, HitFrom = 0.3f, HitTo = 0.45f;
         public string[] Hands = { "R", "L" };
