@@ -37,7 +37,7 @@ namespace IrePlayer
             var allies = Camp(group, "Mother_Allies", Allies);
             var npc = Node("NPCSpawner", allies.transform).AddComponent<NPCSpawner>();
             npc.transform.localPosition = new Vector3(-2f, 0f, 0f);
-            npc.npc = new[] { 5002, 5002, 5002, 5002 };
+            npc.npc = new[] { 5005, 5005, 5005, 5005 };
             npc.skinMaterial = new PlayerBaseSpawner.SkinMaterial();
             var actor = Node("ActorSpawner", allies.transform).AddComponent<ActorSpawner>();
             actor.transform.localPosition = new Vector3(2f, 0f, 0f);
