@@ -37,6 +37,7 @@ namespace IrePlayer
             SceneManager.RegisterScene("StageLoading", LoadingScenes.BuildStage);
             SceneManager.RegisterScene("WorldLoading", LoadingScenes.BuildWorld);
             SceneManager.RegisterScene("DebugMenuExample", DebugMenuScene.Build);
+            SceneManager.RegisterScene("CharacterViewer", ViewerScene.Build);
             SceneManager.RegisterScene("Quest_1_1", QuestScene.Build); // the quest scenes the shipped quest data names
             SceneManager.RegisterScene("Quest_2_1", QuestScene.Build);
             SceneManager.RegisterScene("HUD_TypeDefault", HudStageScene.Build);
@@ -165,6 +166,9 @@ namespace IrePlayer
             foreach (var c in game != null ? game.Players.OfType<MonsterController>() : Enumerable.Empty<MonsterController>())
                 sb.AppendLine("comrade: " + ((c as ComradeController)?.characterName ?? (c as ActorController)?.characterName) + " " + c.transform.position + " " + c.CharacterAnimation.GetCurrentStateName() + ", HP " + Hp(c)
                     + (c is ComradeController b && b.Buffs.Count > 0 ? ", buffs " + string.Join(" ", b.Buffs.Select(x => x.GetSkllType())) : ""));
+            if (game == null) // a viewer's characters: what their Animator plays
+                foreach (var a in UnityEngine.Object.FindObjectsOfType<CharacterAnimation>())
+                    sb.AppendLine("character: " + a.transform.root.name + " " + a.transform.position + " " + Animator.HashToName(a.animator.GetCurrentAnimatorStateInfo(0).fullPathHash));
             foreach (var d in UnityEngine.Object.FindObjectsOfType<DoorController>()) sb.AppendLine("door: " + d.name + (d.GetComponent<Collider>().enabled ? " closed" : " open"));
             foreach (var b in UnityEngine.Object.FindObjectsOfType<BreakableController>()) sb.AppendLine("breakable: " + b.name + " " + b.transform.position + ", HP " + Hp(b));
             for (int i = 0; i < SceneManager.sceneCount; i++)

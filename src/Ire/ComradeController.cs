@@ -302,6 +302,8 @@ namespace Ire
 		
 		public void SetRimMaterial(Color main_color, Color rim_color, float rim_power, float rim_intensity, float intensity)
 		{
+			if( gm == null )
+				return;
 			GameMgr.SkinMaterial skin = gm.playerMaterial;
 			
 			Renderer[] renderers = this.GetComponentsInChildren<Renderer>(true);

@@ -299,7 +299,7 @@ namespace Ire
 			SetSkinMaterial();
 			if (hp != null)
 			{
-				hp.SetBlinkMaterial(gm.hpBlinkIntensity);
+				if (gm != null) hp.SetBlinkMaterial(gm.hpBlinkIntensity);
 				hp.CheckIfBerserker();
 			}
 			if (decay != null)	decay.Init(cachedTransform);
