@@ -36,7 +36,7 @@ namespace Ire.Tests
 
             // its death: its box drops, the hunted banner names it and the leave marker where it fell ends the quest
             Until(runner, () => !giant.HP.IsAlive, "key Keypad1", "wait 0.13");
-            Until(runner, () => game.Recorder.Gold == 300 && runner.Run("screen").Contains("m_fsmHunted/Banner: Ashen Giant"), "wait 0.5");
+            Until(runner, () => game.Recorder.Gem == 200 && runner.Run("screen").Contains("m_fsmHunted/Banner: Ashen Giant"), "wait 0.5");
             runner.Run("key W 6");
             runner.Run("click m_controlPick");
             Until(runner, () => runner.Run("screen").Contains("scenes: World\n"), "wait 0.5");
