@@ -1,4 +1,4 @@
-// Stand-in for the Behavior Designer plug-in: Task, Action, Conditional, ParentTask, Composite, BehaviorReference, TaskStatus, task attributes.
+// Stand-in for the Behavior Designer plug-in: Task, Action, ParentTask, Composite, BehaviorReference, TaskStatus, task attributes.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -39,8 +39,6 @@ namespace BehaviorDesigner.Runtime.Tasks
 
 	public abstract class Action : Task { }
 
-	public abstract class Conditional : Task { }
-
 	/// <summary>A task with children. The runner asks CanExecute/CurrentChildIndex which child to run next and
 	/// reports back through OnChildStarted/OnChildExecuted; OverrideStatus gives the parent's own result.</summary>
 	public abstract class ParentTask : Task
@@ -62,7 +60,6 @@ namespace BehaviorDesigner.Runtime.Tasks
 
 		public void AddChild(Task child) { children.Add(child); }
 
-		public virtual int MaxChildren() { return int.MaxValue; }
 		public virtual bool CanRunParallelChildren() { return false; }
 		public virtual int CurrentChildIndex() { return 0; }
 		public virtual bool CanExecute() { return true; }

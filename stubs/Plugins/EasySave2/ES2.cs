@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -17,8 +16,7 @@ public class ES2Settings
 }
 
 /// <summary>Whole-file operations. A relative path is a file under Application.persistentDataPath.
-/// A file holds UTF-8 JSON {"tags":{tag: value}, "sequence":[untagged values]}; with encrypt set in the
-/// settings it is AES-128-CBC encrypted: 16-byte salt, 16-byte IV, ciphertext (key = PBKDF2-SHA256 of the password).</summary>
+/// A file holds UTF-8 JSON {"tags":{tag: value}, "sequence":[untagged values]}.</summary>
 public static class ES2
 {
     public static bool Exists(string path) { return File.Exists(FullPath(path)); }
@@ -29,7 +27,7 @@ public static class ES2
         if (File.Exists(p)) File.Delete(p);
     }
 
-    /// <summary>The file's bytes as stored (still encrypted if it was written encrypted).</summary>
+    /// <summary>The file's bytes as stored.</summary>
     public static byte[] LoadRaw(string path, ES2Settings settings = null) { return File.ReadAllBytes(FullPath(path)); }
 
     public static void SaveRaw(byte[] bytes, string path, ES2Settings settings = null) { WriteFile(path, bytes); }
@@ -53,21 +51,8 @@ public static class ES2
         File.WriteAllBytes(p, bytes);
     }
 
-    internal static JsonObject Decode(byte[] bytes, ES2Settings settings)
+    internal static JsonObject Decode(byte[] bytes)
     {
-        if (settings != null && settings.encrypt)
-        {
-            if (bytes.Length < 32) throw new CryptographicException("ES2: data too short to be encrypted");
-            byte[] salt = new byte[16], iv = new byte[16], cipher = new byte[bytes.Length - 32];
-            Buffer.BlockCopy(bytes, 0, salt, 0, 16);
-            Buffer.BlockCopy(bytes, 16, iv, 0, 16);
-            Buffer.BlockCopy(bytes, 32, cipher, 0, cipher.Length);
-            using (Aes aes = Aes.Create())
-            {
-                aes.Key = Key(settings.encryptionPassword, salt);
-                bytes = aes.DecryptCbc(cipher, iv);
-            }
-        }
         JsonObject root = JsonNode.Parse(bytes) as JsonObject;
         if (root == null) throw new InvalidDataException("ES2: not an ES2 file");
         if (!(root["tags"] is JsonObject)) root["tags"] = new JsonObject();
@@ -75,26 +60,9 @@ public static class ES2
         return root;
     }
 
-    internal static byte[] Encode(JsonObject root, ES2Settings settings)
+    internal static byte[] Encode(JsonObject root)
     {
-        byte[] bytes = Encoding.UTF8.GetBytes(root.ToJsonString());
-        if (settings == null || !settings.encrypt) return bytes;
-        byte[] salt = RandomNumberGenerator.GetBytes(16);
-        using (Aes aes = Aes.Create())
-        {
-            aes.Key = Key(settings.encryptionPassword, salt);
-            byte[] cipher = aes.EncryptCbc(bytes, aes.IV);
-            byte[] result = new byte[32 + cipher.Length];
-            Buffer.BlockCopy(salt, 0, result, 0, 16);
-            Buffer.BlockCopy(aes.IV, 0, result, 16, 16);
-            Buffer.BlockCopy(cipher, 0, result, 32, cipher.Length);
-            return result;
-        }
-    }
-
-    static byte[] Key(string password, byte[] salt)
-    {
-        return Rfc2898DeriveBytes.Pbkdf2(password ?? "", salt, 10000, HashAlgorithmName.SHA256, 16);
+        return Encoding.UTF8.GetBytes(root.ToJsonString());
     }
 }
 
@@ -108,8 +76,8 @@ public class ES2Reader : IDisposable
     ES2Reader(JsonObject root) { tags = (JsonObject)root["tags"]; sequence = (JsonArray)root["sequence"]; }
 
     public static ES2Reader Create(string path) { return Create(path, null); }
-    public static ES2Reader Create(string path, ES2Settings settings) { return new ES2Reader(ES2.Decode(File.ReadAllBytes(ES2.FullPath(path)), settings)); }
-    public static ES2Reader Create(byte[] bytes, ES2Settings settings) { return new ES2Reader(ES2.Decode(bytes, settings)); }
+    public static ES2Reader Create(string path, ES2Settings settings) { return new ES2Reader(ES2.Decode(File.ReadAllBytes(ES2.FullPath(path)))); }
+    public static ES2Reader Create(byte[] bytes, ES2Settings settings) { return new ES2Reader(ES2.Decode(bytes)); }
 
     public bool TagExists(string tag) { return tags.ContainsKey(tag); }
 
@@ -139,15 +107,14 @@ public class ES2Reader : IDisposable
 public class ES2Writer : IDisposable
 {
     readonly string path;
-    readonly ES2Settings settings;
     readonly List<KeyValuePair<string, JsonNode>> queued = new List<KeyValuePair<string, JsonNode>>();
     readonly HashSet<string> deleted = new HashSet<string>();
     readonly List<JsonNode> untagged = new List<JsonNode>();
 
-    ES2Writer(string path, ES2Settings settings) { this.path = path; this.settings = settings; }
+    ES2Writer(string path) { this.path = path; }
 
-    public static ES2Writer Create(string path) { return new ES2Writer(path, null); }
-    public static ES2Writer Create(string path, ES2Settings settings) { return new ES2Writer(path, settings); }
+    public static ES2Writer Create(string path) { return new ES2Writer(path); }
+    public static ES2Writer Create(string path, ES2Settings settings) { return new ES2Writer(path); }
 
     public void Write<T>(T value, string tag) { Queue(tag, JsonSerializer.SerializeToNode(value, ES2.Json)); }
     public void Write<T>(T[] value, string tag) { Queue(tag, JsonSerializer.SerializeToNode(value, ES2.Json)); }
@@ -172,13 +139,13 @@ public class ES2Writer : IDisposable
 
     public void Save()
     {
-        JsonObject root = ES2.Exists(path) ? ES2.Decode(ES2.LoadRaw(path), settings)
+        JsonObject root = ES2.Exists(path) ? ES2.Decode(ES2.LoadRaw(path))
             : new JsonObject { ["tags"] = new JsonObject(), ["sequence"] = new JsonArray() };
         JsonObject tags = (JsonObject)root["tags"];
         foreach (string tag in deleted) tags.Remove(tag);
         foreach (KeyValuePair<string, JsonNode> kv in queued) tags[kv.Key] = kv.Value;
         if (untagged.Count > 0) root["sequence"] = new JsonArray(untagged.ToArray());
-        ES2.WriteFile(path, ES2.Encode(root, settings));
+        ES2.WriteFile(path, ES2.Encode(root));
         queued.Clear();
         deleted.Clear();
         untagged.Clear();

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Exploder
 {
-    public enum DeactivateOptions { Never, Timeout, OutsideOfCamera }
+    public enum DeactivateOptions { Never, Timeout }
 
     public class FragmentOption
     {

@@ -1,7 +1,6 @@
 // Stand-in for the InControl plug-in: input controls, PlayerAction, PlayerTwoAxisAction and PlayerActionSet.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using UnityEngine;
 
 namespace InControl
@@ -13,10 +12,8 @@ namespace InControl
         public float LastValue { get; private set; }
         public bool State => Value > 0f;
         public bool LastState => LastValue > 0f;
-        public bool IsPressed => State;
         public bool WasPressed => State && !LastState;
         public bool WasReleased => !State && LastState;
-        public bool HasChanged => Value != LastValue;
 
         protected void CommitValue(float value) { LastValue = Value; Value = value; }
     }
@@ -25,14 +22,9 @@ namespace InControl
     {
         public Vector2 Vector { get; private set; }
         public Vector2 LastVector { get; private set; }
-        public float X => Vector.x;
-        public float Y => Vector.y;
         public bool State => Vector.x != 0f || Vector.y != 0f;
         public bool LastState => LastVector.x != 0f || LastVector.y != 0f;
-        public bool IsPressed => State;
         public bool WasPressed => State && !LastState;
-        public bool WasReleased => !State && LastState;
-        public bool HasChanged => Vector != LastVector;
 
         protected void CommitValue(Vector2 value) { LastVector = Vector; Vector = value; }
     }
@@ -45,7 +37,6 @@ namespace InControl
         public string Name { get; private set; }
         public PlayerActionSet Owner { get; private set; }
         public bool Enabled { get; set; } = true;
-        public ReadOnlyCollection<BindingSource> Bindings => bindings.AsReadOnly();
         public bool IsListeningForBinding { get; private set; }
 
         public void AddDefaultBinding(Key key) { AddDefaultBinding(new KeyBindingSource(key)); }
@@ -54,9 +45,7 @@ namespace InControl
         {
             if (binding != null && !bindings.Contains(binding)) bindings.Add(binding);
         }
-        public void ClearBindings() { bindings.Clear(); }
 
-        public void ListenForBinding() { IsListeningForBinding = true; }
         public void StopListeningForBinding() { IsListeningForBinding = false; }
 
         /// <summary>Takes the largest binding value; returns the binding that made the action go down this frame, if any.</summary>
@@ -105,7 +94,6 @@ namespace InControl
 
         protected PlayerActionSet() { InputManager.AddSet(this); }
 
-        public ReadOnlyCollection<PlayerAction> Actions => actions.AsReadOnly();
         public BindingListenOptions ListenOptions { get; set; } = new BindingListenOptions();
         public InputDevice ActiveDevice { get; private set; } = InputDevice.Null;
         public BindingSourceType LastInputType { get; set; } = BindingSourceType.None;

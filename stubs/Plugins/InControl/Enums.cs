@@ -1,11 +1,10 @@
 // Stand-in for the InControl plug-in: its enums (keys, control types, binding and device kinds).
 namespace InControl
 {
-    public enum Key { None, A, D, S, W, Escape, Pad0, Pad1, Pad2, Pad3, Pad4, Pad5, Pad6, PadEnter }
+    public enum Key { A, D, S, W, Escape, Pad0, Pad1, Pad2, Pad3, Pad4, Pad5, Pad6, PadEnter }
 
     public enum InputControlType
     {
-        None,
         LeftStickUp, LeftStickDown, LeftStickLeft, LeftStickRight, LeftStickButton,
         RightStickUp, RightStickDown, RightStickLeft, RightStickRight, RightStickButton,
         DPadUp, DPadDown, DPadLeft, DPadRight,
@@ -15,12 +14,12 @@ namespace InControl
     }
 
     public enum BindingSourceType { None, DeviceBindingSource, KeyBindingSource, MouseBindingSource, UnknownDeviceBindingSource }
-    public enum BindingSourceRejectionType { None, DuplicateBindingOnAction, DuplicateBindingOnActionSet }
-    public enum InputDeviceClass { Unknown, Controller, Touchscreen }
+    public enum BindingSourceRejectionType { }
+    public enum InputDeviceClass { Unknown, Touchscreen }
     public enum InputDeviceStyle { Unknown }
 
     /// <summary>Which stick of the touch device a touch stick drives.</summary>
-    public enum AnalogTarget { None, LeftStick, RightStick, Both }
+    public enum AnalogTarget { LeftStick, RightStick, Both }
 
-    public enum TouchControlAnchor { TopLeft, CenterLeft, BottomLeft, TopCenter, Center, BottomCenter, TopRight, CenterRight, BottomRight }
+    public enum TouchControlAnchor { BottomLeft = 2, BottomRight = 8 }
 }

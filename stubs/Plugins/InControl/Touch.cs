@@ -150,7 +150,6 @@ namespace InControl
         protected Touch currentTouch;
         Vector2 value;
 
-        public Vector2 Value => value;
         public bool IsActive => currentTouch != null;
         public Vector3 RingPosition { get => ring.Position; set => ring.Position = value; }
         public Vector3 KnobPosition { get => knob.Position; set => knob.Position = value; }

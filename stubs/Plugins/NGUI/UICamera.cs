@@ -7,8 +7,6 @@ public class UICamera : MonoBehaviour
     public class MouseOrTouch
     {
         public Vector2 pos;
-        public Vector2 delta;
-        public Vector2 totalDelta;
         public GameObject pressed;
     }
 
@@ -27,9 +25,6 @@ public class UICamera : MonoBehaviour
     {
         if (go != null && go.activeInHierarchy) go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
     }
-
-    /// <summary>A tap as NGUI delivers it: OnPress(true), OnPress(false), OnClick. False if go takes no clicks.</summary>
-    public static bool Tap(GameObject go) => Press(go) && Release(go);
 
     /// <summary>A finger down on go: OnPress(true); it stays pressed until <see cref="Release"/>. False if go takes no clicks.</summary>
     public static bool Press(GameObject go)

@@ -5,7 +5,7 @@ using UnityEngine;
 
 public enum AN_Permission { READ_EXTERNAL_STORAGE, WRITE_EXTERNAL_STORAGE }
 public enum AN_PermissionState { PERMISSION_GRANTED, PERMISSION_DENIED }
-public enum AndroidDialogResult { YES, NO, NEUTRAL, CLOSED }
+public enum AndroidDialogResult { YES }
 
 public class AN_GrantPermissionsResult
 {
@@ -48,7 +48,6 @@ namespace SA.Common.Models
 {
     public class Result
     {
-        public Result(bool succeeded) { IsSucceeded = succeeded; }
         public bool IsSucceeded { get; private set; }
     }
 }

@@ -4,8 +4,8 @@ using System;
 namespace HutongGames.PlayMaker
 {
     public enum ActionCategory { AnimateVariables, GameObject }
-    public enum UIHint { None, Variable }
-    public enum VariableType { Unknown, Float, Int, Bool, GameObject, String, Vector2, Vector3, Color, Object }
+    public enum UIHint { Variable }
+    public enum VariableType { Unknown, Float, Int, Bool, GameObject, String, Vector3, Color }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ActionCategoryAttribute : Attribute

@@ -15,7 +15,6 @@ namespace HutongGames.PlayMaker
         public bool Enabled { get; set; } = true;
         public bool Finished { get; set; }
         public string LastWarning { get; private set; }
-        public GameObject Owner => Fsm?.GameObject;
 
         public virtual void Reset() { }
         public virtual void OnEnter() { }
@@ -27,7 +26,6 @@ namespace HutongGames.PlayMaker
         public void Finish() { Finished = true; }
         // PlayMaker writes these to its own action log, not the console.
         public void LogWarning(string text) { LastWarning = text; }
-        public void LogError(string text) { LastWarning = text; }
 
         internal FsmStateAction CloneAction() => (FsmStateAction)MemberwiseClone();
     }
@@ -69,9 +67,7 @@ namespace HutongGames.PlayMaker
         public string StartState;
         public FsmVariables Variables { get; private set; } = new FsmVariables();
         public FsmState ActiveState { get; private set; }
-        public string ActiveStateName => ActiveState != null ? ActiveState.Name : "";
         public bool Started { get; private set; }
-        public IList<FsmState> States => order.AsReadOnly();
         public string LastEvent { get; private set; }
 
         // ---- builder API ----
@@ -109,17 +105,10 @@ namespace HutongGames.PlayMaker
             return s;
         }
 
-        public bool HasState(string name) => name != null && states.ContainsKey(name);
-
-        public FsmFloat GetFsmFloat(string name) => Variables.GetFsmFloat(name);
         public FsmInt GetFsmInt(string name) => Variables.GetFsmInt(name);
         public FsmBool GetFsmBool(string name) => Variables.GetFsmBool(name);
         public FsmString GetFsmString(string name) => Variables.GetFsmString(name);
-        public FsmColor GetFsmColor(string name) => Variables.GetFsmColor(name);
-        public FsmVector2 GetFsmVector2(string name) => Variables.GetFsmVector2(name);
         public FsmVector3 GetFsmVector3(string name) => Variables.GetFsmVector3(name);
-        public FsmGameObject GetFsmGameObject(string name) => Variables.GetFsmGameObject(name);
-        public FsmObject GetFsmObject(string name) => Variables.GetFsmObject(name);
 
         public GameObject GetOwnerDefaultTarget(FsmOwnerDefault ownerDefault)
         {

@@ -25,13 +25,9 @@ public class PlayMakerFSM : MonoBehaviour
     }
 
     public FsmVariables FsmVariables => Fsm.Variables;
-    public string FsmName { get => Fsm.Name; set => Fsm.Name = value; }
-    public string ActiveStateName => Fsm.ActiveStateName;
-    public string StartState { get => Fsm.StartState; set => Fsm.StartState = value; }
 
     public void SendEvent(string eventName) => Fsm.Event(eventName);
 
-    public FsmState GetState(string name) => Fsm.GetState(name);
     public FsmState AddState(string name, params FsmStateAction[] actions) => Fsm.AddState(name, actions);
     public void AddTransition(string fromState, string eventName, string toState) => Fsm.AddTransition(fromState, eventName, toState);
     public void OnEvent(string eventName, Action handler) => Fsm.OnEvent(eventName, handler);

@@ -49,11 +49,6 @@ namespace HutongGames.PlayMaker
         public override VariableType VariableType => VariableType.Color;
         public static implicit operator FsmColor(Color v) => new FsmColor { Value = v };
     }
-    public class FsmVector2 : FsmVariable<Vector2>
-    {
-        public override VariableType VariableType => VariableType.Vector2;
-        public static implicit operator FsmVector2(Vector2 v) => new FsmVector2 { Value = v };
-    }
     public class FsmVector3 : FsmVariable<Vector3>
     {
         public override VariableType VariableType => VariableType.Vector3;
@@ -64,10 +59,6 @@ namespace HutongGames.PlayMaker
         public override VariableType VariableType => VariableType.GameObject;
         public static implicit operator FsmGameObject(GameObject v) => new FsmGameObject { Value = v };
     }
-    public class FsmObject : FsmVariable<UnityEngine.Object>
-    {
-        public override VariableType VariableType => VariableType.Object;
-    }
 
     /// <summary>A slot that points at any variable; SetValue converts where the types allow, else leaves it.</summary>
     public class FsmVar
@@ -76,8 +67,6 @@ namespace HutongGames.PlayMaker
         public FsmVar() { }
         public FsmVar(NamedVariable variable) { NamedVar = variable; }
         public VariableType Type => NamedVar == null ? VariableType.Unknown : NamedVar.VariableType;
-
-        public object GetValue() => NamedVar?.RawValue;
 
         public void SetValue(object value)
         {
@@ -96,7 +85,6 @@ namespace HutongGames.PlayMaker
     public class FsmEvent
     {
         public readonly string Name;
-        public FsmEvent(string name) { Name = name; }
         public override string ToString() => Name;
     }
 
@@ -130,7 +118,6 @@ namespace HutongGames.PlayMaker
             return made;
         }
 
-        public bool Contains(string name) => name != null && vars.ContainsKey(name);
         public IEnumerable<NamedVariable> All => vars.Values;
         internal void Put(NamedVariable v) { vars[v.Name] = v; }
 
@@ -138,11 +125,8 @@ namespace HutongGames.PlayMaker
         public FsmInt GetFsmInt(string name) => Get<FsmInt>(name);
         public FsmBool GetFsmBool(string name) => Get<FsmBool>(name);
         public FsmString GetFsmString(string name) => Get<FsmString>(name);
-        public FsmColor GetFsmColor(string name) => Get<FsmColor>(name);
-        public FsmVector2 GetFsmVector2(string name) => Get<FsmVector2>(name);
         public FsmVector3 GetFsmVector3(string name) => Get<FsmVector3>(name);
         public FsmGameObject GetFsmGameObject(string name) => Get<FsmGameObject>(name);
-        public FsmObject GetFsmObject(string name) => Get<FsmObject>(name);
     }
 
     public static class FsmTime

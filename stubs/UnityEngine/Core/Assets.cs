@@ -18,11 +18,8 @@ namespace UnityEngine
         public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes, string name) { m_bytes = bytes; this.name = name; }
         public string text { get { var s = Encoding.UTF8.GetString(m_bytes); return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s; } }
-        public byte[] bytes => m_bytes;
         public override string ToString() => text;
     }
-
-    public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
 
     public static class Resources
     {
@@ -58,29 +55,14 @@ namespace UnityEngine
             string file = Directory.GetFiles(dir).Where(f => string.Equals(Path.GetFileNameWithoutExtension(f), Path.GetFileName(path), StringComparison.OrdinalIgnoreCase)).OrderBy(f => f).FirstOrDefault();
             return file == null ? null : new TextAsset(File.ReadAllBytes(file), Path.GetFileNameWithoutExtension(file));
         }
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        public static Object[] LoadAll(string path, Type type)
-        {
-            path = Norm(path);
-            var keys = s_builders.Keys.Where(k => path.Length == 0 || k.StartsWith(path + "/", StringComparison.OrdinalIgnoreCase)).ToList();
-            return keys.Select(k => Load(k, type)).Where(o => o).ToArray();
-        }
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-        public static ResourceRequest LoadAsync(string path, Type type) { var r = new ResourceRequest { asset = Load(path, type) }; r.Finish(); return r; }
         public static void UnloadAsset(Object assetToUnload)
         {
             if (assetToUnload is GameObject || assetToUnload is Component) { Debug.LogError("UnloadAsset may only be used on individual assets and can not be used on GameObject's / Components or AssetBundles"); return; }
             foreach (var k in s_cache.Where(kv => ReferenceEquals(kv.Value, assetToUnload)).Select(kv => kv.Key).ToList()) s_cache.Remove(k);
         }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
-        public static Object[] FindObjectsOfTypeAll(Type type) => HeadlessLoop.FindAll(type).ToArray();
         public static T[] FindObjectsOfTypeAll<T>() where T : Object => HeadlessLoop.FindAll(typeof(T)).Cast<T>().ToArray();
     }
-
-    public class AssetBundleRequest : AsyncOperation { public Object asset { get; internal set; } public Object[] allAssets { get; internal set; } }
-    public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
 
     /// <summary>A bundle is a folder; an asset "name" is name.json (a ScriptableObject whose "type" field names its class) or another file (TextAsset).</summary>
     public class AssetBundle : Object
@@ -99,19 +81,13 @@ namespace UnityEngine
             if (s_loaded.Any(b => b.m_dir == full)) { error = "The AssetBundle '" + dir + "' can't be loaded because another AssetBundle with the same files is already loaded."; return null; }
             var ab = new AssetBundle(full); s_loaded.Add(ab); return ab;
         }
-        public static AssetBundle LoadFromFile(string path) { var b = Open(path, out var err); if (b == null) Debug.LogError(err); return b; }
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path) { var r = new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) }; r.Finish(); return r; }
-        public static AssetBundle[] GetAllLoadedAssetBundles() => s_loaded.ToArray();
 
         string FileOf(string assetName)
         {
             var n = Path.GetFileNameWithoutExtension(assetName ?? "");
             return Directory.GetFiles(m_dir).Where(f => string.Equals(Path.GetFileNameWithoutExtension(f), n, StringComparison.OrdinalIgnoreCase)).OrderBy(f => Path.GetExtension(f) == ".json" ? 0 : 1).FirstOrDefault();
         }
-        public bool Contains(string name) => !m_destroyed && FileOf(name) != null;
-        public string[] GetAllAssetNames() => Directory.GetFiles(m_dir).Select(f => Path.GetFileNameWithoutExtension(f).ToLowerInvariant()).Distinct().ToArray();
         public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
-        public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
         public Object LoadAsset(string name, Type type)
         {
             if (m_destroyed) return null;
@@ -142,10 +118,7 @@ namespace UnityEngine
             return so;
         }
         public Object[] LoadAllAssets() => LoadAllAssets(typeof(Object));
-        public T[] LoadAllAssets<T>() where T : Object => LoadAllAssets(typeof(T)).Cast<T>().ToArray();
         public Object[] LoadAllAssets(Type type) => m_destroyed ? new Object[0] : Directory.GetFiles(m_dir).Select(f => Path.GetFileNameWithoutExtension(f)).Distinct().Select(n => LoadAsset(n, type)).Where(o => o != null).ToArray();
-        public AssetBundleRequest LoadAssetAsync(string name, Type type) { var r = new AssetBundleRequest { asset = LoadAsset(name, type) }; r.Finish(); return r; }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => LoadAssetAsync(name, typeof(T));
         public void Unload(bool unloadAllLoadedObjects)
         {
             if (unloadAllLoadedObjects) foreach (var o in m_assets.Values) if (o) o.m_destroyed = true;
@@ -153,76 +126,36 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Local files only: file:// URLs and plain paths; a folder is an AssetBundle. Done from the next frame.</summary>
+    /// <summary>Local files only: a file:// URL or plain path of an AssetBundle folder. Done from the next frame.</summary>
     public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly int m_frame = HeadlessLoop.s_frame;
         readonly string m_path;
-        readonly bool m_bundle;
-        string m_error; byte[] m_bytes; AssetBundle m_ab; bool m_loaded;
+        string m_error; AssetBundle m_ab; bool m_loaded;
         public string url { get; }
-        public WWW(string url) : this(url, false) { }
-        public WWW(string url, byte[] postData) : this(url, false) { }
-        public WWW(string url, WWWForm form) : this(url, false) { }
-        WWW(string url, bool bundle)
+        WWW(string url)
         {
-            this.url = url; m_bundle = bundle;
+            this.url = url;
             if (url != null && url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) m_path = Uri.UnescapeDataString(url.Substring(7));
             else if (url != null && url.Contains("://")) m_error = "Cannot connect to destination host";
             else m_path = url;
         }
-        public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url, true);
-        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) => new WWW(url, true);
-        public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc = 0) => new WWW(url, true);
+        public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
         public static string EscapeURL(string s) => System.Web.HttpUtility.UrlEncode(s ?? "");
-        public static string EscapeURL(string s, Encoding e) => System.Web.HttpUtility.UrlEncode(s ?? "", e);
-        public static string UnEscapeURL(string s) => System.Web.HttpUtility.UrlDecode(s ?? "");
 
         public bool isDone => HeadlessLoop.s_frame > m_frame || m_error != null;
-        public float progress => isDone ? 1f : 0f;
-        public float uploadProgress => 1f;
         public override bool keepWaiting => !isDone;
         void Fetch()
         {
             if (m_loaded || !isDone) return;
             m_loaded = true;
             if (m_error != null || m_path == null) { m_error = m_error ?? "Malformed URL"; return; }
-            if (m_bundle) { m_ab = AssetBundle.Open(m_path, out m_error); if (m_ab == null && File.Exists(m_path)) m_error = "Cannot load AssetBundle: " + m_path + " is not a bundle folder"; }
-            else if (File.Exists(m_path)) m_bytes = File.ReadAllBytes(m_path);
-            else m_error = "Cannot read " + m_path + ": not found";
+            m_ab = AssetBundle.Open(m_path, out m_error);
+            if (m_ab == null && File.Exists(m_path)) m_error = "Cannot load AssetBundle: " + m_path + " is not a bundle folder";
         }
         public string error { get { Fetch(); return m_error; } }
-        public byte[] bytes { get { Fetch(); return m_bytes ?? new byte[0]; } }
-        public int bytesDownloaded => bytes.Length;
-        public string text { get { Fetch(); return m_bytes == null ? "" : Encoding.UTF8.GetString(m_bytes); } }
-        public AssetBundle assetBundle
-        {
-            get
-            {
-                Fetch();
-                if (m_ab == null && !m_bundle && m_error == null && Directory.Exists(m_path)) m_ab = AssetBundle.Open(m_path, out m_error);
-                return m_ab;
-            }
-        }
-        public Dictionary<string, string> responseHeaders => new Dictionary<string, string>();
+        public AssetBundle assetBundle { get { Fetch(); return m_ab; } }
         public void Dispose() { }
-    }
-
-    public class WWWForm
-    {
-        readonly Dictionary<string, string> m_fields = new Dictionary<string, string>();
-        public void AddField(string fieldName, string value) => m_fields[fieldName] = value;
-        public void AddField(string fieldName, int i) => m_fields[fieldName] = i.ToString();
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) { }
-        public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", m_fields.Select(kv => kv.Key + "=" + WWW.EscapeURL(kv.Value))));
-        public Dictionary<string, string> headers => new Dictionary<string, string>();
-    }
-
-    public struct Hash128
-    {
-        public uint u0, u1, u2, u3;
-        public Hash128(uint a, uint b, uint c, uint d) { u0 = a; u1 = b; u2 = c; u3 = d; }
-        public override string ToString() => u0.ToString("x8") + u1.ToString("x8") + u2.ToString("x8") + u3.ToString("x8");
     }
 
     /// <summary>Unity's JSON rules (public and [SerializeField] fields of [Serializable] types, enums as numbers, no properties) on top of Newtonsoft.Json.</summary>
@@ -269,8 +202,6 @@ namespace UnityEngine
             MissingMemberHandling = MissingMemberHandling.Ignore, ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
             NullValueHandling = NullValueHandling.Include, Error = (s, e) => { Debug.LogWarning("JsonUtility: " + e.ErrorContext.Error.Message); e.ErrorContext.Handled = true; },
         };
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint) => obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_settings);
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type)
         {

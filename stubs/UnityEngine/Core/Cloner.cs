@@ -48,7 +48,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
         {
-            var go = new GameObject(src.m_name) { tag = src.tag, layer = src.layer, isStatic = src.isStatic, hideFlags = src.hideFlags };
+            var go = new GameObject(src.m_name) { tag = src.tag, layer = src.layer };
             go.m_activeSelf = src.m_activeSelf;
             map[src] = go;
             var st = src.m_transform; var t = go.m_transform;
@@ -59,7 +59,6 @@ namespace UnityEngine
                 if (c is Transform || c.m_destroyed) continue;
                 var nc = (Component)Activator.CreateInstance(c.GetType(), true);
                 if (c is Behaviour b) ((Behaviour)nc).m_enabled = b.m_enabled;
-                nc.hideFlags = c.hideFlags;
                 go.Attach(nc);
                 map[c] = nc;
             }

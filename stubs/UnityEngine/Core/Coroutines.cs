@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour m_owner;
         internal IEnumerator m_root;
-        internal string m_method;
         internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         internal HeadlessLoop.WaitKind m_kind;
         internal object m_wait;
@@ -45,16 +44,6 @@ namespace UnityEngine
             }
         }
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_p; public WaitUntil(Func<bool> predicate) { m_p = predicate; }
-        public override bool keepWaiting => !m_p();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_p; public WaitWhile(Func<bool> predicate) { m_p = predicate; }
-        public override bool keepWaiting => m_p();
-    }
 
     public class AsyncOperation : YieldInstruction
     {
@@ -62,7 +51,6 @@ namespace UnityEngine
         internal float m_progress;
         public bool isDone => m_done;
         public float progress => m_done ? 1f : m_progress;
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void Finish() { m_done = true; m_progress = 1f; try { completed?.Invoke(this); } catch (Exception e) { Debug.LogException(e); } }
@@ -74,12 +62,12 @@ namespace UnityEngine
         internal static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
         static int s_fixedCount;
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) { Debug.LogError("StartCoroutine: routine is null"); return null; }
             if (!owner.m_go.activeInHierarchy || owner.m_destroyed)
             { Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!"); return null; }
-            var co = new Coroutine { m_owner = owner, m_root = routine, m_method = method };
+            var co = new Coroutine { m_owner = owner, m_root = routine };
             co.m_stack.Push(routine);
             s_coroutines.Add(co);
             Advance(co);

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
+    public enum PrimitiveType { Sphere = 0, Cube = 3 }
 
     public sealed class GameObject : Object
     {
@@ -18,21 +18,16 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) { m_name = name ?? ""; HeadlessLoop.RegisterGameObject(this); m_transform = new Transform(); Attach(m_transform); }
-        public GameObject(string name, params Type[] components) : this(name) { foreach (var t in components) AddComponent(t); }
 
         internal void Attach(Component c) { c.m_go = this; c.m_info = HeadlessLoop.GetInfo(c.GetType()); m_components.Add(c); HeadlessLoop.RegisterComponent(c); }
 
         public Transform transform => m_transform;
-        public GameObject gameObject => this;
         public string tag { get => m_tag; set => m_tag = value ?? "Untagged"; }
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         public Scene scene => new Scene(HeadlessLoop.SceneOf(this));
         public bool activeSelf => m_activeSelf;
         public bool activeInHierarchy { get { for (var t = m_transform; t != null; t = t.m_parent) if (!t.m_go.m_activeSelf) return false; return true; } }
-        [Obsolete] public bool active { get => activeInHierarchy; set => SetActive(value); }
         public void SetActive(bool value) => HeadlessLoop.SetActive(this, value);
-        [Obsolete] public void SetActiveRecursively(bool state) { foreach (Transform c in m_transform) c.m_go.SetActiveRecursively(state); SetActive(state); }
         public bool CompareTag(string tag) => m_tag == tag;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -40,13 +35,8 @@ namespace UnityEngine
 
         static bool Live(Component c) => !c.m_destroyed;
         public Component GetComponent(Type type) { foreach (var c in m_components) if (Live(c) && type.IsInstanceOfType(c)) return c; return null; }
-        public Component GetComponent(string type) { foreach (var c in m_components) if (Live(c) && HasTypeName(c.GetType(), type)) return c; return null; }
-        static bool HasTypeName(Type t, string n) { for (; t != null; t = t.BaseType) if (t.Name == n || t.FullName == n) return true; return false; }
         public T GetComponent<T>() { foreach (var c in m_components) if (Live(c) && c is T t) return t; return default; }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
-        public Component[] GetComponents(Type type) => m_components.Where(c => Live(c) && type.IsInstanceOfType(c)).ToArray();
         public T[] GetComponents<T>() => m_components.Where(Live).OfType<T>().ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
         // self first, then children depth first; inactive objects skipped unless includeInactive
         internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
@@ -60,27 +50,16 @@ namespace UnityEngine
         {
             for (var t = m_transform; t != null; t = t.m_parent) if (includeInactive || t.m_go.activeInHierarchy) yield return t.m_go;
         }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => SelfAndDescendants(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) { foreach (var g in SelfAndDescendants(includeInactive)) { var c = g.GetComponent<T>(); if (c != null) return c; } return default; }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public Component GetComponentInParent(Type type) => SelfAndAncestors(false).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
         public T GetComponentInParent<T>() { foreach (var g in SelfAndAncestors(false)) { var c = g.GetComponent<T>(); if (c != null) return c; } return default; }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => SelfAndAncestors(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
 
         // ---- messages ----
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => HeadlessLoop.SendMessage(new[] { this }, methodName, value, options);
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) => SendMessageUpwards(methodName, null, options);
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => HeadlessLoop.SendMessage(SelfAndAncestors(false).ToArray(), methodName, value, options);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => HeadlessLoop.SendMessage(SelfAndDescendants(false).ToArray(), methodName, parameter, options);
 
         // ---- finding (live, active objects only) ----
         public static GameObject Find(string name)
@@ -104,7 +83,7 @@ namespace UnityEngine
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var go = new GameObject(type.ToString());
-            string col = type == PrimitiveType.Sphere ? "SphereCollider" : type == PrimitiveType.Capsule || type == PrimitiveType.Cylinder ? "CapsuleCollider" : type == PrimitiveType.Quad || type == PrimitiveType.Plane ? "MeshCollider" : "BoxCollider";
+            string col = type == PrimitiveType.Sphere ? "SphereCollider" : "BoxCollider";
             foreach (var n in new[] { "MeshFilter", "MeshRenderer", col })
             { var t = HeadlessLoop.FindType("UnityEngine." + n); if (t != null && typeof(Component).IsAssignableFrom(t)) go.AddComponent(t); }
             return go;

@@ -57,7 +57,6 @@ namespace UnityEngine
             if (arg == null) foreach (var x in ms) if (x.n == 1) return x;
             return null;
         }
-        internal static MethodInfo FindMethod(Type t, string name, object arg) => FindMsg(t, name, arg)?.m;
         public static TypeInfo GetInfo(Type t)
         {
             if (s_infos.TryGetValue(t, out var i)) return i;
@@ -220,15 +219,6 @@ namespace UnityEngine
                 if (!g.m_destroyed && g.activeInHierarchy)
                     foreach (var c in g.m_components.ToArray()) if (!c.m_destroyed && g.activeInHierarchy && (!c.m_awoken || (!c.m_onEnabled && IsEnabled(c)))) AwakeAndEnable(c);
         }
-        /// <summary>Builds objects whose Awake/OnEnable run after the builder returns (as a scene load does).</summary>
-        public static void Deferred(Action build)
-        {
-            s_deferDepth++;
-            try { build(); }
-            catch (Exception e) { Debug.LogException(e); }
-            finally { s_deferDepth--; }
-            if (s_deferDepth == 0) AwakePending();
-        }
         /// <summary>Runs a builder whose GameObjects become assets (prefabs): not in a scene, not ticked.</summary>
         internal static Object BuildAsset(Func<Object> build)
         {
@@ -345,7 +335,7 @@ namespace UnityEngine
                 if (c.m_started || c.m_destroyed || !c.m_onEnabled || !c.m_go.activeInHierarchy) continue;
                 c.m_started = true;
                 var r = Call(c, c.m_info.Start);
-                if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e, "Start");
+                if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e);
             }
             s_startQueue.Clear();
         }
@@ -401,18 +391,12 @@ namespace UnityEngine
         static float s_scale = 1f;
         public static float deltaTime => HeadlessLoop.s_inFixed ? fixedDeltaTime : HeadlessLoop.s_delta;
         public static float unscaledDeltaTime => HeadlessLoop.s_unscaledDelta;
-        public static float smoothDeltaTime => deltaTime;
         public static float time => HeadlessLoop.s_inFixed ? (float)HeadlessLoop.s_fixedTime : (float)HeadlessLoop.s_time;
-        public static float unscaledTime => (float)HeadlessLoop.s_unscaledTime;
         public static float realtimeSinceStartup => (float)HeadlessLoop.s_realtime;
-        public static float timeSinceLevelLoad => (float)(HeadlessLoop.s_time - HeadlessLoop.s_levelLoadTime);
         public static float fixedTime => (float)HeadlessLoop.s_fixedTime;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static int frameCount => HeadlessLoop.s_frame;
-        public static int renderedFrameCount => HeadlessLoop.s_frame;
         public static float timeScale { get => s_scale; set => s_scale = value < 0 ? 0 : value; }
         public static float fixedDeltaTime { get; set; } = HeadlessLoop.FrameTime;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
-        public static int captureFramerate { get; set; }
     }
 }

@@ -5,8 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
     public class Object
     {
         static int s_nextId;
@@ -19,7 +17,6 @@ namespace UnityEngine
             get => this is Component c && !ReferenceEquals(c.m_go, null) ? c.m_go.m_name : m_name;
             set { if (this is Component c && !ReferenceEquals(c.m_go, null)) c.m_go.m_name = value ?? ""; else m_name = value ?? ""; }
         }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => m_id;
 
         public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.m_destroyed;
@@ -41,23 +38,14 @@ namespace UnityEngine
         public static void DestroyImmediate(Object obj) => HeadlessLoop.DestroyNow(obj);
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => HeadlessLoop.DestroyNow(obj);
         public static void DestroyObject(Object obj) => Destroy(obj, 0f);
-        public static void DestroyObject(Object obj, float t) => Destroy(obj, t);
         public static void DontDestroyOnLoad(Object target) => HeadlessLoop.DontDestroyOnLoad(target);
 
         // ---- cloning ----
         public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Clone(original, parent, instantiateInWorldSpace, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Clone(original, parent, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 
-        // ---- finding (live, active objects only) ----
-        public static Object[] FindObjectsOfType(Type type) => HeadlessLoop.FindLive(type, false).ToArray();
         public static T[] FindObjectsOfType<T>() where T : Object => HeadlessLoop.FindLive(typeof(T), false).Cast<T>().ToArray();
         public static Object FindObjectOfType(Type type) => HeadlessLoop.FindLive(type, true).FirstOrDefault();
         public static T FindObjectOfType<T>() where T : Object => (T)HeadlessLoop.FindLive(typeof(T), true).FirstOrDefault();
@@ -74,8 +62,6 @@ namespace UnityEngine
             HeadlessLoop.Send(so, "OnEnable", null, false);
             return so;
         }
-        public static ScriptableObject CreateInstance(string className) => CreateInstance(HeadlessLoop.FindType(className));
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public void SetDirty() { }
     }
 }

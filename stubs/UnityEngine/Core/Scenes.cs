@@ -12,24 +12,17 @@ namespace UnityEngine.SceneManagement
     {
         static int s_next;
         internal readonly int handle = ++s_next;
-        internal string name; internal int buildIndex; internal bool loaded;
+        internal string name; internal bool loaded;
     }
 
     public struct Scene
     {
         readonly SceneData m_d;
         internal Scene(SceneData d) { m_d = d; }
-        internal SceneData data => m_d;
         public int handle => m_d?.handle ?? 0;
         public string name => m_d?.name;
-        public string path => m_d == null ? null : "Assets/Scenes/" + m_d.name + ".unity";
-        public int buildIndex => m_d?.buildIndex ?? -1;
-        public bool isLoaded => m_d != null && m_d.loaded;
         public bool IsValid() => m_d != null;
-        public int rootCount => GetRootGameObjects().Length;
         public GameObject[] GetRootGameObjects() { var d = m_d; return HeadlessLoop.LiveGameObjects().Where(g => g.m_transform.m_parent == null && g.m_scene == d).ToArray(); }
-        public static bool operator ==(Scene a, Scene b) => a.m_d == b.m_d;
-        public static bool operator !=(Scene a, Scene b) => a.m_d != b.m_d;
         public override bool Equals(object o) => o is Scene s && s.m_d == m_d;
         public override int GetHashCode() => handle;
     }
@@ -39,40 +32,22 @@ namespace UnityEngine.SceneManagement
         internal static readonly List<KeyValuePair<string, Action>> s_registered = new List<KeyValuePair<string, Action>>();
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         /// <summary>Player hook: registers a scene by name; the build index is the registration order.</summary>
         public static void RegisterScene(string name, Action builder) => s_registered.Add(new KeyValuePair<string, Action>(name, builder));
 
         public static int sceneCount => HeadlessLoop.SceneCount;
         public static int sceneCountInBuildSettings => s_registered.Count;
-        public static Scene GetActiveScene() => new Scene(HeadlessLoop.ActiveScene());
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded) return false;
-            var old = GetActiveScene(); HeadlessLoop.s_active = scene.data;
-            activeSceneChanged?.Invoke(old, scene); return true;
-        }
         public static Scene GetSceneAt(int index) => new Scene(index < HeadlessLoop.s_loaded.Count ? HeadlessLoop.s_loaded[index] : null);
-        public static Scene GetSceneByName(string name) => new Scene(HeadlessLoop.s_loaded.FirstOrDefault(s => s.name == name));
-        public static Scene GetSceneByBuildIndex(int i) => new Scene(HeadlessLoop.s_loaded.FirstOrDefault(s => s.buildIndex == i));
 
         public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => HeadlessLoop.QueueLoad(sceneBuildIndex, mode, null);
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => HeadlessLoop.QueueLoad(Index(sceneName), mode, null, sceneName);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { var op = new AsyncOperation(); return HeadlessLoop.QueueLoad(sceneBuildIndex, mode, op) ? op : null; }
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { var op = new AsyncOperation(); return HeadlessLoop.QueueLoad(Index(sceneName), mode, op, sceneName) ? op : null; }
 
         [Obsolete] public static bool UnloadScene(string sceneName) => HeadlessLoop.Unload(HeadlessLoop.s_loaded.FirstOrDefault(s => s.name == sceneName));
-        [Obsolete] public static bool UnloadScene(int sceneBuildIndex) => HeadlessLoop.Unload(HeadlessLoop.s_loaded.FirstOrDefault(s => s.buildIndex == sceneBuildIndex));
-        [Obsolete] public static bool UnloadScene(Scene scene) => HeadlessLoop.Unload(scene.data);
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => HeadlessLoop.QueueUnload(HeadlessLoop.s_loaded.FirstOrDefault(s => s.name == sceneName));
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => HeadlessLoop.QueueUnload(HeadlessLoop.s_loaded.FirstOrDefault(s => s.buildIndex == sceneBuildIndex));
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => HeadlessLoop.QueueUnload(scene.data);
-        public static void MoveGameObjectToScene(GameObject go, Scene scene) { if (go.m_transform.m_parent == null && scene.isLoaded) go.m_scene = scene.data; }
 
         internal static int Index(string name)
         {
@@ -82,7 +57,7 @@ namespace UnityEngine.SceneManagement
         }
         internal static void FireLoaded(SceneData d, LoadSceneMode m) { try { sceneLoaded?.Invoke(new Scene(d), m); } catch (Exception e) { Debug.LogException(e); } }
         internal static void FireUnloaded(SceneData d) { try { sceneUnloaded?.Invoke(new Scene(d)); } catch (Exception e) { Debug.LogException(e); } }
-        internal static void ResetEvents() { sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null; s_registered.Clear(); }
+        internal static void ResetEvents() { sceneLoaded = null; sceneUnloaded = null; s_registered.Clear(); }
     }
 }
 
@@ -92,9 +67,8 @@ namespace UnityEngine
     {
         internal static readonly List<SceneData> s_loaded = new List<SceneData>();
         internal static SceneData s_active, s_building;
-        internal static readonly SceneData s_ddol = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, loaded = true };
-        internal static double s_levelLoadTime;
-        sealed class PendingLoad { public int index; public LoadSceneMode mode; public AsyncOperation op; public bool unload; public SceneData target; }
+        internal static readonly SceneData s_ddol = new SceneData { name = "DontDestroyOnLoad", loaded = true };
+        sealed class PendingLoad { public int index; public LoadSceneMode mode; public AsyncOperation op; }
         static readonly List<PendingLoad> s_loads = new List<PendingLoad>();
 
         internal static SceneData ActiveScene()
@@ -102,7 +76,7 @@ namespace UnityEngine
             if (s_active == null || !s_active.loaded)
             {
                 s_active = s_loaded.FirstOrDefault();
-                if (s_active == null) { s_active = new SceneData { name = "", buildIndex = -1, loaded = true }; s_loaded.Add(s_active); }
+                if (s_active == null) { s_active = new SceneData { name = "", loaded = true }; s_loaded.Add(s_active); }
             }
             return s_active;
         }
@@ -127,13 +101,6 @@ namespace UnityEngine
             s_loads.Add(new PendingLoad { index = index, mode = mode, op = op });
             return true;
         }
-        internal static AsyncOperation QueueUnload(SceneData d)
-        {
-            if (d == null || !d.loaded) { Debug.LogError("Scene to unload is invalid"); return null; }
-            var op = new AsyncOperation();
-            s_loads.Add(new PendingLoad { unload = true, target = d, op = op });
-            return op;
-        }
         internal static bool Unload(SceneData d)
         {
             if (d == null || !d.loaded) return false;
@@ -148,11 +115,8 @@ namespace UnityEngine
         {
             var reg = SceneManager.s_registered[index];
             if (mode == LoadSceneMode.Single)
-            {
                 foreach (var s in s_loaded.ToArray()) Unload(s);
-                s_levelLoadTime = s_time;
-            }
-            var d = new SceneData { name = reg.Key, buildIndex = index, loaded = true };
+            var d = new SceneData { name = reg.Key, loaded = true };
             s_loaded.Add(d);
             if (mode == LoadSceneMode.Single) s_active = d;
             var prev = s_building;
@@ -176,22 +140,22 @@ namespace UnityEngine
             // loads asked for while these run (e.g. from a new scene's Awake) wait for the next frame
             foreach (var p in s_loads.ToArray())
             {
-                if (p.op != null && !p.unload)
+                if (p.op != null)
                 {
                     // an async load: progress climbs to 0.9 over a few frames, then waits for allowSceneActivation
                     if (p.op.m_progress < 0.9f) { p.op.m_progress = Math.Min(0.9f, p.op.m_progress + 0.3f); break; }
                     if (!p.op.allowSceneActivation) break;
                 }
                 s_loads.Remove(p);
-                if (p.unload) Unload(p.target); else Load(p.index, p.mode);
+                Load(p.index, p.mode);
                 p.op?.Finish();
             }
         }
         /// <summary>Loaded scenes plus the ones asked for and not loaded yet (Unity counts a loading scene).</summary>
-        internal static int SceneCount => s_loaded.Count + s_loads.Count(p => !p.unload);
+        internal static int SceneCount => s_loaded.Count + s_loads.Count;
         static void ResetScenes()
         {
-            s_loaded.Clear(); s_loads.Clear(); s_active = null; s_building = null; s_levelLoadTime = 0;
+            s_loaded.Clear(); s_loads.Clear(); s_active = null; s_building = null;
             SceneManager.ResetEvents();
         }
     }

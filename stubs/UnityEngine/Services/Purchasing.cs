@@ -7,12 +7,12 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum AppStore { NotSpecified, GooglePlay, AppleAppStore, MacAppStore, WindowsStore, XiaomiMiPay, fake }
-    public enum FakeStoreUIMode { Default, StandardUser, DeveloperUser }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum ProductType { Consumable }
+    public enum AppStore { NotSpecified, GooglePlay, XiaomiMiPay }
+    public enum FakeStoreUIMode { StandardUser }
+    public enum PurchaseProcessingResult { Complete }
+    public enum InitializationFailureReason { NoProductsAvailable }
+    public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
 
     public interface IStoreListener
     {
@@ -68,8 +68,7 @@ namespace UnityEngine.Purchasing
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
             products.RemoveAll(p => p.id == id);
-            string specific = storeIDs != null ? storeIDs.Get(StandInStore.StoreName) : null;
-            products.Add(new ProductDefinition(id, specific ?? id, type));
+            products.Add(new ProductDefinition(id, type));
             return this;
         }
     }
@@ -78,16 +77,14 @@ namespace UnityEngine.Purchasing
     {
         readonly Dictionary<string, string> byStore = new Dictionary<string, string>();
         public void Add(string id, params string[] stores) { foreach (string s in stores) byStore[s] = id; }
-        public string Get(string store) { string id; return byStore.TryGetValue(store, out id) ? id : null; }
         public IEnumerator<KeyValuePair<string, string>> GetEnumerator() { return byStore.GetEnumerator(); }
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId; this.type = type; }
+        public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
         public string id { get; private set; }
-        public string storeSpecificId { get; private set; }
         public ProductType type { get; private set; }
     }
 
@@ -112,16 +109,13 @@ namespace UnityEngine.Purchasing
         public bool availableToPurchase { get; private set; }
         public string receipt { get; internal set; }
         public string transactionID { get; internal set; }
-        public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
     }
 
     public class ProductCollection
     {
         readonly List<Product> list;
         internal ProductCollection(List<Product> list) { this.list = list; }
-        public Product[] all { get { return list.ToArray(); } }
         public Product WithID(string id) { return list.Find(p => p.definition.id == id); }
-        public Product WithStoreSpecificID(string id) { return list.Find(p => p.definition.storeSpecificId == id); }
     }
 
     public class PurchaseEventArgs
@@ -131,7 +125,7 @@ namespace UnityEngine.Purchasing
     }
 
     [Serializable] public class UnifiedReceipt { public string Payload; public string Store; public string TransactionID; }
-    [Serializable] public class UnityChannelPurchaseReceipt { public string storeSpecificId; public string transactionId; public string orderQueryToken; }
+    [Serializable] public class UnityChannelPurchaseReceipt { }
 
     public class StoreID
     {

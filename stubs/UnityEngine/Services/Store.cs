@@ -9,14 +9,11 @@ namespace UnityEngine.Store
 
     public class UserInfo
     {
-        public string channel, userId, userLoginToken;
     }
 
     public interface ILoginListener
     {
         void OnInitialized();
-        void OnInitializeFailed(string message);
-        void OnLogin(UserInfo userInfo);
         void OnLoginFailed(string message);
     }
 

@@ -4,9 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2, BasedOnRenderers = 1 }
+    public enum AnimatorCullingMode { AlwaysAnimate = 0 }
     public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+    public enum WrapMode { Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
 
     public class AnimationClip : Object
     {
@@ -14,7 +14,6 @@ namespace UnityEngine
         public WrapMode wrapMode { get; set; }
         public bool isLooping => wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong;
         public AnimationClip() { }
-        public AnimationClip(string name, float length, bool loop = false) { this.name = name; this.length = length; if (loop) wrapMode = WrapMode.Loop; }
     }
 
     // A state of a controller, set up by a scene or prefab builder. Unknown states play with length 1 s.
@@ -25,7 +24,6 @@ namespace UnityEngine
         public float length = 1f;         // seconds at speed 1 (a clip's length wins when set)
         public bool loop;
         public float speed = 1f;
-        public string tag;
         public string next;               // state to go to when a non-looping state ends (name or full path)
         public float nextTransition;      // seconds of the cross-fade into `next`
         public AnimationClip clip;
@@ -83,42 +81,14 @@ namespace UnityEngine
         internal static string ShortOf(string n) { int i = n.LastIndexOf('.'); return i < 0 ? n : n.Substring(i + 1); }
     }
 
-    public class AnimatorOverrideController : RuntimeAnimatorController
-    {
-        RuntimeAnimatorController m_base;
-        readonly Dictionary<string, AnimationClip> m_over = new Dictionary<string, AnimationClip>();
-        public AnimatorOverrideController() { }
-        public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
-        public RuntimeAnimatorController runtimeAnimatorController
-        {
-            get => m_base;
-            set { m_base = value; if (value != null) { layers = value.layers; states = value.states; transitions = value.transitions; } }
-        }
-        // by original clip name (or state name when the state has no clip)
-        public AnimationClip this[string name] { get => m_over.TryGetValue(name, out var c) ? c : null; set => m_over[name] = value; }
-        internal override AnimatorControllerState Find(int layer, int hash)
-        {
-            AnimatorControllerState s = base.Find(layer, hash);
-            if (s == null) return null;
-            if (m_over.TryGetValue(s.clip != null ? s.clip.name : s.name, out var o) && o != null)
-                return new AnimatorControllerState { name = s.name, layer = s.layer, clip = o, loop = s.loop, speed = s.speed, tag = s.tag, next = s.next, nextTransition = s.nextTransition };
-            return s;
-        }
-    }
-
     public struct AnimatorStateInfo
     {
-        internal int m_full, m_short, m_tag; internal float m_time, m_length, m_speed; internal bool m_loop;
+        internal int m_full, m_short; internal float m_time; internal bool m_loop;
         public int fullPathHash => m_full;
         public int shortNameHash => m_short;
-        public int nameHash => m_full;
-        public int tagHash => m_tag;
         public float normalizedTime => m_time;
-        public float length => m_length;
-        public float speed => m_speed;
         public bool loop => m_loop;
         public bool IsName(string name) { int h = Animator.StringToHash(name); return h == m_full || h == m_short; }
-        public bool IsTag(string tag) => Animator.StringToHash(tag) == m_tag;
     }
 
     public class Animator : Behaviour
@@ -138,8 +108,8 @@ namespace UnityEngine
 
         class Playing
         {
-            public int full, shortH, tag; public float length = 1f, speed = 1f, time; public bool loop; public string next; public float nextTransition;
-            public AnimatorStateInfo Info => new AnimatorStateInfo { m_full = full, m_short = shortH, m_tag = tag, m_time = time, m_length = length, m_speed = speed, m_loop = loop };
+            public int full, shortH; public float length = 1f, speed = 1f, time; public bool loop; public string next; public float nextTransition;
+            public AnimatorStateInfo Info => new AnimatorStateInfo { m_full = full, m_short = shortH, m_time = time, m_loop = loop };
         }
         class Layer { public Playing cur = new Playing { length = 0f }, next; public float transDur, transTime; public float weight; public bool started; }
 
@@ -191,25 +161,16 @@ namespace UnityEngine
         Dictionary<int, bool> Bo { get { Own(); return m_bools; } }
         HashSet<int> Tr { get { Own(); return m_triggers; } }
         public void SetFloat(string name, float v) => Fl[StringToHash(name)] = v;
-        public void SetFloat(int id, float v) => Fl[id] = v;
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => Fl.TryGetValue(id, out float v) ? v : 0f;
         public void SetInteger(string name, int v) => In[StringToHash(name)] = v;
-        public void SetInteger(int id, int v) => In[id] = v;
         public int GetInteger(string name) => GetInteger(StringToHash(name));
         public int GetInteger(int id) => In.TryGetValue(id, out int v) ? v : 0;
         public void SetBool(string name, bool v) => Bo[StringToHash(name)] = v;
-        public void SetBool(int id, bool v) => Bo[id] = v;
-        public bool GetBool(string name) => GetBool(StringToHash(name));
         public bool GetBool(int id) => (Bo.TryGetValue(id, out bool v) && v) || Tr.Contains(id);
-        public void SetTrigger(string name) => Tr.Add(StringToHash(name));
-        public void SetTrigger(int id) => Tr.Add(id);
-        public void ResetTrigger(string name) => Tr.Remove(StringToHash(name));
-        public void ResetTrigger(int id) => Tr.Remove(id);
         // ---- layers
         public int layerCount => Layers.Count;
         public string GetLayerName(int i) => m_ctrl != null ? m_ctrl.LayerName(i) : (i == 0 ? "Base Layer" : null);
-        public void SetLayerWeight(int i, float w) { if (i > 0) L(i).weight = w; }
 
         // ---- states
         Playing Make(AnimatorControllerState s, int layer)
@@ -218,7 +179,7 @@ namespace UnityEngine
             return new Playing
             {
                 full = StringToHash(layerName + "." + s.name), shortH = StringToHash(RuntimeAnimatorController.ShortOf(s.name)),
-                tag = StringToHash(s.tag ?? ""), length = s.Length, loop = s.Loop, speed = s.speed, next = s.next, nextTransition = s.nextTransition
+                length = s.Length, loop = s.Loop, speed = s.speed, next = s.next, nextTransition = s.nextTransition
             };
         }
         Playing Resolve(int hash, int layer)
@@ -226,7 +187,7 @@ namespace UnityEngine
             AnimatorControllerState s = m_ctrl?.Find(layer, hash);
             if (s != null) return Make(s, layer);
             string name = HashToName(hash);
-            if (name == null) return new Playing { full = hash, shortH = hash, tag = StringToHash("") };
+            if (name == null) return new Playing { full = hash, shortH = hash };
             string layerName = GetLayerName(layer) ?? "Base Layer";
             if (m_ctrl != null && name.StartsWith(layerName + "."))
             {
@@ -234,7 +195,7 @@ namespace UnityEngine
                 if (s != null) return Make(s, layer);
             }
             string full = name.Contains(".") ? name : layerName + "." + name;
-            return new Playing { full = StringToHash(full), shortH = StringToHash(RuntimeAnimatorController.ShortOf(name)), tag = StringToHash("") };
+            return new Playing { full = StringToHash(full), shortH = StringToHash(RuntimeAnimatorController.ShortOf(name)) };
         }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(StringToHash(stateName), layer, normalizedTime);
@@ -248,15 +209,12 @@ namespace UnityEngine
             p.time = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
             l.cur = p; l.started = true;
         }
-        public void CrossFade(string stateName, float duration, int layer = -1, float normalizedTime = float.NegativeInfinity) => CrossFade(StringToHash(stateName), duration, layer, normalizedTime);
         public void CrossFade(int hash, float duration, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             if (layer < 0) layer = 0;
             Layer l = L(layer);
             CrossFadeInFixedTime(hash, duration * (l.next ?? l.cur).length, layer, normalizedTime, true);
         }
-        public void CrossFadeInFixedTime(string stateName, float duration, int layer = -1, float fixedTime = 0f) => CrossFadeInFixedTime(StringToHash(stateName), duration, layer, fixedTime);
-        public void CrossFadeInFixedTime(int hash, float duration, int layer = -1, float fixedTime = 0f) => CrossFadeInFixedTime(hash, duration, layer, fixedTime, false);
         void CrossFadeInFixedTime(int hash, float duration, int layer, float time, bool timeIsNormalized)
         {
             if (layer < 0) layer = 0;
@@ -353,8 +311,6 @@ namespace UnityEngine
         public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
         string m_playing; float m_time;
-        public bool isPlaying => m_playing != null;
-        public bool IsPlaying(string name) => m_playing != null && m_playing == name;
         public bool Play() => clip != null && Play(clip.name);
         public bool Play(string name)
         {

@@ -9,7 +9,6 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public float nearClipPlane { get; set; } = 0.3f;
         public float depth { get; set; }
         float m_aspect = -1f;
 
@@ -18,7 +17,6 @@ namespace UnityEngine
         {
             get { foreach (Camera c in Live()) if (c.CompareTag("MainCamera")) return c; return null; }
         }
-        public static Camera[] allCameras => Live().ToArray();
         static List<Camera> Live()
         {
             List<Camera> l = new List<Camera>();
@@ -31,7 +29,6 @@ namespace UnityEngine
 
         // camera space: x right, y up, z forward (depth)
         Vector3 ToCam(Vector3 w) => Quaternion.Inverse(transform.rotation) * (w - transform.position);
-        Vector3 FromCam(Vector3 c) => transform.position + transform.rotation * c;
         float HalfHeight(float z) => orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 
         public Vector3 WorldToViewportPoint(Vector3 p)
@@ -41,21 +38,6 @@ namespace UnityEngine
             if (Mathf.Abs(hh) < 1e-7f) hh = 1e-7f;
             return new Vector3(0.5f + 0.5f * c.x / (hh * aspect), 0.5f + 0.5f * c.y / hh, c.z);
         }
-        public Vector3 ViewportToWorldPoint(Vector3 v)
-        {
-            float hh = HalfHeight(v.z);
-            return FromCam(new Vector3((v.x - 0.5f) * 2f * hh * aspect, (v.y - 0.5f) * 2f * hh, v.z));
-        }
         public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / Math.Max(1, Screen.width), s.y / Math.Max(1, Screen.height), s.z);
-        public Vector3 WorldToScreenPoint(Vector3 p) => ViewportToScreenPoint(WorldToViewportPoint(p));
-        public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(ScreenToViewportPoint(s));
-        // From the near plane, through the point (along the view direction when orthographic).
-        public Ray ViewportPointToRay(Vector3 v)
-        {
-            Vector3 near = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
-            return new Ray(near, orthographic ? transform.rotation * Vector3.forward : near - transform.position);
-        }
-        public Ray ScreenPointToRay(Vector3 s) => ViewportPointToRay(ScreenToViewportPoint(s));
     }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public float time, value, inTangent, outTangent;
         public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0f; }
-        public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
     }
 
     // Hermite curve through its keys, with clamp / loop / ping-pong outside them.
@@ -26,7 +25,6 @@ namespace UnityEngine
             get => (Keyframe[])m_keys.Clone();
             set { m_keys = value != null ? (Keyframe[])value.Clone() : new Keyframe[0]; Array.Sort(m_keys, (a, b) => a.time.CompareTo(b.time)); }
         }
-        public Keyframe this[int i] => m_keys[i];
         public int length => m_keys.Length;
         public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
         public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
@@ -50,26 +48,11 @@ namespace UnityEngine
             float s = (t - a.time) / dt, s2 = s * s, s3 = s2 * s;
             return (2f * s3 - 3f * s2 + 1f) * a.value + (s3 - 2f * s2 + s) * dt * a.outTangent + (-2f * s3 + 3f * s2) * b.value + (s3 - s2) * dt * b.inTangent;
         }
-        public static AnimationCurve Linear(float ts, float vs, float te, float ve)
-        {
-            float tan = te != ts ? (ve - vs) / (te - ts) : 0f;
-            return new AnimationCurve(new Keyframe(ts, vs, 0f, tan), new Keyframe(te, ve, tan, 0f));
-        }
     }
 
     // Emits for `duration` (forever when looping); stops once the last particles' lifetime has passed.
     public class ParticleSystem : Behaviour
     {
-        public struct MainModule
-        {
-            readonly ParticleSystem p;
-            internal MainModule(ParticleSystem p) { this.p = p; }
-            public float duration { get => p.m_duration; set => p.m_duration = value; }
-            public bool loop { get => p.loop; set => p.loop = value; }
-            public bool playOnAwake { get => p.playOnAwake; set => p.playOnAwake = value; }
-            public float startLifetime { get => p.m_lifetime; set => p.m_lifetime = value; }
-        }
-
         float m_duration = 5f, m_lifetime = 5f;
         bool m_playing, m_emitting, m_paused; float m_time, m_stopTime = -1f, m_clear = -1f; int m_owner;
         // A clone (Instantiate copies fields) keeps the settings and starts stopped, to play on awake.
@@ -80,13 +63,8 @@ namespace UnityEngine
             m_playing = m_emitting = m_paused = false; m_time = 0f; m_stopTime = m_clear = -1f;
         }
 
-        public MainModule main => new MainModule(this);
-        public float duration => m_duration;
         public bool loop { get; set; } = true;
         public bool playOnAwake { get; set; } = true;
-        public float time { get { Own(); return m_time; } set { Own(); m_time = value; } }
-        public bool isPlaying { get { Own(); return m_playing && !m_paused; } }
-        public bool isPaused { get { Own(); return m_paused; } }
         public bool isStopped { get { Own(); return !m_playing && !m_paused; } }
 
         IEnumerable<ParticleSystem> Family(bool withChildren)
@@ -103,7 +81,6 @@ namespace UnityEngine
             if (m_playing && m_emitting) return;
             m_playing = true; m_emitting = true; m_time = 0f; m_stopTime = m_clear = -1f;
         }
-        public void Stop() => Stop(true);
         public void Stop(bool withChildren, ParticleSystemStopBehavior how = ParticleSystemStopBehavior.StopEmitting)
         {
             foreach (var p in Family(withChildren))
@@ -115,10 +92,8 @@ namespace UnityEngine
                 p.Advance(0f);
             }
         }
-        public void Pause(bool withChildren = true) { foreach (var p in Family(withChildren)) if (p.m_playing) p.m_paused = true; }
         // Removes the live particles: a system that has stopped emitting is then done.
         public void Clear(bool withChildren = true) { foreach (var p in Family(withChildren)) { p.m_clear = p.m_time; p.Advance(0f); } }
-        public bool IsAlive(bool withChildren = true) { foreach (var p in Family(withChildren)) if (p.m_playing || p.m_paused) return true; return false; }
         public void Simulate(float t, bool withChildren = true, bool restart = true, bool fixedTimeStep = true)
         {
             foreach (var p in Family(withChildren))

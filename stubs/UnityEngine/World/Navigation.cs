@@ -4,8 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
-    public enum ObstacleAvoidanceType { NoObstacleAvoidance = 0, LowQualityObstacleAvoidance = 1, MedQualityObstacleAvoidance = 2, GoodQualityObstacleAvoidance = 3, HighQualityObstacleAvoidance = 4 }
+    public enum NavMeshPathStatus { PathComplete = 0, PathInvalid = 2 }
 
     public struct NavMeshHit
     {
@@ -28,7 +27,6 @@ namespace UnityEngine
     // every path is the straight line between its ends.
     public static class NavMesh
     {
-        public const int AllAreas = -1;
         static readonly string[] s_areas = { "Walkable", "Not Walkable", "Jump" };
         public static int GetAreaFromName(string name) => Array.IndexOf(s_areas, name);
 
@@ -51,13 +49,6 @@ namespace UnityEngine
             path.status = NavMeshPathStatus.PathComplete;
             return true;
         }
-        // Nothing blocks a straight line, so the ray always reaches the target.
-        public static bool Raycast(Vector3 source, Vector3 target, out NavMeshHit hit, int areaMask)
-        {
-            Vector3 t = Project(target);
-            hit = new NavMeshHit { position = t, distance = Vector3.Distance(Project(source), t), mask = 1 };
-            return false;
-        }
     }
 
     public class NavMeshAgent : Behaviour
@@ -70,9 +61,7 @@ namespace UnityEngine
         public bool autoTraverseOffMeshLink { get; set; } = true;
         public bool updatePosition { get; set; } = true;
         public bool updateRotation { get; set; } = true;
-        public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
         public bool isStopped { get; set; }
-        public bool pathPending => false;
         public bool isOnNavMesh => enabled && gameObject.activeInHierarchy;
         public Vector3 velocity { get; set; }
         public Vector3 desiredVelocity { get; private set; }
@@ -95,7 +84,6 @@ namespace UnityEngine
         Vector3 Pos => m_path != null && m_nextSet && !updatePosition ? m_next : transform.position;
 
         public Vector3 destination { get => hasPath ? m_dest : Pos; set => SetDestination(value); }
-        public float remainingDistance => hasPath ? (m_dest - NavMesh.Project(Pos)).magnitude : 0f;
 
         public bool SetDestination(Vector3 target)
         {
@@ -106,7 +94,6 @@ namespace UnityEngine
             p.status = NavMeshPathStatus.PathComplete;
             return true;
         }
-        public bool CalculatePath(Vector3 target, NavMeshPath p) => NavMesh.CalculatePath(Pos, target, NavMesh.AllAreas, p);
         public void ResetPath() { m_path.ClearCorners(); m_hasPath = false; velocity = Vector3.zero; desiredVelocity = Vector3.zero; }
         public void Stop() { isStopped = true; }
         public void Resume() { isStopped = false; }

@@ -1,23 +1,16 @@
 // Stand-in for the Unity engine (headless): renderers, materials, shaders, meshes, textures, sprites, fonts, lights, quality settings (data only, nothing is drawn).
 using System;
 using System.Collections.Generic;
-using UnityEngine.Rendering;
-
-namespace UnityEngine.Rendering
-{
-    public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
-}
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
-    public enum LightRenderMode { Auto = 0, ForcePixel = 1, ForceVertex = 2 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+    public enum TextureWrapMode { Repeat = 0 }
+    public enum LightRenderMode { }
 
     public class Shader : Object
     {
         static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
-        static readonly List<string> s_idNames = new List<string>();
         public int renderQueue { get; set; } = 2000;
         // Every shader name resolves to one shared placeholder per name.
         public static Shader Find(string name)
@@ -29,16 +22,6 @@ namespace UnityEngine
                 return s;
             }
         }
-        public static int PropertyToID(string name)
-        {
-            lock (s_idNames)
-            {
-                int i = s_idNames.IndexOf(name);
-                if (i < 0) { s_idNames.Add(name); i = s_idNames.Count - 1; }
-                return i + 1;
-            }
-        }
-        internal static string IDToName(int id) { lock (s_idNames) return id > 0 && id <= s_idNames.Count ? s_idNames[id - 1] : "#" + id; }
     }
 
     public class Material : Object
@@ -60,23 +43,14 @@ namespace UnityEngine
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 
-        static string N(int id) => Shader.IDToName(id);
         T Get<T>(string n, T def) => m_props.TryGetValue(n, out object v) && v is T t ? t : def;
         // A property exists once set; the standard _Color and _MainTex always exist.
         public bool HasProperty(string n) => m_props.ContainsKey(n) || n == "_Color" || n == "_MainTex";
-        public bool HasProperty(int id) => HasProperty(N(id));
         public void SetFloat(string n, float v) => m_props[n] = v;
-        public void SetFloat(int id, float v) => SetFloat(N(id), v);
-        public float GetFloat(string n) => Get(n, 0f);
-        public float GetFloat(int id) => GetFloat(N(id));
         public void SetColor(string n, Color v) => m_props[n] = v;
-        public void SetColor(int id, Color v) => SetColor(N(id), v);
         public Color GetColor(string n) => Get(n, n == "_Color" ? Color.white : new Color(0f, 0f, 0f, 0f));
-        public Color GetColor(int id) => GetColor(N(id));
         public void SetTexture(string n, Texture t) => m_props[n] = t;
-        public void SetTexture(int id, Texture t) => SetTexture(N(id), t);
         public Texture GetTexture(string n) => Get<Texture>(n, null);
-        public Texture GetTexture(int id) => GetTexture(N(id));
         public void SetTextureOffset(string n, Vector2 o) => m_props[n + "_ST.offset"] = o;
         public void EnableKeyword(string k) => m_keywords.Add(k);
         public void CopyPropertiesFromMaterial(Material m)
@@ -99,12 +73,9 @@ namespace UnityEngine
             set { m_owner = GetInstanceID(); m_mats = value; }
         }
         public bool enabled { get; set; } = true;
-        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
         public bool useLightProbes { get; set; } = true;
-        public int sortingOrder { get; set; }
 
         public Material sharedMaterial { get => m_shared.Length > 0 ? m_shared[0] : null; set { if (m_shared.Length == 0) m_shared = new Material[1]; m_shared[0] = value; m_instanced = false; } }
-        public Material[] sharedMaterials { get => (Material[])m_shared.Clone(); set { m_shared = value != null ? (Material[])value.Clone() : new Material[0]; m_instanced = false; } }
         // Reading material(s) gives this renderer its own copies once, as Unity does.
         public Material material
         {
@@ -149,8 +120,6 @@ namespace UnityEngine
         public Mesh() { name = ""; }
         public Vector3[] vertices { get => (Vector3[])m_vertices.Clone(); set { m_vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0]; RecalculateBounds(); } }
         public int vertexCount => m_vertices.Length;
-        public Vector3[] normals { get; set; } = new Vector3[0];
-        public Vector2[] uv { get; set; } = new Vector2[0];
         public int[] triangles
         {
             get { List<int> all = new List<int>(); foreach (int[] s in m_sub) all.AddRange(s); return all.ToArray(); }
@@ -165,13 +134,11 @@ namespace UnityEngine
             foreach (Vector3 v in m_vertices) b.Encapsulate(v);
             bounds = b;
         }
-        public void Clear() { m_vertices = new Vector3[0]; m_sub = new[] { new int[0] }; normals = new Vector3[0]; uv = new Vector2[0]; bounds = new Bounds(); }
     }
 
     public class MeshFilter : Component
     {
         public Mesh sharedMesh { get; set; }
-        public Mesh mesh { get => sharedMesh ?? (sharedMesh = new Mesh()); set => sharedMesh = value; }
     }
 
     public class Texture : Object
@@ -186,7 +153,6 @@ namespace UnityEngine
         Color32[] m_px;
         int m_owner;
         public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.width = Math.Max(1, width); this.height = Math.Max(1, height); this.format = format; name = ""; }
         // A copy (Instantiate copies fields) gets its own pixels.
         Color32[] Px
@@ -211,14 +177,11 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; set; }
-        public Rect rect { get; set; }
     }
 
     public class Font : Object
     {
         public Font() { name = ""; }
-        public Font(string name) { this.name = name; }
         public bool dynamic { get; set; } = true;
         public void RequestCharactersInTexture(string characters, int size = 0, FontStyle style = FontStyle.Normal) { }
     }
