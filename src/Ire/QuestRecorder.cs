@@ -36,7 +36,6 @@ namespace Ire
         /// </summary>
         List<long> killCorrupts = new List<long>(); //플레이어가 사망시킨 corrupt 종류
         List<long> summonCompanions = new List<long>(); //플레이어가 플레이하는 동안 소환한 동료 종류
-        Dictionary<int, int> killMonsters = new Dictionary<int, int>(); // kills by monster index
 
         int reviveCount;    //플레이어가 Revive로 부활한 횟수
         int usePortionCount;    //플레이어가 포션을 사용한 횟수
@@ -215,9 +214,6 @@ namespace Ire
 
         public void AddKillMonster(int index)
         {
-            int count;
-            killMonsters.TryGetValue(index, out count);
-            killMonsters[index] = count + 1;
         }
 
         public void AddSummonCompanion(long sn)
