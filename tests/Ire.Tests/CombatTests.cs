@@ -92,6 +92,32 @@ namespace Ire.Tests
         }
 
         [Fact]
+        public void PotionAndSkillKeys_APotionOnlyBelowFullHp_TheSkillOnlyWithFullRage()
+        {
+            var runner = Fight();
+            var player = Game.LocalPlayer;
+            runner.Run("key KeypadEnter"); // full HP: refused (a potion taken shows 4 by 0.5 s)
+            runner.Run("wait 0.6");
+            Assert.Contains("m_labelPotionCount: 5", runner.Run("screen"));
+            Until(runner, () => player.HP.health < player.HP.maxHealth, "wait 0.1");
+            Monster.behaviorTree.HoldAI();
+            Until(runner, () => player.CharacterAnimation.IsNeutral(), "wait 0.1");
+            runner.Run("key KeypadEnter");
+            Until(runner, () => player.HP.health == player.HP.maxHealth, "wait 0.25", 12);
+            Assert.Contains("m_labelPotionCount: 4", runner.Run("screen"));
+
+            runner.Run("key Keypad5"); // no rage: refused
+            runner.Run("wait 0.3");
+            Assert.Equal("Base Layer.Idle", player.CharacterAnimation.GetCurrentStateName());
+            player.Rage.FillRage();
+            runner.Run("wait 0.1");
+            runner.Run("key Keypad5");
+            runner.Run("wait 0.3");
+            Assert.Equal("Base Layer.Charge", player.CharacterAnimation.GetCurrentStateName());
+            Until(runner, () => player.Rage.rage < player.Rage.maxRage, "wait 0.25", 8); // the skill spends the rage
+        }
+
+        [Fact]
         public void TheCompanionPointRefusesTooFewShards_ForItsCostSummonsTheComrade_WhoGoesToTheCampAndFightsItsMonster()
         {
             var runner = NewGame();

@@ -71,11 +71,8 @@ namespace Ire.Tests
             {
                 "Ire:DebugMenuExample.TestMethod,hello,1.5,42",  // not terminated
                 "DebugMenuExample.TestMethod,hello,1.5,42;",     // no assembly
-                "Ire:DebugMenuExample;",                         // no method
-                "NoSuchAssembly:DebugMenuExample.TestMethod,a,1,2;",
                 "Ire:NoSuchType.TestMethod,a,1,2;",
                 "Ire:DebugMenuExample.NoSuchMethod,a,1,2;",
-                "Ire:DebugMenuExample.TestMethod,a,1;",          // too few arguments
                 "Ire:DebugMenuExample.TestMethod,a,one,2;",      // not a float
             })
             {

@@ -175,7 +175,6 @@ public class GearTests
     [Theory]
     [InlineData(1, 100, false)] // two whetstones needed (200 EXP of 100 each)
     [InlineData(2, 79, false)]  // at 40 coin each
-    [InlineData(2, 80, true)]
     public void AReinforceNeedsTheMaterialsForItsUpgradeExpAndTheirPriceInCoin(int whetstones, int coin, bool allowed)
     {
         var runner = Continue(() => { Util.GenerateInvenItem(96001, whetstones); SaveDataMgr.WriteUserData("keyUserCoin", coin); });

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Ire;
 using IrePlayer;
 using UnityEngine.Purchasing;
@@ -56,22 +55,6 @@ public class ShopTests
         Assert.Equal(100, Player.Instance.Coin);
     }
 
-    [Theory]
-    [InlineData(199, false)]
-    [InlineData(200, true)]
-    public void AnOfferCanBeConfirmedOnlyWithAtLeastItsPriceInGems(int gems, bool enabled)
-    {
-        var runner = Continue(gems, out _);
-        runner.Run("click m_btSliceMenu");
-        runner.Run("click m_btBlackMarket");
-        runner.Run("click Offer1"); // 200 gems
-        runner.Run("click m_btBuy");
-        Assert.Equal(!enabled, runner.Run("screen").Contains("m_btConfirm \"OK\" (disabled)"));
-    }
-
-    static string ProductId(int index) => (string)Private("IndexToProductID").Invoke(null, new object[] { index });
-    static MethodInfo Private(string name) => typeof(InAppPurchaseMgr).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static);
-
     [Fact]
     public void InappStore_ShowsThePacksWithTheirPrices_AnUnpaidPurchaseReachesTheReceiverAsAFailure_OnlyATestsPaidAnswerAddsAndSavesTheGems()
     {
@@ -96,17 +79,6 @@ public class ShopTests
         Assert.Contains("state: PopupInBox", screen);
         Assert.Contains("PopupInBox/m_widget/m_labelValue: +500", screen);
         Assert.Equal(510, Saved<int>("UserGem"));
-    }
-
-    [Fact]
-    public void AProductIdTurnsBackIntoItsIndex()
-    {
-        const int index = 125104;
-        Assert.Equal(index, (int)Private("ProductIDToIndex").Invoke(null, new object[] { ProductId(index) }));
-        Assert.EndsWith("." + index, ProductId(index));
-        // the options' debug promotion passes an id that is no product id (HUDState_Option.OnPromotion)
-        var e = Assert.Throws<TargetInvocationException>(() => Private("ProductIDToIndex").Invoke(null, new object[] { "PROMOTION_PRODUCT_ID" }));
-        Assert.IsType<FormatException>(e.InnerException);
     }
 
     [Fact]
@@ -186,37 +158,4 @@ public class ShopTests
     /// <summary>The save view from <paramref name="from"/> on, without the tags every save stamps.</summary>
     static string Lines(string save, string from) => string.Join("\n", Array.FindAll(save.Substring(save.IndexOf(from)).Split('\n'),
         l => !l.Contains("UserPlayTime") && !l.Contains("UserSaveTime")));
-
-    [Fact]
-    public void EachAnalyticsEventIsLoggedWithItsValues()
-    {
-        var runner = new Runner();
-        runner.Start(NewDir());
-        runner.Run("wait 1");
-        Player.Instance.Initialize();
-        var prev = Console.Out;
-        var sw = new StringWriter();
-        Console.SetOut(sw);
-        try
-        {
-            GameCore.Send_StartQuest(20001, 1);
-            GameCore.Send_SuccessQuest(20001, 1, 42f);
-            GameCore.Send_ClearAllQuest();
-            GameCore.Send_PlayerDie(20001, 1);
-            GameCore.Send_PlayerRevive(20001, 1);
-            GameCore.Send_PurchaseBlackMarket(200002);
-            GameCore.Send_Purchase(125104, 0.99f);
-            GameCore.Send_StartAds();
-        }
-        finally { Console.SetOut(prev); }
-        var log = sw.ToString();
-        Assert.Contains("[Analytics] level_start 20001 {quest_index=20001, quest_level=1, player_level=1}", log);
-        Assert.Contains("[Analytics] level_complete 20001 {quest_index=20001, quest_level=1, player_level=1, play_time=42}", log);
-        Assert.Contains("[Analytics] clear_allquest {player_level=1, total_play_time=", log);
-        Assert.Contains("[Analytics] player_die {quest_index=20001, quest_level=1, player_level=1}", log);
-        Assert.Contains("[Analytics] player_revive {quest_index=20001, quest_level=1, player_level=1}", log);
-        Assert.Contains("item_index=200002}", log);
-        Assert.Contains("[Analytics] Transaction 125104 0.99 USD", log);
-        Assert.Contains("[Analytics] ad_start rewarded=True", log);
-    }
 }

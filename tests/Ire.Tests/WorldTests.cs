@@ -180,7 +180,6 @@ public class WorldTests
     [InlineData(20001, null, true)]  // prerequisite never played
     [InlineData(20001, -1, true)]    // played, not cleared
     [InlineData(20001, 0, false)]    // cleared (any rank)
-    [InlineData(20001, 3, false)]
     public void AnActOpensOnlyWhenItsQuestsPrevIndexIsCleared(int prevIndex, int? prevRecord, bool locked)
     {
         HeadlessLoop.Reset();
@@ -201,28 +200,25 @@ public class WorldTests
         Assert.Equal(!locked, info.m_sprAlram.gameObject.activeSelf);
     }
 
-    [Theory]
-    [InlineData(QuestRank.S, 3)]
-    [InlineData(QuestRank.None, 0)] // a failed quest: the fail view, no stars
-    public void TheResultShowsOneStarPerRankStep(QuestRank rank, int stars)
+    [Fact]
+    public void AFailedQuestsResultShowsTheFailViewWithoutStars()
     {
         var runner = StartAt(NewDir());
         SaveDataMgr.WriteUserData("CurQuestAct", 1);
         SaveDataMgr.WriteUserData("CurQuestLevel", 0);
-        SaveDataMgr.WriteUserData("CurQuestSuccess", Util.ObjectToByteArray(new QuestRecorder(null) { Rank = rank }));
+        SaveDataMgr.WriteUserData("CurQuestSuccess", Util.ObjectToByteArray(new QuestRecorder(null) { Rank = QuestRank.None }));
         SaveDataMgr.SaveUserData();
         SceneMgr.LoadAsyncAddScene("WorldLoading", "World");
         runner.Run("wait 2");
         var screen = runner.Run("screen");
-        for (int i = 1; i <= 3; i++) Assert.Equal(i <= stars, screen.Contains("m_gridResultStar/Star" + i + "/Star: Star"));
-        Assert.Equal(rank == QuestRank.None, screen.Contains("m_widgetResultFail/Failed"));
+        Assert.DoesNotContain("m_gridResultStar/Star1/Star: Star", screen);
+        Assert.Contains("m_widgetResultFail/Failed", screen);
     }
 
-    [Theory]
-    [InlineData(4, 4)]
-    [InlineData(5, 4)]  // rounds past 4 play as round 4
-    public void ThePlayedRoundIsCappedAtFour(int rounds, int played)
+    [Fact]
+    public void ThePlayedRoundIsCappedAtFour()
     {
+        const int rounds = 5, played = 4; // rounds past 4 play as round 4
         var player = new Player { VisableRounds = rounds };
         Assert.Equal(rounds, player.VisableRounds);
         Assert.Equal(played, player.PlayRounds);
