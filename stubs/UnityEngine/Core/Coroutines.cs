@@ -29,21 +29,6 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
     }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        double m_until = -1;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_until < 0) m_until = HeadlessLoop.s_realtime + waitTime;
-                if (HeadlessLoop.s_realtime + 1e-6 < m_until) return true;
-                m_until = -1; return false;
-            }
-        }
-    }
 
     public class AsyncOperation : YieldInstruction
     {
