@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour m_owner;
         internal IEnumerator m_root;
-        internal string m_method;
         internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         internal HeadlessLoop.WaitKind m_kind;
         internal object m_wait;
@@ -30,31 +29,6 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
     }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        double m_until = -1;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_until < 0) m_until = HeadlessLoop.s_realtime + waitTime;
-                if (HeadlessLoop.s_realtime + 1e-6 < m_until) return true;
-                m_until = -1; return false;
-            }
-        }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_p; public WaitUntil(Func<bool> predicate) { m_p = predicate; }
-        public override bool keepWaiting => !m_p();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_p; public WaitWhile(Func<bool> predicate) { m_p = predicate; }
-        public override bool keepWaiting => m_p();
-    }
 
     public class AsyncOperation : YieldInstruction
     {
@@ -62,7 +36,6 @@ namespace UnityEngine
         internal float m_progress;
         public bool isDone => m_done;
         public float progress => m_done ? 1f : m_progress;
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void Finish() { m_done = true; m_progress = 1f; try { completed?.Invoke(this); } catch (Exception e) { Debug.LogException(e); } }
@@ -74,12 +47,12 @@ namespace UnityEngine
         internal static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
         static int s_fixedCount;
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) { Debug.LogError("StartCoroutine: routine is null"); return null; }
             if (!owner.m_go.activeInHierarchy || owner.m_destroyed)
             { Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!"); return null; }
-            var co = new Coroutine { m_owner = owner, m_root = routine, m_method = method };
+            var co = new Coroutine { m_owner = owner, m_root = routine };
             co.m_stack.Push(routine);
             s_coroutines.Add(co);
             Advance(co);
