@@ -154,8 +154,7 @@ namespace UnityEngine
             { Debug.LogError("AddComponent: cannot add " + type); return null; }
             if (type == typeof(Transform)) return go.m_transform;
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (rt != null && !rt.IsAbstract && go.GetComponent(rt) == null) AddComponent(go, rt);
+                if (!rc.m_Type0.IsAbstract && go.GetComponent(rc.m_Type0) == null) AddComponent(go, rc.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             go.Attach(c);
             if (!go.m_asset && s_deferDepth == 0 && go.activeInHierarchy) AwakeAndEnable(c);
