@@ -199,22 +199,30 @@ namespace IrePlayer
             animator.runtimeAnimatorController = controller;
             brain?.Invoke(go, controller);
             var fighter = (MoveController)go.AddComponent(ctrl); // brings Status, HP, Stamina, the CharacterController (the player's Rage)
-            go.GetComponent<Status>().abnormalStatus = Abnormals();
-            Decay(go, 1f);
-            var anim = (CharacterAnimation)model.AddComponent(animation);
-            anim.animator = animator;
-            anim.particlePrefabs = new Transform[0];
-            anim.elementParticlePrefabs = new string[0];
-            var emitter = model.AddComponent<MecanimEventEmitter>();
-            emitter.animator = animator;
-            emitter.animatorController = controller;
-            fighter.mecanimEventData = go.AddComponent<MecanimEventData>();
+            Animate(fighter, animator, animation, 1f);
             Events(fighter.mecanimEventData, controller, kind, states);
             Skeleton(model.transform);
             Add<Dummy>("Center", model.transform).transform.localPosition = new Vector3(0f, 1f, 0f);
             HitBox(model.transform, kind.Hitbox, new Vector3(0f, 1f, kind.Reach), 1f);
             HitBox(model.transform, "Dummy_Self", new Vector3(0f, 1f, 0f), 0.5f);
             return go;
+        }
+
+        /// <summary>A body's animated model: the abnormal statuses and the decay on the body, the animation class and the
+        /// Mecanim event emitter over the Animator's controller on the model, the body's Mecanim event data.</summary>
+        static void Animate(MoveController body, Animator animator, Type animation, float decay)
+        {
+            var go = body.gameObject;
+            go.GetComponent<Status>().abnormalStatus = Abnormals();
+            Decay(go, decay);
+            var anim = (CharacterAnimation)animator.gameObject.AddComponent(animation);
+            anim.animator = animator;
+            anim.particlePrefabs = new Transform[0];
+            anim.elementParticlePrefabs = new string[0];
+            var emitter = animator.gameObject.AddComponent<MecanimEventEmitter>();
+            emitter.animator = animator;
+            emitter.animatorController = animator.runtimeAnimatorController;
+            body.mecanimEventData = go.AddComponent<MecanimEventData>();
         }
 
         static void Skeleton(Transform model)
@@ -317,16 +325,7 @@ namespace IrePlayer
             tree.RootTask = brain;
             go.AddComponent<UnityEngine.NavMeshAgent>();
             var monster = go.AddComponent<T>();
-            go.GetComponent<Status>().abnormalStatus = Abnormals();
-            Decay(go, decay);
-            var anim = model.AddComponent<MonsterAnimation>();
-            anim.animator = animator;
-            anim.particlePrefabs = new Transform[0];
-            anim.elementParticlePrefabs = new string[0];
-            var emitter = model.AddComponent<MecanimEventEmitter>();
-            emitter.animator = animator;
-            emitter.animatorController = c;
-            monster.mecanimEventData = go.AddComponent<MecanimEventData>();
+            Animate(monster, animator, typeof(MonsterAnimation), decay);
             Add<Dummy>("Center", model.transform).transform.localPosition = new Vector3(0f, height * 0.5f, 0f);
             Node("HPGauge_Dummy", model.transform).transform.localPosition = new Vector3(0f, height + 0.2f, 0f);
             return monster;
