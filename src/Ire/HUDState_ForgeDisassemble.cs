@@ -397,6 +397,7 @@ namespace Ire
 			// from the current inventory.
 			DestroyDisassembleLists();
 			SetMenuInventorySlot(m_indxMenu);
+			SetCostValue();
 		}
 		//////////////////////////////////////////////////////////////////////////
 		private void OnClickAdd(object args)
