@@ -29,6 +29,15 @@ namespace IrePlayer
             seal.InAttackDistance = new[] { Bind(stone, "OnSpawn") };
             seal.DestroyMother = new[] { Bind(DoorAt(Door), "OnOpen") };
             seal.ResetEvent = new[] { Bind(tomb, "Useable") };
+            // walls round the area behind the door (west, north of the door; south; east; north), so the door is its only way in
+            foreach (var (at, size) in new[] { (new Vector3(14f, 0f, 23f), new Vector3(1f, 3f, 16f)), (new Vector3(20f, 0f, 11f), new Vector3(13f, 3f, 1f)),
+                (new Vector3(26f, 0f, 21f), new Vector3(1f, 3f, 21f)), (new Vector3(20f, 0f, 31f), new Vector3(13f, 3f, 1f)) })
+            {
+                var wall = Node("Wall");
+                wall.layer = LayerMask.NameToLayer("wall");
+                wall.transform.position = at;
+                wall.AddComponent<BoxCollider>().size = size;
+            }
 
             // the drum and the monster waiting beside it
             var drum = Camp(group, "Mother_Drum", Drum);
