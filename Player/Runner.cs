@@ -129,10 +129,11 @@ namespace IrePlayer
 
         void Key(string name, int frames)
         {
-            if (!Enum.TryParse(name, true, out KeyCode key)) { Console.WriteLine("key: unknown KeyCode " + name); Frame(); return; }
-            Input.SetKey(key, true);
+            var keys = name.Split('+').Select(k => Enum.TryParse(k, true, out KeyCode key) ? key : (KeyCode?)null).ToArray();
+            if (keys.Contains(null)) { Console.WriteLine("key: unknown KeyCode " + name); Frame(); return; }
+            foreach (var key in keys) Input.SetKey(key.Value, true);
             for (int i = 0; i < frames && !HeadlessLoop.Quit; i++) Frame();
-            Input.SetKey(key, false);
+            foreach (var key in keys) Input.SetKey(key.Value, false);
             Frame();
         }
 

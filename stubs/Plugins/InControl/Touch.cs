@@ -188,7 +188,7 @@ namespace InControl
             if (withinRing || (snapToInitialTouch && worldActiveArea.Contains(beganPosition)))
             {
                 KnobPosition = beganPosition;
-                beganPosition = RingPosition;
+                if (withinRing) beganPosition = RingPosition; else RingPosition = beganPosition; // a snapped stick measures from where the finger landed
                 currentTouch = touch;
             }
             if (IsActive)

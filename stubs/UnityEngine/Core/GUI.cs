@@ -84,7 +84,7 @@ namespace UnityEngine
 
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
         {
-            if (AfterLabel() is float set) value = set;
+            if (AfterLabel() is float set) value = Mathf.Lerp(leftValue, rightValue, set); // a drag to SET of the way from left to right
             Rec("Slider", value.ToString("0.###"));
             return value;
         }
