@@ -420,9 +420,9 @@ namespace BehaviorDesigner.Runtime.Tasks
 
 			var stateInfo = aiController.CharacterAnimation.animator.GetCurrentAnimatorStateInfo(0);
 			
-			// Speed is read from this controller's own animator even when the status being
-			// computed belongs to the target.
-			var speed = animator.GetFloat("Speed");
+			// Speed and gazing are read from the controller whose status is being computed.
+			var speed = aiController.CharacterAnimation.animator.GetFloat("Speed");
+			var statusTree = aiController.GetComponent<BM_BehaviorTree>();
 			// The order of these checks sets priority; for example, hit and stun states win over
 			// gazing, and gazing wins over moving.
 			if (stateInfo.fullPathHash == BM_BehaviorTree.idle_State && speed == 0)
@@ -456,7 +456,7 @@ namespace BehaviorDesigner.Runtime.Tasks
 				status = STATUS.EXPLODE;
 			else if (stateInfo.fullPathHash ==  BM_BehaviorTree.guard_state)
 				status = STATUS.GUARD;
-			else if (behaviorTree.IsGazing)
+			else if (statusTree != null && statusTree.IsGazing)
 				status = STATUS.GAZE;
 			else if (stateInfo.fullPathHash == BM_BehaviorTree.encounter_State)
 				status = STATUS.ENCOUNTER;
