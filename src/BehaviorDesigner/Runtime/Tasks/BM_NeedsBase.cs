@@ -194,58 +194,58 @@ namespace BehaviorDesigner.Runtime.Tasks
 						return true;
 				}
 
-				// This loop-count comparison runs for every slot, including non-LOOP_COUNT ones,
-				// so their Value is also tested against CurrentloopCount.
-				if (determine.CompareValue(CurrentloopCount)) return true;
+				// This loop-count comparison runs only for LOOP_COUNT slots,
+				// so only their Value is tested against CurrentloopCount.
+				if (Needs == NeedsNumeric.LOOP_COUNT && determine.CompareValue(CurrentloopCount)) return true;
 
 				if (Needs2 != NeedsNumeric.LOOP_COUNT) {
 					if (determine2.CanExecute())
 						return true;
 				}
 				
-				if (determine2.CompareValue(CurrentloopCount)) return true;
+				if (Needs2 == NeedsNumeric.LOOP_COUNT && determine2.CompareValue(CurrentloopCount)) return true;
 
 				if (Needs3 != NeedsNumeric.LOOP_COUNT) {
 					if (determine3.CanExecute())
 						return true;
 				}
 				
-				if (determine3.CompareValue(CurrentloopCount)) return true;
+				if (Needs3 == NeedsNumeric.LOOP_COUNT && determine3.CompareValue(CurrentloopCount)) return true;
 
 				if (Needs4 != NeedsNumeric.LOOP_COUNT) {
 					if (determine4.CanExecute())
 						return true;
 				}
 				
-				if (determine4.CompareValue(CurrentloopCount)) return true;
+				if (Needs4 == NeedsNumeric.LOOP_COUNT && determine4.CompareValue(CurrentloopCount)) return true;
 				
 				if (Needs5 != NeedsNumeric.LOOP_COUNT) {
 					if (determine5.CanExecute())
 						return true;
 				}
 				
-				if (determine5.CompareValue(CurrentloopCount)) return true;
+				if (Needs5 == NeedsNumeric.LOOP_COUNT && determine5.CompareValue(CurrentloopCount)) return true;
 
 				if (Needs6 != NeedsNumeric.LOOP_COUNT) {
 					if (determine6.CanExecute())
 						return true;
 				}
 				
-				if (determine6.CompareValue(CurrentloopCount)) return true;
+				if (Needs6 == NeedsNumeric.LOOP_COUNT && determine6.CompareValue(CurrentloopCount)) return true;
 
 				if (Needs7 != NeedsNumeric.LOOP_COUNT) {
 					if (determine7.CanExecute())
 						return true;
 				}
 
-				if (determine7.CompareValue(CurrentloopCount)) return true;
+				if (Needs7 == NeedsNumeric.LOOP_COUNT && determine7.CompareValue(CurrentloopCount)) return true;
 
 				if (Needs8 != NeedsNumeric.LOOP_COUNT) {
 					if (determine8.CanExecute())
 						return true;
 				}
 
-				if (determine8.CompareValue(CurrentloopCount)) return true;
+				if (Needs8 == NeedsNumeric.LOOP_COUNT && determine8.CompareValue(CurrentloopCount)) return true;
 			}
 
 			return false;
