@@ -162,9 +162,10 @@ namespace BehaviorDesigner.Runtime.Tasks {
 		}
 
 		public override void OnEnd() {
+			bool rotated = motionTimer != null;
 			motionTimer = null;
             base.OnEnd();
-			if (customAngleTarget != 0) {
+			if (customAngleTarget != 0 && rotated) {
 				aiController.CachedTransform.Rotate(0, -customAngleTarget, 0);
 			}
 		}
