@@ -84,6 +84,7 @@ namespace HutongGames.PlayMaker.Actions
                     bdelay = false;
                     // Zero the timer so the steps count from the end of the delay.
                     timer = 0f;
+                    startTime = FsmTime.RealtimeSinceStartup;
                 }
                 return;
             }
