@@ -70,9 +70,9 @@ namespace HutongGames.PlayMaker.Actions
 
         void Move()
         {
-            // delta grows by frame time divided by time and is capped at time. The lerp divides by
-            // time again, so the last call lands exactly on toPos.
-            delta += Time.deltaTime / time.Value;
+            // delta grows by frame time and is capped at time. The lerp divides by
+            // time, so the last call lands exactly on toPos.
+            delta += Time.deltaTime;
             bool bFinish = false;
             if (delta >= time.Value)
             {
