@@ -29,7 +29,7 @@ namespace HutongGames.PlayMaker.Actions
         {
             gameObject = null;
             // The default value is 1, a full slider.
-            value.Value = 1;
+            value = new FsmFloat { Value = 1 };
         }
 
         public override void OnEnter()
