@@ -210,12 +210,13 @@ namespace IrePlayer
             for (int i = 0; i < t.childCount; i++) Widgets(t.GetChild(i), path + "/" + t.GetChild(i).name, sb);
         }
 
-        /// <summary>How a widget differs from plain: faded, tinted, a label's faded shadow, a sprite's own width, scaled.</summary>
+        /// <summary>How a widget differs from plain: faded, tinted, a label's faded shadow, a sprite's own width and height, scaled.</summary>
         static string Look(UIWidget w)
         {
             var c = w.color;
             return (c.a < 1f ? " alpha " + F(c.a) : "") + (c.r < 1f || c.g < 1f || c.b < 1f ? " color " + F(c.r) + " " + F(c.g) + " " + F(c.b) : "")
                 + (w is UILabel l && l.effectColor.a < 1f ? " shadow alpha " + F(l.effectColor.a) : "") + (w is UISprite && w.width != 100 ? " width " + w.width : "")
+                + (w is UISprite && w.height != 100 ? " height " + w.height : "")
                 + (w.transform.localScale.x != 1f ? " scale " + F(w.transform.localScale.x) : "");
         }
         static string F(float v) => ((float)Math.Round(v, 2) + 0f).ToString("0.##", CultureInfo.InvariantCulture); // no "-0"

@@ -51,7 +51,7 @@ namespace Ire.Tests
             Assert.Contains("label FsmPanel/m_labelName: Name Hero", screen);
             Assert.Contains("label FsmPanel/m_labelEmpty: Name empty: False", screen);
             Assert.Contains("scroll FsmPanel/m_scroll: 0 -200", screen);
-            Assert.Contains("sprite FsmPanel/m_barBack/m_bar: Bar width 10", screen);
+            Assert.Contains("sprite FsmPanel/m_barBack/m_bar: Bar height 50", screen); // a Height bar is sized along y
 
             runner.Run("click m_btNext");
             screen = runner.Run("screen");

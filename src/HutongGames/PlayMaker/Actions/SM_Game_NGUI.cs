@@ -61,6 +61,7 @@ namespace HutongGames.PlayMaker.Actions
         public override void OnEnter()
         {
             Init();
+            SetScroll();
 
             if (!everyFrame)
                 Finish();
@@ -147,17 +148,17 @@ namespace HutongGames.PlayMaker.Actions
                 viewSize = scrollView.GetViewSize().y;
                 if (length.Value <= viewSize)
                 {
-                    bar.width = background.width;
+                    bar.height = background.height;
                     newPos.Set(trsBackground.localPosition.x, trsBackground.localPosition.y, trsBackground.localPosition.z);
                     trsBar.localPosition = newPos;
                     return;
                 }
 
-                float barWidth2 = background.width * viewSize / length.Value;
-                bar.width = (int)barWidth2;
-                if (bar.width < 1)
-                    bar.width = 1;
-                newPos.Set(0f, -trsScrollView.localPosition.y * (background.width / length.Value), 0f);
+                float barWidth2 = background.height * viewSize / length.Value;
+                bar.height = (int)barWidth2;
+                if (bar.height < 1)
+                    bar.height = 1;
+                newPos.Set(0f, -trsScrollView.localPosition.y * (background.height / length.Value), 0f);
                 trsBar.localPosition = vStartPos + newPos;
             }
         }
