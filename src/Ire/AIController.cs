@@ -76,7 +76,7 @@ namespace Ire
                 Vector3 euler = cachedTransform.eulerAngles;
                 // Pitch is kept within 45 degrees either side of level, read as 315 to 360 or 0 to
                 // 45. Anything outside is flattened to 0 so the character stays upright.
-                if (euler.x < 315 || 45 < euler.x)
+                if (euler.x < 315 && 45 < euler.x)
                 {
                     euler.x = 0;
                     cachedTransform.rotation = Quaternion.Euler(euler);
