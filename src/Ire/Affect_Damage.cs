@@ -147,9 +147,17 @@ public class Affect_Damage : Affect {
         // Flooring happens before the guard check, so guarded hits also report whole numbers.
         physicalDamage = Mathf.Floor(physicalDamage);
 
-        // A guarded hit applies no abnormal, stability or groggy damage. Those values stay at
-        // their Init zeros.
-        if (IsGuarded()) return;
+        // A guarded hit applies no abnormal, stability or groggy damage. Those values are
+        // cleared here.
+        if (IsGuarded())
+        {
+            groggyDamage = 0;
+            stabilityDamage = 0;
+            for (int i = 0; i < abnormalDamage.Length; ++i) {
+                abnormalDamage[i] = 0;
+            }
+            return;
+        }
 
 		float unabnormalRatio = 1 - target.GetAbnormalImmune(creator.AbnormalType);
 		// Immunity above 1 would make the ratio negative, so it is floored at 0.
