@@ -13,8 +13,8 @@ public class BossSpawner : MonsterSpawner
     public DropData[] Items { get { return items; } }
 
     /// <summary>
-    /// Drops the loot list for the body part that broke. Parts with no case leave the previous list
-    /// in items. The drop appears at the spawner's cached position and not at pos.
+    /// Drops the loot list for the body part that broke. Parts with no case drop nothing. The drop
+    /// appears at the spawner's cached position and not at pos.
     /// </summary>
     public override void DropBodyParts(BodyParts parts, Vector3 pos)
     {
@@ -29,6 +29,8 @@ public class BossSpawner : MonsterSpawner
             case BodyParts.Tail:
                 items = tail_items;
                 break;
+            default:
+                return;
         }
 
         if (items == null || items.Length == 0)
