@@ -541,6 +541,7 @@ namespace Ire
 				{
 					return false;
 				}
+				return true;
 			}
 			else if(current_animator_state.fullPathHash == hit2_State)
 			{
@@ -548,6 +549,7 @@ namespace Ire
 				{
 					return false;
 				}
+				return true;
 			}
 			else if(current_animator_state.fullPathHash == hit3_State)
 			{
