@@ -57,10 +57,12 @@ public class CombineCharacter
         kPartsPrefab.Clear();
         kPartsPrefab = null;
 
-        // The material cache is sized only on the first call, so a later call with more parts than
-        // the first would index past its end.
+        // The material cache is sized on the first call and grown when a later call has more
+        // parts than it holds.
         if (materials == null)
             materials = new Material[parts_instance.Count + 1];
+        else if (materials.Length < parts_instance.Count + 1)
+            System.Array.Resize(ref materials, parts_instance.Count + 1);
 
         // Only non-player bodies get the rim-light shader; the player keeps the prefab materials.
         if(!is_player)
@@ -78,6 +80,10 @@ public class CombineCharacter
                     // Copies the renderer's material once and reuses it on later calls, so
                     // repeated combines do not keep creating new materials.
                     materials[i + 1] = new Material(render_instance.material);
+                }
+                else
+                {
+                    materials[i + 1].CopyPropertiesFromMaterial(render_instance.sharedMaterial);
                 }
                 
                 Material material = materials[i + 1];
@@ -175,12 +181,15 @@ public class CombineCharacter
                 Transform bone = bones[j];
                 Transform trans = Util.FindRecursively(parent_trans, bone.name);
 
-                // Bones with no match on the body are dropped, which shifts the later bone
-                // indices.
-                if(trans != null)
+                // Bones with no match on the body are moved onto the body, under the match of
+                // their parent, so the bone indices stay in place.
+                if(trans == null)
                 {
-                    bone_list.Add(trans);
+                    trans = bone;
+                    Transform bone_parent = bone.parent != null ? Util.FindRecursively(parent_trans, bone.parent.name) : null;
+                    trans.SetParent(bone_parent != null ? bone_parent : parent_trans, false);
                 }
+                bone_list.Add(trans);
             }
 
             render_instance.bones = bone_list.ToArray();
