@@ -415,6 +415,11 @@ namespace Ire
                 {
                     return false;
                 }
+
+                if(defense_state == defense1_State)
+                {
+                    return true;
+                }
             }
 
             else if(state.fullPathHash == defense3_State)
