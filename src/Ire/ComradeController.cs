@@ -128,7 +128,6 @@ namespace Ire
 		
 		protected override void SetAbility()
 		{
-			// weapon is dereferenced below, so a loadout without a weapon item fails here.
 			if( equippedItems == null )
 				return;
 			
@@ -143,9 +142,13 @@ namespace Ire
 				this.gameObject.layer = LayerMask.NameToLayer("nightmare");
 			}
 			
-			elementType = weapon.Ability.ElementType;
-			abnormalType = weapon.Ability.AbnormalType;
-			guardLevel = weapon.Ability.GuardLevel;
+			// A loadout without a weapon item keeps the current element, abnormal and guard values.
+			if( weapon != null )
+			{
+				elementType = weapon.Ability.ElementType;
+				abnormalType = weapon.Ability.AbnormalType;
+				guardLevel = weapon.Ability.GuardLevel;
+			}
 			backAttackable = true;
 			
 			// The previous ability object is handed back before a new one is built from the gear.
