@@ -111,7 +111,10 @@ namespace Ire
 			{
 				Renderer r = decayRenderers[i];
 				if(r == null)
+				{
+					saveMaterials.Add( new Material[0] );
 					continue;
+				}
 
 				// The originals are kept so End can restore them.
 				saveMaterials.Add( r.materials );
