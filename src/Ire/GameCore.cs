@@ -722,7 +722,9 @@ namespace Ire
                     }
                 }
                 
-                msg.ActionComplete += OnShouldShowPermission;
+                if(PermissionsManager.ShouldShowRequestPermission(AN_Permission.READ_EXTERNAL_STORAGE) ||
+                   PermissionsManager.ShouldShowRequestPermission(AN_Permission.WRITE_EXTERNAL_STORAGE))
+                    msg.ActionComplete += OnShouldShowPermission;
             }
         }
 
