@@ -1039,8 +1039,9 @@ namespace Ire
 
             if(null != endCutsceneReceiver)
             {
-                endCutsceneReceiver();
+                System.Action receiver = endCutsceneReceiver;
                 endCutsceneReceiver = null;
+                receiver();
             }
         }
         #endregion
