@@ -156,7 +156,7 @@ namespace IrePlayer
             void Ev(string state, float t, string fn, object p = null) => data.AddEvent(controller, 0, "Base Layer." + state, new MecanimEvent(fn, t, p));
             foreach (var s in states)
             {
-                string action = s.Substring(s.IndexOf('.') + 1).Replace(' ', '_');
+                string action = s.Substring(s.IndexOf('.') + 1);
                 if (s.StartsWith("Attack.") || action.Contains("Skill") || s == "Parry_Attack")
                 {
                     Ev(s, k.HitFrom, "StartBodyAction", action);
@@ -196,12 +196,6 @@ namespace IrePlayer
             var states = States(kind);
             var controller = Controller(animation.Name, states);
             Transitions(controller, kind);
-            if (brain != null) // a comrade's states named as its animation class names them
-                foreach (var n in kind.ComradeNames)
-                {
-                    states[Array.IndexOf(states, n[0])] = controller.states.Find(s => s.name == n[0]).name = n[1];
-                    foreach (var t in controller.transitions) { if (t.from == n[0]) t.from = n[1]; if (t.to == n[0]) t.to = n[1]; }
-                }
             animator.runtimeAnimatorController = controller;
             brain?.Invoke(go, controller);
             var fighter = (MoveController)go.AddComponent(ctrl); // brings Status, HP, Stamina, the CharacterController (the player's Rage)

@@ -30,8 +30,6 @@ namespace IrePlayer
         public string Hitbox;
         public float Reach = 1f, HitFrom = 0.3f, HitTo = 0.45f;
         public string[] Hands = { "R", "L" };
-        /// <summary>{ state, its name in the comrade's model }: the states the comrade's animation class names otherwise.</summary>
-        public string[][] ComradeNames = new string[0][];
     }
 
     public static class WeaponPrefabs
@@ -61,7 +59,6 @@ namespace IrePlayer
                     Row("Evade_Attack", "Left_BodyBlow", "Left_Impact"),
                 },
                 Steps = new[] { FourSteps[0], FourSteps[1] },
-                ComradeNames = new[] { Row("Attack.Right_Hook", "Attack.Right Hook"), Row("Attack.Right_Impact", "Attack.Right Impact") },
             },
             // sword and shield: two chains, the second turning to Attack1 at 02_4; a full rage starts the rage, whose own chains
             // run while "Raging" holds; a rage attack left after the rage ran out goes through EndRage

@@ -25,14 +25,14 @@ namespace Ire
             states["Base Layer.Run"].TransitionIn(ClearAll).At(0.1f, ApplyAICommand);
 
             // All gauntlet attacks hand back control at the halfway point of the clip.
-            states["Base Layer.Attack.Right Hook"].TransitionIn(ClearAll).At(0.5f, ApplyAICommand);
+            states["Base Layer.Attack.Right_Hook"].TransitionIn(ClearAll).At(0.5f, ApplyAICommand);
             states["Base Layer.Attack.Left_BodyBlow"].TransitionIn(ClearAll).At(0.5f, ApplyAICommand);
             states["Base Layer.Attack.Right_Straight"].TransitionIn(ClearAll).At(0.5f, ApplyAICommand);
             states["Base Layer.Attack.Right_InstantImpact"].TransitionIn(ClearAll).At(0.5f, ApplyAICommand);
             states["Base Layer.Attack.Right_BackSpinBlow"].TransitionIn(ClearAll).At(0.5f, ApplyAICommand);
             states["Base Layer.Attack.Right_FinishUppercut"].TransitionIn(ClearAll).At(0.5f, ApplyAICommand);
             states["Base Layer.Attack.Double_Impact"].TransitionIn(ClearAll).At(0.5f, ApplyAICommand);
-            states["Base Layer.Attack.Right Impact"].TransitionIn(ClearAll).At(0.5f, ApplyAICommand);
+            states["Base Layer.Attack.Right_Impact"].TransitionIn(ClearAll).At(0.5f, ApplyAICommand);
             states["Base Layer.Attack.Left_Impact"].TransitionIn(ClearAll).At(0.5f, ApplyAICommand);
             states["Base Layer.Attack.Left_Compression"].TransitionIn(ClearAll).At(0.5f, ApplyAICommand);
             states["Base Layer.Attack.Left_ShoulderCharge"].TransitionIn(ClearAll).At(0.5f, ApplyAICommand);
