@@ -833,7 +833,7 @@ namespace Ire
 			// points; Confirm is already disabled in those cases.
 			CharacterAbilityStat item = GetAbilityStat(m_selectStat);
 
-			if (item.m_level >= m_arRequiredPoint.Length)
+			if (item.m_level >= m_arRequiredPoint.Length || IsLocking(m_selectStat))
 			{
 				return;
 			}
