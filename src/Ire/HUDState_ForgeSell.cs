@@ -223,7 +223,7 @@ namespace Ire
 				for(int i = 0; i < m_listItems.Count; i++) {
 					if(!m_dicSell.ContainsKey(m_listItems[i].inven_sn)) {	//insert
 						SDataItem dataItem = SystemDataMgr.Instance.ItemMgr.Find(m_listItems[i].item_index);
-						if(dataItem != null && m_listItems[i].item_state == 0) {
+						if(dataItem != null && m_listItems[i].item_state == 0 && dataItem.Type != ItemType.KeyItem) {
 							if(dataItem.Category == ItemCategory.Expendable) {
 								CreateSellLists(m_listItems[i], m_listItems[i].item_count);
 							}
