@@ -277,6 +277,8 @@ namespace Ire
             if (worldStageState != null)
             {   // 플레이어 제단 맞는지 체크
                 Player.Instance.IsAltar = true;
+                UnLinkEventControls();
+                m_btConfirm.SetDisable();
                 ((HudWorldMng)m_hudMng).PopupFadeOut(m_widget.gameObject, m_sprFadeFront.gameObject, 0.0f, 0.7f);
                 // Waits 1.0 s, about the length of the 0.7 fade-out started just above.
                 worldStageState.WaitPlayStage(1.0f);
