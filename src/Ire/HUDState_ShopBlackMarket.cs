@@ -190,6 +190,8 @@ namespace Ire
             Player.Instance.Gem -= m_listProduct[indx].price;
             if (false == Util.GenerateInvenItem(m_listProduct[indx].indx, m_listProduct[indx].count))
             {
+                Player.Instance.Gem += m_listProduct[indx].price;
+                return;
             }
             else
             {
