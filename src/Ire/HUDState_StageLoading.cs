@@ -160,10 +160,13 @@ namespace Ire
                     Util.sb.Remove(0, Util.sb.Length);
 
                     // HUD 로딩
-                    m_asyncor.allowSceneActivation = true;
-                    // Runs on every frame the load stays at 0.9 or above until isDone, so the HUD
-                    // scene may be requested more than once.
-                    SceneMgr.LoadAdditiveScene("HUD_TypeDefault");
+                    if (!m_asyncor.allowSceneActivation)
+                    {
+                        m_asyncor.allowSceneActivation = true;
+                        // Runs once, on the first frame the load reaches 0.9, so the HUD scene is
+                        // requested a single time.
+                        SceneMgr.LoadAdditiveScene("HUD_TypeDefault");
+                    }
                 }
 
                 yield return null;
