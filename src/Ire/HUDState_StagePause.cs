@@ -69,6 +69,9 @@ namespace Ire
         private void Init()
         {
             // Shows totals gathered so far in this run, refreshed each time the pause opens.
+            if (m_gameMgr == null)
+                return;
+
             m_labelCoinValue.text = Util.AppendString("+ ", m_gameMgr.Recorder.Gold.ToString());
             m_labelMemorysharValue.text = Util.AppendString("+ ", m_gameMgr.Recorder.Memoryshard.ToString());
             m_labelGemValue.text = Util.AppendString("+ ", m_gameMgr.Recorder.Gem.ToString());
