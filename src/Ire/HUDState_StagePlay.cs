@@ -614,11 +614,11 @@ namespace Ire
 					}
 					else if (i < mod)
 					{
-						x = -(120.0f + 120.0f * (i % mod));
+						x = -120.0f * (mod - i);
 					}
 					else
 					{
-						x = 120.0f + 120.0f * (i % mod);
+						x = 120.0f * (i - mod);
 					}
 
 					vec.Set(x, vec.y, vec.z);
@@ -1767,7 +1767,8 @@ namespace Ire
 				if (GameCore.IsInitialized)
 				{
 					m_gameMgr.questLevel = Player.Instance.PlayRounds;
-					m_gameMgr.questIndex = m_quest.Index;
+					if (m_quest != null)
+						m_gameMgr.questIndex = m_quest.Index;
 				}
 			}
 		}
