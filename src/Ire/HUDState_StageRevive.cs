@@ -144,7 +144,11 @@ namespace Ire
 
         public override void UpdateProcessing()
         {
-            FindGameManager();
+            if (m_gameMgr == null)
+            {
+                FindGameManager();
+                HUD_Initialize();
+            }
         }
 
         public override void Destroy()
