@@ -291,6 +291,10 @@ public class HUDState_WorldStage : HUDState
 				}
 			}
 		}
+		else
+		{
+			UnSelectionQuest(m_nCurQuestIndex);
+		}
 
 		m_wrapQuest.SortBasedOnScrollMovement();
 		m_wrapQuest.minIndex 	= 0;
@@ -1144,8 +1148,8 @@ public class HUDState_WorldStage : HUDState
 		if (Player.Instance.DicQuestCleared.TryGetValue(questKey, out nQuestRank))
 		{
 			// QuestRank is compared as an int against the stored value. An uncleared record of -1
-			// is therefore lower than any rank, including None.
-			if (nQuestRank < (int)(m_recorder.Rank))
+			// is therefore lower than any rank; a failed run (None) leaves the record as it is.
+			if (nQuestRank < (int)(m_recorder.Rank) && m_recorder.Rank != QuestRank.None)
 			{
 				Player.Instance.DicQuestCleared[questKey] = (int)(m_recorder.Rank);
 
@@ -1163,7 +1167,7 @@ public class HUDState_WorldStage : HUDState
 		}
 		else
 		{
-			Player.Instance.DicQuestCleared.Add(questKey, (int)(m_recorder.Rank));
+			Player.Instance.DicQuestCleared.Add(questKey, m_recorder.Rank == QuestRank.None ? -1 : (int)(m_recorder.Rank));
 
 			if (m_recorder.Rank == QuestRank.S)		
 				bOrdinary = true;
