@@ -346,11 +346,13 @@ namespace Ire
     }
 
     /// <summary>
-    /// Unlike the reinforce guide this has no round check and no bound check; it reads the step at
-    /// the shared counter.
+    /// Unlike the reinforce guide this has no round check; it reads the step at the shared counter
+    /// and does nothing once the counter is past the end of the list.
     /// </summary>
     public void StartGuideStatStep()
     {
+      if (m_listEventGuideStat.Count <= m_stepGuide) { return; }
+
       m_bGuideStat = true;
       m_fsmEffect.SendEvent(m_listEventGuideStat[m_stepGuide]);
       m_stepGuide++;
