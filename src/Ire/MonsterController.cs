@@ -902,7 +902,7 @@ namespace Ire
                     // collider's half-height.
                     if (footHeight > cachedCollider.bounds.extents.y)
                     {
-                        add += characterAnimation.GetFootHeight();      // 足の高さだけ上方補正
+                        add += footHeight;      // 足の高さだけ上方補正
                     }
                 }
                 else
