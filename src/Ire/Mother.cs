@@ -231,6 +231,7 @@ namespace Ire
 				nearFriend = new MonoBehaviour[OnHelpNearFriend.Length];
 				OnHelpNearFriend.CopyTo (nearFriend, 0);
 			} else if (curState == State.Respawn) {
+				CancelInvoke ();
 				if (auto_respawn == true) {
 					// With respawn_count -1 the waves are the InAttackDistance group repeated, so
 					// that group is what gets reset.
@@ -501,7 +502,7 @@ namespace Ire
 		{
 			// Help is called when remaining hp is above 0 and at most help_per; helpFriend is
 			// cleared after its first call, so it fires once per Reset.
-			if (OnHelpFriend != null && OnHelpFriend.Length > 0 && remain_hp > 0f && remain_hp <= help_per) {
+			if (helpFriend != null && helpFriend.Length > 0 && remain_hp > 0f && remain_hp <= help_per) {
 				if (OnHelpCutscene >= 0) {
 					if (!gm.StartCutScene(OnHelpCutscene, PlayOnHelp)) {
 						PlayOnHelp();
@@ -831,7 +832,7 @@ namespace Ire
 		{
 			// Only the first player to enter starts detection; later entries are only tracked. No
 			// entries are taken while the game is ending or once detectors is null.
-			if (detectors != null && collider.CompareTag ("Player") == true && gm.CurProcess != GameMgr.GameProcess.WaitEnd && gm.CurProcess != GameMgr.GameProcess.End && curState == State.Idle) {
+			if (detectors != null && collider.CompareTag ("Player") == true && gm.CurProcess != GameMgr.GameProcess.WaitEnd && gm.CurProcess != GameMgr.GameProcess.End && (curState == State.Idle || curState == State.Detect)) {
 				Transform detector = collider.transform;
 				if (!detectors.Contains (detector)) {
 					detectors.Add (detector);
