@@ -1058,10 +1058,10 @@ namespace Ire
 				Vector3 pos = Vector3.zero;
 				switch (pos_option)
 				{
-					case "Me":		spawner.Summon(cachedTransform.position);	break;
+					case "Me":		pos = cachedTransform.position;	break;
 					case "Player":
 						if (gm != null && gm.LocalPlayer != null)
-							spawner.Summon(gm.LocalPlayer.CachedTransform.position);
+							pos = gm.LocalPlayer.CachedTransform.position;
 						break;
 					default:	break;
 				}
