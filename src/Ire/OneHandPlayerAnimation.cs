@@ -14,6 +14,7 @@ namespace Ire
         private int rageAttack_01_1_State = Animator.StringToHash("Base Layer.Attack.RageAttack_01_1");
         private int rageAttack_01_2_State = Animator.StringToHash("Base Layer.Attack.RageAttack_01_2");
         private int rageAttack_01_3_State = Animator.StringToHash("Base Layer.Attack.RageAttack_01_3");
+        private int rageAttack_01_4_State = Animator.StringToHash("Base Layer.Attack.RageAttack_01_4");
         private int rageAttack_02_1_State = Animator.StringToHash("Base Layer.Attack.RageAttack_02_1");
         private int rageAttack_02_2_State = Animator.StringToHash("Base Layer.Attack.RageAttack_02_2");
         private int rageAttack_02_3_State = Animator.StringToHash("Base Layer.Attack.RageAttack_02_3");
@@ -342,7 +343,7 @@ namespace Ire
                 return;
             }
 
-            if (this.IsEvading())
+            if (base.IsEvading())
             {
                 return;
             }
@@ -718,7 +719,8 @@ namespace Ire
             // skill rage
             if (state.fullPathHash == rageAttack_01_1_State ||
                 state.fullPathHash == rageAttack_01_2_State ||
-                state.fullPathHash == rageAttack_01_3_State)
+                state.fullPathHash == rageAttack_01_3_State ||
+                state.fullPathHash == rageAttack_01_4_State)
             {
                 return false;
             }
