@@ -497,19 +497,19 @@ namespace Ire
 
                 if (d_forward > angle)
                 {
-                    this.runAniTo.y = 1;
+                    this.runAniTo = new Vector2(0, 1);
                 }
                 else if (d_forward < -angle)
                 {
-                    this.runAniTo.y = -1; vel *= 0.7f;
+                    this.runAniTo = new Vector2(0, -1); vel *= 0.7f;
                 }
                 else if (d_side < -angle_)
                 {
-                    this.runAniTo.x = -1;
+                    this.runAniTo = new Vector2(-1, 0);
                 }
                 else if (d_side > angle_)
                 {
-                    this.runAniTo.x = 1;
+                    this.runAniTo = new Vector2(1, 0);
                 }
 
                 runAniTo.Normalize();
@@ -620,8 +620,8 @@ namespace Ire
 		}
 		/// <summary>
 		/// A guard state counts as playing if the animator is in the same state, or in defense4,
-		/// which covers every level. Defense1 to 3 each cover only themselves, so a stronger guard
-		/// can interrupt a weaker one.
+		/// which covers every level. Defense2 and 3 also cover weaker levels, so only a stronger
+		/// guard can interrupt them.
 		/// </summary>
 		public bool IsDefensing(int defense_state)
 		{
@@ -642,6 +642,7 @@ namespace Ire
 				{
 					return false;
 				}
+				return true;
 			}
 			else if( state == defense3_State )
 			{
@@ -649,6 +650,7 @@ namespace Ire
 				{
 					return false;
 				}
+				return true;
 			}
 			else if( state == defense4_State )
 			{
