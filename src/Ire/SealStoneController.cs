@@ -26,6 +26,8 @@ namespace Ire
 		public float holdTime = 3.0f;
 
 		private Vector3 meshOffset = Vector3.zero;
+		private Mesh originalMesh;
+		private Mesh originalColliderMesh;
 
 		protected override void Awake()
 		{
@@ -61,6 +63,10 @@ namespace Ire
 			meshFilter = GetComponentInChildren<MeshFilter>();
 			meshCollider = GetComponentInChildren<MeshCollider>();
 			child_renderer = GetComponentInChildren<Renderer>();
+			if (originalMesh == null && meshFilter != null)
+				originalMesh = meshFilter.sharedMesh;
+			if (originalColliderMesh == null && meshCollider != null)
+				originalColliderMesh = meshCollider.sharedMesh;
 
 			if (center == null)
 				center = Util.FindRecursively(cachedTransform, "Center");
@@ -91,6 +97,14 @@ namespace Ire
 			// The hull is rebuilt from the shared mesh on every Reset, so a reused stone shatters
 			// again from its whole mesh.
 			MeshFilter meshFilter = GetComponentInChildren<MeshFilter>();
+			if (meshFilter.sharedMesh == null)
+				meshFilter.sharedMesh = originalMesh;
+			if (meshCollider != null && meshCollider.sharedMesh == null)
+				meshCollider.sharedMesh = originalColliderMesh;
+			if (child_renderer != null)
+				child_renderer.enabled = true;
+			if (cachedCollider != null)
+				cachedCollider.enabled = true;
 			Mesh mesh = meshFilter.sharedMesh;
 			hull = new FastHull(mesh);
 			// The mesh bounds centre is turned by -90 degrees about X so the shatter point lands
