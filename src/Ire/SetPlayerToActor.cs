@@ -98,6 +98,7 @@ namespace Ire
 
 				// Only swords are moved to the right-hand bone; other types keep their current
 				// parent.
+				if (w != null)
 				switch (w.Type)
 				{
 				case ItemType.Sword:
@@ -122,6 +123,7 @@ namespace Ire
 				}
 				Util.SetWeaponGradeEffect(lObj, gradeIdx);
 				
+				if (w != null)
 				switch (w.Type)
 				{
 				// Gauntlets and lances are moved to the left-hand bone.
