@@ -122,8 +122,8 @@ namespace Ire
         }
 
         /// <summary>
-        /// Clears default tables but leaves isDefaultInit set, so InitializeDefaultData will not
-        /// reload them until the flag is reset by hand.
+        /// Clears default tables and resets isDefaultInit, so InitializeDefaultData will reload
+        /// them on its next call.
         /// </summary>
         public void ClearAllData()
         {
@@ -137,6 +137,8 @@ namespace Ire
             popupMgr.Clear();
             questMgr.Clear();
             boxDropMgr.Clear();
+
+            isDefaultInit = false;
         }
 
         /// <summary>
