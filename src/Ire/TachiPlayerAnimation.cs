@@ -405,7 +405,7 @@ public class TachiPlayerAnimation : PlayerAnimation {
 			return;
 		}
 
-		if (IsEvading()) {
+		if (base.IsEvading()) {
 			return;
 		}
 
