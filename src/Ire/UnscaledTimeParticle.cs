@@ -23,7 +23,7 @@ namespace Ire
 			{
 				// Advances by real time so effects keep playing when timeScale is zero; restart is
 				// false, so the simulation continues from where it was.
-				p.Simulate(Time.unscaledDeltaTime, true, false);
+				p.Simulate(Time.unscaledDeltaTime, false, false);
 			}
 		}
 	}
