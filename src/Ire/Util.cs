@@ -61,9 +61,8 @@ namespace Ire
 				return true;
 			}
 
-			int step = 10000 / probability;
 			int value = UnityEngine.Random.Range(0, 10000);
-			if (value % step == 0)
+			if (value < probability)
 			{
 				return true;
 			}
