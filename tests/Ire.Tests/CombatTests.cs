@@ -304,5 +304,58 @@ namespace Ire.Tests
             var half = Enumerable.Range(0, 2000).Select(_ => boxes.Drop(8)).ToList();
             Assert.InRange(half.Count(d => d == null), 900, 1100);
         }
+
+        [Fact]
+        public void AWeakerHitOrGuardReaction_DoesNotReplaceAStrongerOneThatIsPlaying()
+        {
+            var runner = Fight();
+            var player = Game.LocalPlayer;
+            var monster = Monster;
+            monster.behaviorTree.HoldAI();
+            Vector3 toMonster = monster.transform.position - player.transform.position;
+            Affect_Damage Hit(MoveController from, MoveController to, Vector3 dir, int level)
+            {
+                var hit = new Affect_Damage();
+                hit.Init(from, to, ActionType.Body, new SDataAffect { Type = AffectType.Damage, AttackRate = 100, GuardAttackLevel = level,
+                    NormalAttackLevel = 1, Defensible = true, NumDot = 1, EffectName = "", EffectDummyName = "" }, dir);
+                return hit;
+            }
+            monster.CharacterAnimation.Hit(Hit(player, monster, toMonster, 1), 2, false);
+            runner.Run("wait 0.05");
+            monster.CharacterAnimation.Hit(Hit(player, monster, toMonster, 1), 1, false);
+            runner.Run("wait 0.05");
+            Assert.Equal("Base Layer.Hit.Hit2", monster.CharacterAnimation.GetCurrentStateName());
+
+            // a guarded hit of level 2 plays Defense2, which a level-1 one then leaves playing
+            Affect_Damage Guarded(int level)
+            {
+                var hit = Hit(monster, player, -toMonster, 1);
+                typeof(Affect_Damage).GetField("tryGuard", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(hit, 1);
+                typeof(Affect_Damage).GetField("guardLevel", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(hit, level);
+                return hit;
+            }
+            player.CharacterAnimation.Hit(Guarded(2), 0, false);
+            runner.Run("wait 0.05");
+            player.CharacterAnimation.Hit(Guarded(1), 0, false);
+            runner.Run("wait 0.05");
+            Assert.Equal("Base Layer.Defense.Defense2", player.CharacterAnimation.GetCurrentStateName());
+        }
+
+        [Fact]
+        public void WhileAiming_AStrafeTurnedStraightIntoAForwardRunBlendsPurelyForward()
+        {
+            var runner = Fight();
+            var player = Game.LocalPlayer;
+            Monster.behaviorTree.HoldAI();
+            runner.Run("key Keypad0");
+            Assert.True(player.IsAiming());
+            Input.SetKey(KeyCode.D, true);
+            runner.Run("wait 0.2");
+            Input.SetKey(KeyCode.W, true);
+            Input.SetKey(KeyCode.D, false);
+            runner.Run("wait 0.2");
+            Input.SetKey(KeyCode.W, false);
+            Assert.Equal(new Vector2(0, 1), player.CharacterAnimation.runAniTo);
+        }
     }
 }

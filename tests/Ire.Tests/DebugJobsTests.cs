@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Runtime.CompilerServices;
 using IrePlayer;
+using UnityEngine;
 using Xunit;
 
 namespace Ire.Tests
@@ -59,6 +60,25 @@ namespace Ire.Tests
             Assert.Contains("button FsmPanel/m_btCancel \"Cancel\" (disabled)", screen);
             runner.Run("click m_btNext"); // leaving the state gives the colliders back
             Assert.Contains("button FsmPanel/m_btOk \"OK\"\n", runner.Run("screen").Replace("\r", ""));
+        }
+
+        [Fact]
+        public void ScrollViewMoveTakesItsTimeInSeconds()
+        {
+            HeadlessLoop.Reset();
+            var go = new GameObject("scroll");
+            var scroll = go.AddComponent<UIScrollView>();
+            var fsm = go.AddComponent<PlayMakerFSM>();
+            fsm.AddState("Idle");
+            fsm.AddState("Scroll", new HutongGames.PlayMaker.Actions.NguiScrollViewMove { gameObject = new HutongGames.PlayMaker.FsmOwnerDefault(go),
+                fromPos = Vector3.zero, toPos = new Vector3(0f, 100f, 0f), time = 0.5f, everyFrame = true });
+            fsm.AddTransition(null, "Event_Scroll", "Scroll");
+            HeadlessLoop.Step();
+            fsm.SendEvent("Event_Scroll");
+            HeadlessLoop.RunSeconds(0.3f);
+            Assert.InRange(scroll.panel.cachedTransform.localPosition.y, 40f, 80f); // under way, not there after 0.5 * 0.5 s
+            HeadlessLoop.RunSeconds(0.3f);
+            Assert.Equal(100f, scroll.panel.cachedTransform.localPosition.y);
         }
 
         [Fact]

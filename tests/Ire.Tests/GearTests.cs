@@ -170,6 +170,33 @@ public class GearTests
         Assert.Contains("96001 x1", runner.Run("save"));
     }
 
+    [Fact]
+    public void PadConfirmOnAShutTabSpendsNoPoints()
+    {
+        var runner = Continue(() => SaveDataMgr.WriteUserData("UserRemainPoints", 5)); // level 1: tabs 1 and 2 shut
+        Open(runner, "m_btCharacter");
+        runner.Run("click AddRewardGold");
+        runner.Run("key Keypad1"); // A
+        var screen = runner.Run("screen");
+        Assert.Contains("m_labelRemainPoint: 5", screen);
+        Assert.Contains("AddRewardGold/m_labelPoint: 0", screen);
+    }
+
+    [Fact]
+    public void SellCheckAllLeavesTheKeyItems()
+    {
+        var runner = Continue(() => { Util.GenerateInvenItem(90001, 1); Util.GenerateInvenItem(96001, 3); });
+        Open(runner, "m_btForge");
+        runner.Run("click m_btSell");
+        Roll(runner, "ForgeSell/m_widget/m_btLeftMenu", 1); // the expendables
+        runner.Run("click m_checkAll");
+        runner.Run("click ForgeSell/m_widget/m_btSell");
+        runner.Run("click PopupContinueSell/m_widget/m_btConfirm");
+        var save = runner.Run("save");
+        Assert.DoesNotContain("96001", save);
+        Assert.Contains("90001 x1", save);
+    }
+
     // ---------------- the rules ----------------
 
     [Theory]

@@ -81,5 +81,72 @@ namespace Ire.Tests
             player.transform.position = new Vector3(18.6f, 0f, 26f);
             Until(runner, () => Game.Enemies.Count(m => m.Spawner is UnlimitedMonsterSpawner) == 2, "wait 0.5", 30); // 6 s apart
         }
+
+        [Fact]
+        public void AfterTheCheckpoint_TheSealStoneComesBack_BreaksAgain_AndItsMotherOpensTheDoorAgain()
+        {
+            var runner = Enter();
+            var door = UnityEngine.Object.FindObjectOfType<DoorController>().GetComponent<Collider>();
+            var player = Game.LocalPlayer;
+            player.transform.position = new Vector3(9f, 0f, 13f); // before the seal stone
+            Until(runner, () => Enemy("SealStone(Clone)") != null);
+            var stone = Enemy("SealStone(Clone)");
+            player.transform.position = new Vector3(10.8f, 0f, 13f);
+            player.transform.forward = Vector3.right;
+            Until(runner, () => !stone.HP.IsAlive, "key Keypad1");
+            Until(runner, () => !door.enabled);
+
+            player.transform.position = GameObject.Find("Pit").transform.position;
+            Until(runner, () => runner.Run("screen").Contains("state: StageRevive"), "wait 0.5", 20);
+            runner.Run("click m_btCheckpoint");
+            Assert.True(door.enabled);
+            player.transform.position = new Vector3(9f, 0f, 13f);
+            Until(runner, () => stone.HP.IsAlive && stone.gameObject.activeSelf);
+            player.transform.position = new Vector3(10.8f, 0f, 13f);
+            player.transform.forward = Vector3.right;
+            Until(runner, () => !stone.HP.IsAlive, "key Keypad1");
+            Until(runner, () => !door.enabled);
+        }
+
+        [Fact]
+        public void TheCheckpointStopsTheUnlimitedCamp_ItsNextWaveNeverComes()
+        {
+            var runner = Enter();
+            var wave = GameObject.Find("Mother_Wave").GetComponent<Mother>();
+            Game.LocalPlayer.transform.position = new Vector3(18.6f, 0f, 26f);
+            Until(runner, () => wave.CurState == Mother.State.Respawn); // its first monster sent, the next due in 6 s
+            Game.LocalPlayer.transform.position = GameObject.Find("Pit").transform.position;
+            Until(runner, () => runner.Run("screen").Contains("state: StageRevive"), "wait 0.5", 20);
+            runner.Run("click m_btCheckpoint");
+            int sent = Game.Enemies.Count(m => m.Spawner is UnlimitedMonsterSpawner);
+            runner.Run("wait 13");
+            Assert.Equal(Mother.State.Idle, wave.CurState);
+            Assert.Equal(sent, Game.Enemies.Count(m => m.Spawner is UnlimitedMonsterSpawner));
+        }
+
+        [Fact]
+        public void TheGauntletComradesRightHookHandsItsNextMoveBackToItsAi()
+        {
+            var runner = Enter();
+            Player.Instance.Memoryshard = 60;
+            runner.Run("key W 40");
+            runner.Run("key A 35"); // to the gauntlet companion point
+            runner.Run("click m_controlPick");
+            var comrade = Game.Players.OfType<ComradeController>().Single();
+            Game.LocalPlayer.HP.Invincible(120f);
+            Game.LocalPlayer.transform.position = new Vector3(0f, 0f, 25f); // the road's camp sends its monster
+            Until(runner, () => Game.Enemies.Any(m => m.name == "Ghoul(Clone)"));
+            comrade.transform.position = Enemy("Ghoul(Clone)").transform.position + new Vector3(1.5f, 0f, 0f);
+            var seen = new System.Collections.Generic.List<string>();
+            for (int i = 0; i < 200 && seen.Count(s => s == "Base Layer.Attack.Right_Hook") < 3; i++)
+            {
+                runner.Run("wait 0.1");
+                var state = comrade.CharacterAnimation.GetCurrentStateName();
+                if (seen.Count == 0 || seen[seen.Count - 1] != state) seen.Add(state);
+            }
+            Assert.True(seen.Count(s => s == "Base Layer.Attack.Right_Hook") >= 3, string.Join(", ", seen));
+            for (int i = 0; i + 1 < seen.Count; i++) // no chained Left_BodyBlow on a command left over from before the hook
+                Assert.False(seen[i] == "Base Layer.Attack.Right_Hook" && seen[i + 1] == "Base Layer.Attack.Left_BodyBlow", string.Join(", ", seen));
+        }
     }
 }

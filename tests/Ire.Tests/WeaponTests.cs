@@ -107,5 +107,37 @@ namespace Ire.Tests
             runner.Run("wait 0.5");
             Assert.True(monster.HP.health < monster.HP.maxHealth);
         }
+
+        [Fact]
+        public void TheTachisStep_TakesADodgeQueuedLateInIt_AsASecondStep()
+        {
+            var player = Enter(23000, out var runner);
+            var tachi = player.CharacterAnimation;
+            runner.Run("key Keypad3");
+            runner.Run("wait 0.1");
+            Assert.Equal("Base Layer.Evade.BackStep", State(player));
+            for (int i = 0; i < 40 && tachi.animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 0.75f; i++) runner.Run("wait 0.03");
+            runner.Run("key Keypad3"); // past 70 % of the step: the dodge chains
+            runner.Run("wait 0.1");
+            Assert.Equal("Base Layer.Evade.BackStep", State(player));
+            Assert.True(tachi.animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 0.5f);
+        }
+
+        [Fact]
+        public void ARageRunningOutInTheFourthRageAttack_LeavesItsEndToTheEndRageState()
+        {
+            var player = Enter(18000, out var runner);
+            player.Rage.FillRage();
+            runner.Run("wait 0.1");
+            runner.Run("key Keypad5");
+            runner.Run("wait 1.2");
+            for (int i = 0; i < 30 && State(player) != "Base Layer.Attack.RageAttack_01_4"; i++) { runner.Run("key Keypad1"); runner.Run("wait 0.13"); }
+            Assert.Equal("Base Layer.Attack.RageAttack_01_4", State(player));
+            player.Rage.rage = 1f;
+            runner.Run("wait 0.05");
+            Assert.False(player.Rage.IsRaging());
+            Assert.Equal("Base Layer.Attack.RageAttack_01_4", State(player));
+            Assert.True((bool)typeof(Status).GetField("superArmor", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(player.Status));
+        }
     }
 }

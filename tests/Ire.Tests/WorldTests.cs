@@ -154,6 +154,18 @@ public class WorldTests
     }
 
     [Fact]
+    public void Altar_APressDuringTheWaitBeforeTheStageSpendsNoMoreShards()
+    {
+        var runner = Continue(() => SaveDataMgr.WriteUserData("UserMemoryshard", 60));
+        runner.Run("click m_btAct2");
+        runner.Run("click m_btAltar");
+        runner.Run("click PopupAltar/m_widget/m_btConfirm");
+        runner.Run("key Keypad1"); // A again while the popup fades out
+        runner.Run("wait 1.5");
+        Assert.Equal(30, Saved<int>("UserMemoryshard"));
+    }
+
+    [Fact]
     public void NextRound_WhenEveryMainActIsCleared_RaisesTheRoundResetsClearsDropsKeyItemsAndReloads()
     {
         var runner = Continue(() => { Util.GenerateInvenItem(90001, 1); SaveInventory(); });
@@ -213,6 +225,22 @@ public class WorldTests
         var screen = runner.Run("screen");
         Assert.DoesNotContain("m_gridResultStar/Star1/Star: Star", screen);
         Assert.Contains("m_widgetResultFail/Failed", screen);
+    }
+
+    [Fact]
+    public void ConfirmingAFailedQuestsResultLeavesItUncleared()
+    {
+        var runner = StartAt(NewDir());
+        // what quitting a stage leaves: the run's record (rank None) and a -1 clear entry
+        SaveDataMgr.WriteUserData("CurQuestAct", 1);
+        SaveDataMgr.WriteUserData("CurQuestLevel", 0);
+        Clears(new Dictionary<long, int> { { 200011, -1 } });
+        SaveDataMgr.WriteUserData("CurQuestSuccess", Util.ObjectToByteArray(new QuestRecorder(null) { Rank = QuestRank.None }));
+        SaveDataMgr.SaveUserData();
+        SceneMgr.LoadAsyncAddScene("WorldLoading", "World");
+        runner.Run("wait 2");
+        runner.Run("click m_btConfirm");
+        Assert.Equal(-1, ((Dictionary<long, int>)Util.ByteArrayToObject(Saved<byte[]>("UserQuestClear")))[200011]);
     }
 
     [Fact]
