@@ -25,8 +25,8 @@ public class Affect_HPRecover : Affect {
 				// AttackRate 3000 heals 30% of max health, split across ceil(0.3*10) = 3 orbs.
 				float amount = (affectData.AttackRate) * 0.0001f;
 				float taegetTotalHP = target.HP.maxHealth * amount;
-				int mercuryTotalNum = Mathf.CeilToInt(amount * 10);
-				orbs.Init(target, mercuryTotalNum, taegetTotalHP);
+				int orbCount = Mathf.CeilToInt(amount * 10);
+				orbs.Init(target, orbCount, taegetTotalHP);
 			}
 
 		}

@@ -1092,10 +1092,10 @@ namespace Ire
 			ability.Stability += player_data.Stability;
 			ability.DecStability += player_data.DecStability;
 
-			string wtf = Util.AppendString(Player.Instance.EXP.ToString(), "/", player_data.End_Exp.ToString());
+			string exp = Util.AppendString(Player.Instance.EXP.ToString(), "/", player_data.End_Exp.ToString());
 			// The slot order in m_gridStatus must match indices 0 to 13 used below; at least 14
 			// entries are needed.
-			m_listStatus[0].Init("EXP", wtf, greyColor);
+			m_listStatus[0].Init("EXP", exp, greyColor);
 
 			string hp = Util.ConvertNumberForm(AbilityCalculator.GetMaxHP(player_data, ability));
 			m_listStatus[1].Init("HP", hp, Color.white);
@@ -1106,11 +1106,11 @@ namespace Ire
 			string atkPower = Util.ConvertNumberForm(AbilityCalculator.GetAttackPower(ability));
 			m_listStatus[3].Init("ATTACKPOWER", atkPower, Color.white);
 
-			string fireAtTPower = Util.AppendString(Util.LocalizedNameString(elementType.ToString()), " ", Util.ConvertNumberForm(AbilityCalculator.GetElementPower(elementType, ability)));
-			m_listStatus[4].Init("ELEMENTPOWER", fireAtTPower, Color.white);
+			string elementPower = Util.AppendString(Util.LocalizedNameString(elementType.ToString()), " ", Util.ConvertNumberForm(AbilityCalculator.GetElementPower(elementType, ability)));
+			m_listStatus[4].Init("ELEMENTPOWER", elementPower, Color.white);
 
-			string burnAtTPower = Util.AppendString(Util.LocalizedNameString(abnormalType.ToString()), " ", Util.ConvertNumberForm(AbilityCalculator.GetAbnormalPower(abnormalType, ability)));
-			m_listStatus[5].Init("ABNORMALPOWER", burnAtTPower, Color.white);
+			string abnormalPower = Util.AppendString(Util.LocalizedNameString(abnormalType.ToString()), " ", Util.ConvertNumberForm(AbilityCalculator.GetAbnormalPower(abnormalType, ability)));
+			m_listStatus[5].Init("ABNORMALPOWER", abnormalPower, Color.white);
 
 			string crtical = Util.AppendString(Util.ReviseFloatError(AbilityCalculator.GetCriticalRate(ability), 2), '%');
 			m_listStatus[6].Init("CRITICALRATE", crtical, Color.white);
@@ -1141,9 +1141,9 @@ namespace Ire
 		{
 			#region Init Params
 
-			ElementType menu						= ElementType.None;
-			AbnormalType menu2						= AbnormalType.None;
-			int menu3;
+			ElementType elementType						= ElementType.None;
+			AbnormalType abnormalType						= AbnormalType.None;
+			int guardLevel;
 
 			#endregion
 
@@ -1161,15 +1161,15 @@ namespace Ire
 
 				if (data.Category == ItemCategory.Weapon)
 				{
-					menu = data.Ability.ElementType;
-					menu2 = data.Ability.AbnormalType;
-					menu3 = data.Ability.GuardLevel;
+					elementType = data.Ability.ElementType;
+					abnormalType = data.Ability.AbnormalType;
+					guardLevel = data.Ability.GuardLevel;
 				}
 			}
 
 			SDataPlayer sdata_player				= SystemDataMgr.Instance.PlayerMgr.Find(Player.Instance.Level);
 
-			ViewStatus(adjustAbility, sdata_player, menu, menu2);
+			ViewStatus(adjustAbility, sdata_player, elementType, abnormalType);
 		}
 
 		private void DestroyPassives()

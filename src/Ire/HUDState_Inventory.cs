@@ -425,7 +425,7 @@ namespace Ire
                 return;
             }
 
-            bool llvEquippSelected = false;
+            bool hasEquipped = false;
 
             for (int i = 0; i < lists.Count; ++i)
             {
@@ -452,7 +452,7 @@ namespace Ire
                     m_equippedIndx = i;
                     m_equippedItem = lists[i];
                     box.Equip(true);
-                    llvEquippSelected = true;
+                    hasEquipped = true;
                 }
 
 
@@ -467,7 +467,7 @@ namespace Ire
             }
 
             // 망토의 장착 아이템이 없다면 토글 버튼을 해제
-            if(llvEquippSelected == false)
+            if(hasEquipped == false)
             {
                 SetActiveCape(false);
             }

@@ -502,13 +502,13 @@ namespace Ire
 				return;
 
 			pos += Vector3.up*1.1f;
-			var treasure = Instantiate(
+			var leaveEffect = Instantiate(
 				m_resLeaveEnity
 				, pos
 				, Quaternion.identity) as GameObject;
-			m_trsLeaveEffect = treasure.transform;
+			m_trsLeaveEffect = leaveEffect.transform;
 
-			var arParticles = treasure.GetComponentsInChildren<ParticleSystem>();
+			var arParticles = leaveEffect.GetComponentsInChildren<ParticleSystem>();
 			for (int i = 0; i < arParticles.Length; ++i)
 			{
 				arParticles[i].loop = true;
@@ -1785,7 +1785,7 @@ namespace Ire
 
 			m_arItemSpawn = FindObjectsOfType<ItemSpawner>();
 
-			var test = new Dictionary<int, List<ItemSpawner>>();
+			var spawnersByGroup = new Dictionary<int, List<ItemSpawner>>();
 			if (m_arItemSpawn != null)
 			{
 				for (int i = 0; i < m_arItemSpawn.Length; ++i)
@@ -1795,19 +1795,19 @@ namespace Ire
 							m_arItemSpawn[i].CachedTransform.GetComponentInParent<PlayCheckPoint>() != null)
 						continue;
 
-					if (test.ContainsKey(m_arItemSpawn[i].groups))
+					if (spawnersByGroup.ContainsKey(m_arItemSpawn[i].groups))
 					{
-						test[m_arItemSpawn[i].groups].Add(m_arItemSpawn[i]);
+						spawnersByGroup[m_arItemSpawn[i].groups].Add(m_arItemSpawn[i]);
 					}
 					else
 					{
-						var create = new List<ItemSpawner>();
-						create.Add(m_arItemSpawn[i]);
-						test.Add(m_arItemSpawn[i].groups, create);
+						var group = new List<ItemSpawner>();
+						group.Add(m_arItemSpawn[i]);
+						spawnersByGroup.Add(m_arItemSpawn[i].groups, group);
 					}
 				}
 
-				var e = test.GetEnumerator();
+				var e = spawnersByGroup.GetEnumerator();
 				while(e.MoveNext())
 				{
 					var data = e.Current.Value;
@@ -1828,8 +1828,8 @@ namespace Ire
 					data = null;
 				}
 
-				test.Clear();
-				test = null;
+				spawnersByGroup.Clear();
+				spawnersByGroup = null;
 			}
 		}
 
@@ -1988,15 +1988,15 @@ namespace Ire
 
 			// Physical, poison and explosion damage are each floored and then added together. If
 			// all three are zero, nothing is shown.
-			int payload = Mathf.FloorToInt(affect.GetPhysicalDamage());
+			int physical = Mathf.FloorToInt(affect.GetPhysicalDamage());
 			int poison = Mathf.FloorToInt(affect.GetAbnormalDamage(AbnormalType.Poison));
 			int bomb = Mathf.FloorToInt(affect.GetAbnormalDamage(AbnormalType.Explosion));
 
-			if(payload == 0 && poison == 0 && bomb == 0)
+			if(physical == 0 && poison == 0 && bomb == 0)
 				return;
 
 			m_labelDamagePlayer.gameObject.SetActive(true);
-			m_labelDamagePlayer.text = (payload + poison + bomb).ToString();
+			m_labelDamagePlayer.text = (physical + poison + bomb).ToString();
 
 			if (affect is Affect_Poison)
 			{

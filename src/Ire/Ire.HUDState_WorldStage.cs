@@ -1142,7 +1142,7 @@ public class HUDState_WorldStage : HUDState
 		SDataQuest quest = m_worldStageInfo.m_listQuest[m_nCurQuestIndex];
 
 		long questKey = quest.Index * 10 + quest.QuestLevel;
-		bool	bOrdinary = false;						
+		bool	bFirstSRank = false;						
 
 		int nQuestRank;
 		if (Player.Instance.DicQuestCleared.TryGetValue(questKey, out nQuestRank))
@@ -1154,7 +1154,7 @@ public class HUDState_WorldStage : HUDState
 				Player.Instance.DicQuestCleared[questKey] = (int)(m_recorder.Rank);
 
 				if (m_recorder.Rank == QuestRank.S)		
-					bOrdinary = true;
+					bFirstSRank = true;
 
 				// This branch is the quest's first real clear. Only then is the region's clear
 				// check run, and the effect is created if CheckClearQuest reports true.
@@ -1170,13 +1170,13 @@ public class HUDState_WorldStage : HUDState
 			Player.Instance.DicQuestCleared.Add(questKey, m_recorder.Rank == QuestRank.None ? -1 : (int)(m_recorder.Rank));
 
 			if (m_recorder.Rank == QuestRank.S)		
-				bOrdinary = true;
+				bFirstSRank = true;
 		}
 
 		// The +10 gem bonus is paid only when S is reached for the first time on this quest. This
 		// is the same condition that InitResultSuccess uses to show m_widgetResultBonus, so the
 		// two must change together.
-		if (bOrdinary == true)
+		if (bFirstSRank == true)
 		{
 			Player.Instance.AddGem(10);
 		}

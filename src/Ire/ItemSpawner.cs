@@ -33,10 +33,10 @@ namespace Ire
 			if(drop_index <= 0)
 				return;
 						
-			int search = SystemDataMgr.Instance.BoxDropMgr.Find(drop_index).Count;
+			int tableSize = SystemDataMgr.Instance.BoxDropMgr.Find(drop_index).Count;
 			// A count of 0 means roll 1 to N items, where N is the table size; Random.Range
 			// excludes its upper bound, hence +1.
-			int dropAmount = set_amount == 0 ? Random.Range(1, search + 1) : set_amount;
+			int dropAmount = set_amount == 0 ? Random.Range(1, tableSize + 1) : set_amount;
 			
 			List<DropData> data = new List<DropData>();
 			

@@ -60,9 +60,9 @@ namespace Ire
 			
 			if(npc_items != null)
 			{
-				int search = npc_items.Count;
+				int count = npc_items.Count;
 				
-				for(int i=0; i<search; i++)
+				for(int i=0; i<count; i++)
 				{
 					SDataItem item = npc_items[i];
 					InventoryData inventory_item = new InventoryData();

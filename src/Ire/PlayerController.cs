@@ -1166,12 +1166,12 @@ namespace Ire
 				Vector3 tempVec = cachedTransform.position - controller.CachedTransform.position;
 				// If the finisher left the two bodies overlapping, the player is pushed out to
 				// their combined radius plus 0.1.
-				float toggle = controller.GetRadius() + GetRadius() + 0.1f;
-				if (toggle > tempVec.magnitude)
+				float pushOutDistance = controller.GetRadius() + GetRadius() + 0.1f;
+				if (pushOutDistance > tempVec.magnitude)
 				{
 					Vector3 dir = tempVec.normalized;
 					dir.y = 0;
-					cachedTransform.position = Util.GetGroundContact(controller.CachedTransform.position + dir * toggle);
+					cachedTransform.position = Util.GetGroundContact(controller.CachedTransform.position + dir * pushOutDistance);
 					cachedTransform.forward = -dir;
 				}
 

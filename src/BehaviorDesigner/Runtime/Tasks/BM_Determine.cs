@@ -268,8 +268,8 @@ namespace BehaviorDesigner.Runtime.Tasks
 					}
 				case NeedsNumeric.SKILL_ENABLE:
 					{
-						var essential = (behaviorTree.IsSkillReady ? 1 : 0);
-						return CompareValue(essential);
+						var skillReady = (behaviorTree.IsSkillReady ? 1 : 0);
+						return CompareValue(skillReady);
 					}
 				case NeedsNumeric.NEAR_ENEMY_COUNT:
 					{

@@ -118,8 +118,8 @@ namespace BehaviorDesigner.Runtime.Tasks {
 			else {
                 if (over && animator != null) {
 
-                    int equals = animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
-                    if (equals != UnityEngine.Animator.StringToHash("Base Layer." + ani_state)) {
+                    int currentHash = animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
+                    if (currentHash != UnityEngine.Animator.StringToHash("Base Layer." + ani_state)) {
                         return TaskStatus.Success;
                     }
                 }

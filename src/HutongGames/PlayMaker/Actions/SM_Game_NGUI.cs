@@ -154,8 +154,8 @@ namespace HutongGames.PlayMaker.Actions
                     return;
                 }
 
-                float barWidth2 = background.height * viewSize / length.Value;
-                bar.height = (int)barWidth2;
+                float barHeight = background.height * viewSize / length.Value;
+                bar.height = (int)barHeight;
                 if (bar.height < 1)
                     bar.height = 1;
                 newPos.Set(0f, -trsScrollView.localPosition.y * (background.height / length.Value), 0f);
