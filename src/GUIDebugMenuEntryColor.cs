@@ -43,7 +43,7 @@ public class GUIDebugMenuEntryColor : GUIDebugMenuEntry {
 
         // Tints the widgets with the colour being edited as a live preview; the previous tint is
         // restored after the loop.
-        GUI.backgroundColor = (Color)currentValue;
+        GUI.backgroundColor = currentValue;
         // Sliders are refreshed from the live value each frame, so outside changes show up at
         // once.
         mSlider[(int)ColorComponent._red ]   = currentValue.r;

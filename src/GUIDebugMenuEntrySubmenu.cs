@@ -10,7 +10,7 @@ public class GUIDebugMenuEntrySubmenu : GUIDebugMenuEntry {
 	/// <summary>
 	/// -1 means no child is selected.
 	/// </summary>
-	private int						mSelectedItemIndex          = -1;
+	private int						mSelectedItemIndex          = GUIDebugMenu.kInvalidItemIndex;
     private Vector2                 mScrollPosition             = Vector2.zero;
 
 
@@ -49,7 +49,7 @@ public class GUIDebugMenuEntrySubmenu : GUIDebugMenuEntry {
 
     public void ResetSelectionData() {
         GUIDebugMenu parentMenu = this.GetParentMenu();
-        mSelectedItemIndex = -1;
+        mSelectedItemIndex = GUIDebugMenu.kInvalidItemIndex;
 
         // The root keeps its scroll position so the toolbar does not jump back on every close;
         // deeper menus reopen at the top.
@@ -130,7 +130,7 @@ public class GUIDebugMenuEntrySubmenu : GUIDebugMenuEntry {
                 if(-1 != labelsToolbarIndex) {
                     // Any click first closes the current selection, so clicking the open entry
                     // again just closes it.
-                    if(-1 != selectedIndex) {
+                    if(GUIDebugMenu.kInvalidItemIndex != selectedIndex) {
                         this.CloseSubmenu();
                         changed = true;
                     }

@@ -1308,7 +1308,7 @@ namespace Ire
             // and the core is initialized.
             if( tutorial )
             {
-                if( null != questData && questData.Index == 20001 )
+                if( null != questData && questData.Index == Define.FirstQuest )
                 {
                     play_tutorial = true;
                 }

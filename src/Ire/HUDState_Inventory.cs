@@ -503,13 +503,13 @@ namespace Ire
 
             // Util.sb is a shared StringBuilder. Every use must clear it right away, or the next
             // AppendFormat call concatenates onto leftover text.
-            string goalAmount = Util.sb.AppendFormat(Util.ColorMarkup(greyColor), 300.ToString()).ToString();
+            string goalAmount = Util.sb.AppendFormat(Util.ColorMarkup(greyColor), GameCore.m_totalInventory.ToString()).ToString();
             Util.sb.Remove(0, Util.sb.Length);
 
             string playerAmount;
             // The count turns downColor once the inventory holds 300 or more, matching the 300
             // shown as the total.
-            if (Player.Instance.InvenMgr.InventoryCount < 300)
+            if (Player.Instance.InvenMgr.InventoryCount < GameCore.m_totalInventory)
             {
                 playerAmount = Util.sb.AppendFormat(Util.ColorMarkup(greyColor), Player.Instance.InvenMgr.InventoryCount).ToString();
                 Util.sb.Remove(0, Util.sb.Length);

@@ -249,7 +249,7 @@ namespace Ire
             }
 
             // A full inventory sends the player to the error pop-up before any shards are spent.
-            if (Player.Instance.InvenMgr.InventoryCount >= 300)
+            if (Player.Instance.InvenMgr.InventoryCount >= GameCore.m_totalInventory)
             {   // 인벤 가득참
 
                 m_hudMng.NextState("PopupConfirmErrorStart");

@@ -1101,7 +1101,7 @@ public class HUDState_WorldStage : HUDState
 	/// </summary>
 	public void WaitPlayStage(float time)
 	{
-		if (Player.Instance.InvenMgr.InventoryCount >= 300)
+		if (Player.Instance.InvenMgr.InventoryCount >= GameCore.m_totalInventory)
 		{
 			m_hudMng.NextState("PopupConfirmErrorStart");
 			return;

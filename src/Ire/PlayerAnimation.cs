@@ -335,7 +335,7 @@ namespace Ire
         {
             if ( chargeCount < 0 ) return;
             SetChargeCount(chargeCount + 1);
-            if ( chargeCount > 3 )
+            if ( chargeCount > Define.Max_SkillChargeCount )
             {
                 FireSkill();
             }

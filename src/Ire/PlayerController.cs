@@ -1382,7 +1382,7 @@ namespace Ire
 		{
 			if (OnEventChargeSkill != null)
 				OnEventChargeSkill(count);
-			if (rage != null && 0 < count && count <= 3)
+			if (rage != null && 0 < count && count <= Define.Max_SkillChargeCount)
 			{
 				// Each charge level from 1 to 3 gives a third of max rage, rounded up; 100 max
 				// rage gives 34.

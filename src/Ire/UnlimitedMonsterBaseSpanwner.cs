@@ -31,7 +31,7 @@ namespace Ire
 				// The first spawner to run Update in a frame advances the shared scheduler;
 				// LateUpdate resets the flag, so it runs once per frame however many spawners
 				// exist.
-				scheduler.UpdateAllCoroutines((int)Time.frameCount, Time.time);
+				scheduler.UpdateAllCoroutines(Time.frameCount, Time.time);
 				is_updated_scheduler = true;
 			}
 		}

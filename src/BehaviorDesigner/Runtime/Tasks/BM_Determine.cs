@@ -416,7 +416,7 @@ namespace BehaviorDesigner.Runtime.Tasks
 
 			// Without an animator the character is reported as IDLE (101).
 			if (aiController.CharacterAnimation.animator == null)
-				return (int)101;
+				return (int)STATUS.IDLE;
 
 			var stateInfo = aiController.CharacterAnimation.animator.GetCurrentAnimatorStateInfo(0);
 			
