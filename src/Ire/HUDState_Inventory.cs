@@ -1642,7 +1642,7 @@ namespace Ire
             DestroyItems();
             SetItemLists(m_indxMenu);
 
-            string intString = Util.GetItemGradeString(m_selectGrade, 0);
+            string gradeString = Util.GetItemGradeString(m_selectGrade, 0);
 
             if (m_selectGrade != 0 && m_listItems != null && m_listItems.Count != 0)
             {
@@ -1651,9 +1651,9 @@ namespace Ire
                 for (int i = 0; i < m_listItems.Count; ++i)
                 {
                     SDataItem item = SystemDataMgr.Instance.ItemMgr.Find(m_listItems[i].item_index, false);
-                    string intItemString = Util.GetItemGradeString(item.Grade, 0);
+                    string itemGradeString = Util.GetItemGradeString(item.Grade, 0);
 
-                    if (intItemString == intString)
+                    if (itemGradeString == gradeString)
                     {
                         temp.Add(m_listItems[i]);
                     }                    
@@ -1679,7 +1679,7 @@ namespace Ire
                 else
                 {
                     Color32 color = Util.GetItemGradeColor(m_selectGrade);
-                    string grade = Util.sb.AppendFormat(Util.ColorMarkup(color), intString).ToString();
+                    string grade = Util.sb.AppendFormat(Util.ColorMarkup(color), gradeString).ToString();
                     Util.sb.Remove(0, Util.sb.Length);
 
                     GradeLabel.text = Util.sb.AppendFormat(Util.LocalizedNameString("Equipment_Level"), grade).ToString();

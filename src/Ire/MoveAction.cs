@@ -97,7 +97,7 @@ namespace Ire
             if (target != null)
             {
                 float min_sqrt = float.MaxValue;
-                Transform touch = target;
+                Transform nearestBone = target;
                 
                 Vector3 action_center = collider.bounds.center;
 
@@ -115,19 +115,19 @@ namespace Ire
                     if (sqr < min_sqrt)
                     {
                         min_sqrt = sqr;
-                        touch = child_transform;
+                        nearestBone = child_transform;
                     }
                 }
 
-                if (touch != null)
+                if (nearestBone != null)
                 {
                     // The two moves put the collider centre on the bone: with the centre 0.5 above
                     // the pivot, the pivot ends 0.5 below the bone.
-                    cachedTransform.position = touch.position;
+                    cachedTransform.position = nearestBone.position;
 
                     Vector3 center_delta = cachedTransform.position - collider.bounds.center;
                     cachedTransform.position += center_delta;
-                    cachedTransform.parent = touch;
+                    cachedTransform.parent = nearestBone;
                 }
             }
             else
