@@ -1039,8 +1039,9 @@ namespace Ire
 
             if(null != endCutsceneReceiver)
             {
-                endCutsceneReceiver();
+                System.Action receiver = endCutsceneReceiver;
                 endCutsceneReceiver = null;
+                receiver();
             }
         }
         #endregion
@@ -1307,7 +1308,7 @@ namespace Ire
             // and the core is initialized.
             if( tutorial )
             {
-                if( null != questData && questData.Index == 20001 )
+                if( null != questData && questData.Index == Define.FirstQuest )
                 {
                     play_tutorial = true;
                 }

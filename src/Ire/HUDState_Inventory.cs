@@ -425,7 +425,7 @@ namespace Ire
                 return;
             }
 
-            bool llvEquippSelected = false;
+            bool hasEquipped = false;
 
             for (int i = 0; i < lists.Count; ++i)
             {
@@ -452,7 +452,7 @@ namespace Ire
                     m_equippedIndx = i;
                     m_equippedItem = lists[i];
                     box.Equip(true);
-                    llvEquippSelected = true;
+                    hasEquipped = true;
                 }
 
 
@@ -467,7 +467,7 @@ namespace Ire
             }
 
             // 망토의 장착 아이템이 없다면 토글 버튼을 해제
-            if(llvEquippSelected == false)
+            if(hasEquipped == false)
             {
                 SetActiveCape(false);
             }
@@ -503,13 +503,13 @@ namespace Ire
 
             // Util.sb is a shared StringBuilder. Every use must clear it right away, or the next
             // AppendFormat call concatenates onto leftover text.
-            string goalAmount = Util.sb.AppendFormat(Util.ColorMarkup(greyColor), 300.ToString()).ToString();
+            string goalAmount = Util.sb.AppendFormat(Util.ColorMarkup(greyColor), GameCore.m_totalInventory.ToString()).ToString();
             Util.sb.Remove(0, Util.sb.Length);
 
             string playerAmount;
             // The count turns downColor once the inventory holds 300 or more, matching the 300
             // shown as the total.
-            if (Player.Instance.InvenMgr.InventoryCount < 300)
+            if (Player.Instance.InvenMgr.InventoryCount < GameCore.m_totalInventory)
             {
                 playerAmount = Util.sb.AppendFormat(Util.ColorMarkup(greyColor), Player.Instance.InvenMgr.InventoryCount).ToString();
                 Util.sb.Remove(0, Util.sb.Length);
@@ -1642,7 +1642,7 @@ namespace Ire
             DestroyItems();
             SetItemLists(m_indxMenu);
 
-            string intString = Util.GetItemGradeString(m_selectGrade, 0);
+            string gradeString = Util.GetItemGradeString(m_selectGrade, 0);
 
             if (m_selectGrade != 0 && m_listItems != null && m_listItems.Count != 0)
             {
@@ -1651,9 +1651,9 @@ namespace Ire
                 for (int i = 0; i < m_listItems.Count; ++i)
                 {
                     SDataItem item = SystemDataMgr.Instance.ItemMgr.Find(m_listItems[i].item_index, false);
-                    string intItemString = Util.GetItemGradeString(item.Grade, 0);
+                    string itemGradeString = Util.GetItemGradeString(item.Grade, 0);
 
-                    if (intItemString == intString)
+                    if (itemGradeString == gradeString)
                     {
                         temp.Add(m_listItems[i]);
                     }                    
@@ -1679,7 +1679,7 @@ namespace Ire
                 else
                 {
                     Color32 color = Util.GetItemGradeColor(m_selectGrade);
-                    string grade = Util.sb.AppendFormat(Util.ColorMarkup(color), intString).ToString();
+                    string grade = Util.sb.AppendFormat(Util.ColorMarkup(color), gradeString).ToString();
                     Util.sb.Remove(0, Util.sb.Length);
 
                     GradeLabel.text = Util.sb.AppendFormat(Util.LocalizedNameString("Equipment_Level"), grade).ToString();

@@ -249,7 +249,7 @@ namespace Ire
             }
 
             // A full inventory sends the player to the error pop-up before any shards are spent.
-            if (Player.Instance.InvenMgr.InventoryCount >= 300)
+            if (Player.Instance.InvenMgr.InventoryCount >= GameCore.m_totalInventory)
             {   // 인벤 가득참
 
                 m_hudMng.NextState("PopupConfirmErrorStart");
@@ -277,6 +277,8 @@ namespace Ire
             if (worldStageState != null)
             {   // 플레이어 제단 맞는지 체크
                 Player.Instance.IsAltar = true;
+                UnLinkEventControls();
+                m_btConfirm.SetDisable();
                 ((HudWorldMng)m_hudMng).PopupFadeOut(m_widget.gameObject, m_sprFadeFront.gameObject, 0.0f, 0.7f);
                 // Waits 1.0 s, about the length of the 0.7 fade-out started just above.
                 worldStageState.WaitPlayStage(1.0f);

@@ -291,6 +291,10 @@ public class HUDState_WorldStage : HUDState
 				}
 			}
 		}
+		else
+		{
+			UnSelectionQuest(m_nCurQuestIndex);
+		}
 
 		m_wrapQuest.SortBasedOnScrollMovement();
 		m_wrapQuest.minIndex 	= 0;
@@ -1097,7 +1101,7 @@ public class HUDState_WorldStage : HUDState
 	/// </summary>
 	public void WaitPlayStage(float time)
 	{
-		if (Player.Instance.InvenMgr.InventoryCount >= 300)
+		if (Player.Instance.InvenMgr.InventoryCount >= GameCore.m_totalInventory)
 		{
 			m_hudMng.NextState("PopupConfirmErrorStart");
 			return;
@@ -1138,19 +1142,19 @@ public class HUDState_WorldStage : HUDState
 		SDataQuest quest = m_worldStageInfo.m_listQuest[m_nCurQuestIndex];
 
 		long questKey = quest.Index * 10 + quest.QuestLevel;
-		bool	bOrdinary = false;						
+		bool	bFirstSRank = false;						
 
 		int nQuestRank;
 		if (Player.Instance.DicQuestCleared.TryGetValue(questKey, out nQuestRank))
 		{
 			// QuestRank is compared as an int against the stored value. An uncleared record of -1
-			// is therefore lower than any rank, including None.
-			if (nQuestRank < (int)(m_recorder.Rank))
+			// is therefore lower than any rank; a failed run (None) leaves the record as it is.
+			if (nQuestRank < (int)(m_recorder.Rank) && m_recorder.Rank != QuestRank.None)
 			{
 				Player.Instance.DicQuestCleared[questKey] = (int)(m_recorder.Rank);
 
 				if (m_recorder.Rank == QuestRank.S)		
-					bOrdinary = true;
+					bFirstSRank = true;
 
 				// This branch is the quest's first real clear. Only then is the region's clear
 				// check run, and the effect is created if CheckClearQuest reports true.
@@ -1163,16 +1167,16 @@ public class HUDState_WorldStage : HUDState
 		}
 		else
 		{
-			Player.Instance.DicQuestCleared.Add(questKey, (int)(m_recorder.Rank));
+			Player.Instance.DicQuestCleared.Add(questKey, m_recorder.Rank == QuestRank.None ? -1 : (int)(m_recorder.Rank));
 
 			if (m_recorder.Rank == QuestRank.S)		
-				bOrdinary = true;
+				bFirstSRank = true;
 		}
 
 		// The +10 gem bonus is paid only when S is reached for the first time on this quest. This
 		// is the same condition that InitResultSuccess uses to show m_widgetResultBonus, so the
 		// two must change together.
-		if (bOrdinary == true)
+		if (bFirstSRank == true)
 		{
 			Player.Instance.AddGem(10);
 		}

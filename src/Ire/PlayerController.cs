@@ -1166,12 +1166,12 @@ namespace Ire
 				Vector3 tempVec = cachedTransform.position - controller.CachedTransform.position;
 				// If the finisher left the two bodies overlapping, the player is pushed out to
 				// their combined radius plus 0.1.
-				float toggle = controller.GetRadius() + GetRadius() + 0.1f;
-				if (toggle > tempVec.magnitude)
+				float pushOutDistance = controller.GetRadius() + GetRadius() + 0.1f;
+				if (pushOutDistance > tempVec.magnitude)
 				{
 					Vector3 dir = tempVec.normalized;
 					dir.y = 0;
-					cachedTransform.position = Util.GetGroundContact(controller.CachedTransform.position + dir * toggle);
+					cachedTransform.position = Util.GetGroundContact(controller.CachedTransform.position + dir * pushOutDistance);
 					cachedTransform.forward = -dir;
 				}
 
@@ -1382,7 +1382,7 @@ namespace Ire
 		{
 			if (OnEventChargeSkill != null)
 				OnEventChargeSkill(count);
-			if (rage != null && 0 < count && count <= 3)
+			if (rage != null && 0 < count && count <= Define.Max_SkillChargeCount)
 			{
 				// Each charge level from 1 to 3 gives a third of max rage, rounded up; 100 max
 				// rage gives 34.

@@ -118,8 +118,8 @@ namespace BehaviorDesigner.Runtime.Tasks {
 			else {
                 if (over && animator != null) {
 
-                    int equals = animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
-                    if (equals != UnityEngine.Animator.StringToHash("Base Layer." + ani_state)) {
+                    int currentHash = animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
+                    if (currentHash != UnityEngine.Animator.StringToHash("Base Layer." + ani_state)) {
                         return TaskStatus.Success;
                     }
                 }
@@ -162,9 +162,10 @@ namespace BehaviorDesigner.Runtime.Tasks {
 		}
 
 		public override void OnEnd() {
+			bool rotated = motionTimer != null;
 			motionTimer = null;
             base.OnEnd();
-			if (customAngleTarget != 0) {
+			if (customAngleTarget != 0 && rotated) {
 				aiController.CachedTransform.Rotate(0, -customAngleTarget, 0);
 			}
 		}
