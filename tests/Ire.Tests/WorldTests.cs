@@ -213,22 +213,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void AFailedQuestsResultShowsTheFailViewWithoutStars()
-    {
-        var runner = StartAt(NewDir());
-        SaveDataMgr.WriteUserData("CurQuestAct", 1);
-        SaveDataMgr.WriteUserData("CurQuestLevel", 0);
-        SaveDataMgr.WriteUserData("CurQuestSuccess", Util.ObjectToByteArray(new QuestRecorder(null) { Rank = QuestRank.None }));
-        SaveDataMgr.SaveUserData();
-        SceneMgr.LoadAsyncAddScene("WorldLoading", "World");
-        runner.Run("wait 2");
-        var screen = runner.Run("screen");
-        Assert.DoesNotContain("m_gridResultStar/Star1/Star: Star", screen);
-        Assert.Contains("m_widgetResultFail/Failed", screen);
-    }
-
-    [Fact]
-    public void ConfirmingAFailedQuestsResultLeavesItUncleared()
+    public void AFailedQuestsResultShowsTheFailViewWithoutStars_AndConfirmLeavesItUncleared()
     {
         var runner = StartAt(NewDir());
         // what quitting a stage leaves: the run's record (rank None) and a -1 clear entry
@@ -239,6 +224,9 @@ public class WorldTests
         SaveDataMgr.SaveUserData();
         SceneMgr.LoadAsyncAddScene("WorldLoading", "World");
         runner.Run("wait 2");
+        var screen = runner.Run("screen");
+        Assert.DoesNotContain("m_gridResultStar/Star1/Star: Star", screen);
+        Assert.Contains("m_widgetResultFail/Failed", screen);
         runner.Run("click m_btConfirm");
         Assert.Equal(-1, ((Dictionary<long, int>)Util.ByteArrayToObject(Saved<byte[]>("UserQuestClear")))[200011]);
     }
